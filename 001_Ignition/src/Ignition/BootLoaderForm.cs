@@ -372,12 +372,15 @@ namespace Ignition
         }
         private void OnUpdate(object sender, EventArgs e)
         {
+            EraseProgVer = true;
+            mBootLoader.SendCommand((byte)eCommands.Erasecommand, 3, 5000);
         }
         private void OnOpenFile(object sender, EventArgs e)
         {
             if (openFileDg.ShowDialog() == DialogResult.OK)
             {
                 string FilePath = openFileDg.FileName;
+                btUpdate.Enabled = mBootLoader.LoadHexFile(FilePath);
             }
         }
 

@@ -174,6 +174,7 @@ namespace Ignition
         public static volatile bool DatabaseTableReady = false;
         private byte[] requestCommand = new byte[32];
         public static SqLiteDatabase LogDatabase;
+        public static string m_gDataFolderPath = "C:/IgnitionData";
         private byte[] _readDataBuf = new byte[256];
         public Dictionary<int, int[]> paradic = new Dictionary<int, int[]>();
         public DataTable logTable = new DataTable();
@@ -3826,7 +3827,7 @@ namespace Ignition
         /// <param name="CRC"> 
         /// CRC array reference result 
         /// </param> 
-        private void GetCRC(byte[] message, ref byte[] CRC)
+        internal void GetCRC(byte[] message, ref byte[] CRC)
         {
 
             // Modbus CRC-16: start value 0xFFFF, reflected polynomial 0xA001, low byte first. The

@@ -668,7 +668,7 @@ namespace Ignition
         }
 
         // convert xx.x to xxx0
-        private static string ConvertDoubleToIntegerDigits(string inputText, int digitsAfterPoint)
+        internal static string ConvertDoubleToIntegerDigits(string inputText, int digitsAfterPoint)
         {
             string outputText = "";
             int decimalDigits;

@@ -1,4 +1,3 @@
-using PerpetuumSoft.Framework.Licensing;
 using System;
 using System.ComponentModel;
 using System.Data.SQLite;
@@ -24,6 +23,17 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        // Reference size for rResize (rW, rH) and the smallest size the window may take (fW, fH)
+        private double rW, rH;
+        private int fW, fH;
+        private Rectangle resolution;
+        // Holds the resolution monitor thread while rResize runs
+        private ManualResetEvent m_OkayToRunResThr;
+        private bool bresize = false;
+        private bool HandlingRightClick = false;
+        private int maxRowno;
+        private ProgressBarForm formProgressBar;
+
 
         #region Resize Event of the Ignition Software
         /// <summary>
@@ -678,6 +688,32 @@ namespace Ignition
                 return;
             }
             rResize(this, true);
+        }
+
+        /// <summary>
+        /// Puts both curve tables and the misfiring criteria table back to their three rows, with
+        /// the captions in the chosen language. The values come back with the next device read.
+        /// </summary>
+        private void InitDatagridReset()
+        {
+            bool deutsch = deutschToolStripMenuItem.Checked;
+            foreach (DataGridView dgv in new DataGridView[] { dataGridViewCurve1, dataGridViewCurve2 })
+            {
+                dgv.Rows.Clear();
+                // Row 0 numbers the five points and column 0 holds the captions, so neither is
+                // edited; speed is row 1 and the firing angle row 2 (Settings.TableIndex).
+                dgv.Rows.Add(deutsch ? "Punkt" : "Point", "1", "2", "3", "4", "5");
+                dgv.Rows.Add(deutsch ? "Drehzahl [1/min]" : "Speed [rpm]", "", "", "", "", "");
+                dgv.Rows.Add(deutsch ? "Winkel [°]" : "Angle [°]", "", "", "", "", "");
+                dgv.Rows[0].ReadOnly = true;
+            }
+
+            dgvMisFiringCriteria.Rows.Clear();
+            // Column 0 is the criterion number the register block is taken from.
+            for (int i = 1; i <= 3; i++)
+            {
+                dgvMisFiringCriteria.Rows.Add(i.ToString(), "", "", "");
+            }
         }
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Ignition.Properties;
 using System.IO;
 using System.Security.Cryptography;
 using log4net;

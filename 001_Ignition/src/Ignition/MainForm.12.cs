@@ -20,6 +20,18 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        private const int WM_PARENTNOTIFY = 0x210;
+        private const int WM_LBUTTONDOWN = 0x201;
+        private const int WM_LBUTTONUP = 0x202;
+        private const int WM_SETREDRAW = 0x0B;
+        private const int DBT_DEVICEARRIVAL = 0x8000;
+
+        // ExStyle before composited painting was added; -1 until CreateParams is first read
+        private int originalExStyle = -1;
+        private bool enableFormLevelDoubleBuffering = false;
+        private bool _textBoxSpeedLimittEditEnabled = false;
+        private FTD2XX_NET.FTDI myFtdiDevice;
+
         /// <summary>
         /// Clicks on child controls reach the form only as WM_PARENTNOTIFY. A left click anywhere
         /// other than the offset button clears focus, which fires the Leave handlers of the edit
@@ -197,6 +209,15 @@ namespace Ignition
         }
 
         public delegate void UShortDelegate(string status);
+        public delegate void UShortArrayDelegate(ushort[] dataArray);
+        public delegate void ShortArrayDelegate(short[] dataArray);
+        public delegate void ByteArrayDelegate(byte[] dataArray);
+        public delegate void UShortArrayAndIndexDelegate(ushort[] dataArray, int index);
+        public delegate void ByteArrayAndIndexDelegate(byte[] dataArray, int index);
+        public delegate void EventHandlerStringAndDictionary(string tableName, bool reLoad, bool update,
+            Dictionary<string, int> intData, Dictionary<string, string> record);
+        public delegate void GUIDelegate(bool bflag);
+        public delegate void SetComboBoxCellType(int iRowIndex);
 
         public void OnSpeedLimitChanged(string status)
         {
@@ -321,6 +342,16 @@ namespace Ignition
         {
             MainForm.nUSBDetachCounter = 0;
             this.nUSBRetryCounter.Value = 0;
+        }
+
+        public void OnUSBRetryCounterChanged(int usbcounter)
+        {
+            if (this.InvokeRequired == true)
+            {
+                this.BeginInvoke(new CommPort.EventHandlerUSBRetryCounter(OnUSBRetryCounterChanged), new object[] { usbcounter });
+                return;
+            }
+            this.nUSBRetryCounter.Value = usbcounter;
         }
 
         private void LogdataGridView_Scroll(object sender, ScrollEventArgs e)

@@ -1,13 +1,9 @@
 using Ignition.ConfigurationFileHandler;
 using log4net;
 using log4net.Appender;
-using Ignition.Core;
 using Ignition.HelperSupport;
 using log4net.Core;
 using Microsoft.Win32;
-using ModbusMaster;
-using ModbusTCP.Interface;
-using PerpetuumSoft.Toolkit.UI;
 using System;
 using System.Collections.Concurrent;
 using System.Data;
@@ -23,6 +19,22 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        private bool _comboBoxPreRestMarkNoChangable = false;
+        private bool _nBatchIdChangable = false;
+        private bool _nBatchIdMouseUp = false;
+        private bool _nDevIDChangable = false;
+        private bool _nDevIDMouseUp = false;
+        private bool _nVoltageCurveLengthThresholdChangable = false;
+        private bool _nCurrentDeviationThresholdChangable = false;
+        private bool _txtNoOfTriggersEditEnabled = false;
+        private bool _txtAngleZeoEditEnabled = false;
+        private UInt16 nFireOnHoldMask;
+
+        private FormIndividualDwellTime formDwellTime;
+        private FormLoadParamError formParamError;
+        // Last configuration or parameter file chosen
+        private string sFilename;
+
         private void grpMisFiringPaint(object sender, PaintEventArgs e)
         {
             // A separator is drawn under each of the 7 cylinder value labels, plus one under the
@@ -445,6 +457,9 @@ namespace Ignition
             var LogicalScreenHeight = WinAPI.GetDeviceCaps(desktop, (int)WinAPI.DeviceCap.VERTRES);
             var PhysicalScreenHeight = WinAPI.GetDeviceCaps(desktop, (int)WinAPI.DeviceCap.DESKTOPVERTRES);
             var DpiAbleScreenHeight = WinAPI.GetDeviceCaps(desktop, (int)WinAPI.DeviceCap.LOGPIXELSY);
+            // A Graphics still holding its HDC cannot be finalized cleanly (Mono aborts), so the
+            // HDC is handed back once the device caps are read.
+            g.ReleaseHdc(desktop);
 
             // Compares the physical desktop height with the logical (scaled) height. For example,
             // 1920 / 1536 gives 1.25 at 125 % scaling.

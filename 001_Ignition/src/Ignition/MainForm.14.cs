@@ -16,6 +16,9 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        // Firmware parameter rows as stored in the database
+        private System.Data.DataTable ParamDataTable = new System.Data.DataTable();
+
         private void btnSaveParaTable_Click(object sender, EventArgs e)
         {
             DateTime now = DateTime.Now;

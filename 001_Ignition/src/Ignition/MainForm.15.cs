@@ -8,6 +8,8 @@ namespace Ignition {
     /// Главная форма
     /// </summary>
     public partial class MainForm : Form {
+        private FormAdjTDC formAdjTDC;
+
 
         /// <summary>
         /// Вызывается при выборе типа производителя ICE.

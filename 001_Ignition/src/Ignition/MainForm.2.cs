@@ -11,6 +11,17 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        // Engine state and the last working mode and manufacturer type the device reported
+        private bool IsEngineRunning = false;
+        private int _previousWorkingMode = 0;
+        private ushort _previousManufacturerTypeValue;
+
+        // Set while the user edits the box, so device updates leave it alone
+        private bool _comboBoxPickupsChangable = false;
+        private bool _comboBoxWorkingModeChangable = false;
+        private bool _comboBoxPickupSensorTypeChangable = false;
+        private bool _comboBoxPickupSensorTypeBChangable = false;
+
         #region Device Status Event Region
         public void OnPickUpsChanged(string status)
         {
@@ -910,6 +921,16 @@ namespace Ignition
             if (length >= digitsAfter)
                 result = result.Insert(length - digitsAfter, separator);
             return result;
+        }
+
+        /// <summary>
+        /// The reverse of convertDigitsToDouble: "12.5" with 1 digit gives "125", "12" gives "120".
+        /// A leading minus sign stays in front of the integer part, so signed text converts the
+        /// same way and the caller's TryParse decides whether the sign is allowed.
+        /// </summary>
+        private static string ConvertDoubleToIntegerDigits(string inputText, int digitsAfterPoint, bool signed)
+        {
+            return FormAdjTDC.ConvertDoubleToIntegerDigits(inputText, digitsAfterPoint);
         }
 
         /// <summary>

@@ -12,6 +12,28 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {       
+        // Row pitch of the per-cylinder controls; also the number of coil current samples
+        private const int LabelCoilsVerticalDistance = 32;
+        private const int FiringAngleControlHight = 26;
+
+        // Per-cylinder controls built by InitializeCoilsControls and
+        // InitializeMisFiringConfigControls, 8 each
+        private Label[] labelCylinder;
+        private Label[] lblCoilCurrentValue;
+        private Label[] lblDwellTimeValue;
+        private Label[] lblBurnTimeValue;
+        private Label[] lbCylinderNumber;
+        private Label[] lblVoltageCurveLengthValues;
+        private Label[] lbMisfirngCounterValues;
+        private LedBulb[] lblCoilCurrentIndicator;
+        private LedBulb[] lblCoilCurrentDeviation;
+        private LedBulb[] lblCoilMisfiring;
+        private Label lbOnesecondminValue;
+
+        // Actual dwell time per cylinder as read, in hundredths
+        private ushort[] _actualDwellTime = new ushort[8];
+        private System.Threading.Thread _updateEventlog;
+
         /// <summary>
         /// Runs the update on the UI thread, then shows each of the 8 burn times. The incoming
         /// array needs at least 8 entries.
@@ -148,6 +170,37 @@ namespace Ignition
         }
 
         private void comboBoxRs485BaudRate_SelectionChangeCommitted(object sender, EventArgs e)
+        {
+        }
+
+        public void OnRs485BaudRateChanged(string status)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UShortDelegate(OnRs485BaudRateChanged), new object[] { status });
+                return;
+            }
+            // The register holds the index into the baud rate list; any other value clears the box.
+            int index;
+            if (int.TryParse(status, out index) && index >= 0 && index < comboBoxRs485BaudRate.Items.Count)
+            {
+                comboBoxRs485BaudRate.SelectedIndex = index;
+            }
+            else
+            {
+                comboBoxRs485BaudRate.SelectedIndex = -1;
+            }
+        }
+
+        /// <summary>
+        /// The slave id and the PLC flag have no control on the main window; the RS485 Setup
+        /// dialog shows them through its own handlers while it is open.
+        /// </summary>
+        public void OnRs485SlaveIDChanged(string status)
+        {
+        }
+
+        public void OnRs485PLCFlagchanged(string status)
         {
         }
       
@@ -523,6 +576,10 @@ namespace Ignition
             // each pass stops early or throws; the outer loop keeps going until at most one row is
             // left, which is the new-row placeholder when user row adding is on.
             do{
+               // Mono's row enumerator throws once the collection changed; that ends the pass
+               // the same way.
+               try
+               {
                foreach (DataGridViewRow row in dgvMaintenance.Rows)
                {
                    try
@@ -535,6 +592,10 @@ namespace Ignition
                    catch (Exception)
                    {
                    }
+               }
+               }
+               catch (InvalidOperationException)
+               {
                }
             }while(dgvMaintenance.Rows.Count>1);
             mLogQ.Clear();
@@ -619,6 +680,110 @@ namespace Ignition
             // last session is treated as disconnected.
             CommPort.disconnectFlag = true;
             OpenPortDefault();
+        }
+
+        /// <summary>
+        /// Opens the port saved in Settings.Port. The form takes disconnectToolStripMenuItem.Enabled
+        /// as the connected flag, so it follows the result; the controls fill in once the firmware
+        /// version is read.
+        /// </summary>
+        public void OpenPortDefault()
+        {
+            CommPort port = CommPort.Instance;
+            port.Open();
+            disconnectToolStripMenuItem.Enabled = port.IsOpen;
+        }
+
+        /// <summary>
+        /// Lets the user pick a port in a small dialog, keeps it in Settings (and so in the ini
+        /// file) and opens it the way Quick connect does.
+        /// </summary>
+        private void connectToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            List<ComPortInfo> ports = CommPort.Instance.GetAvailablePorts();
+            using (Form dialog = new Form())
+            {
+                ComboBox comboBoxPorts = new ComboBox
+                {
+                    Name = "comboBoxPorts",
+                    DropDownStyle = ComboBoxStyle.DropDownList,
+                    Location = new System.Drawing.Point(12, 12),
+                    Size = new System.Drawing.Size(320, 21)
+                };
+                // The saved port is preselected, otherwise the first one.
+                foreach (ComPortInfo port in ports)
+                {
+                    comboBoxPorts.Items.Add(port.Name + " - " + port.Description);
+                    if (port.Name.Equals(Settings.Port.PortName))
+                    {
+                        comboBoxPorts.SelectedIndex = comboBoxPorts.Items.Count - 1;
+                    }
+                }
+                if (comboBoxPorts.SelectedIndex == -1 && comboBoxPorts.Items.Count > 0)
+                {
+                    comboBoxPorts.SelectedIndex = 0;
+                }
+                Button buttonConnect = new Button
+                {
+                    Name = "buttonConnect",
+                    Text = "Connect",
+                    DialogResult = DialogResult.OK,
+                    Location = new System.Drawing.Point(176, 48),
+                    Size = new System.Drawing.Size(75, 23)
+                };
+                Button buttonCancel = new Button
+                {
+                    Name = "buttonCancel",
+                    Text = "Cancel",
+                    DialogResult = DialogResult.Cancel,
+                    Location = new System.Drawing.Point(257, 48),
+                    Size = new System.Drawing.Size(75, 23)
+                };
+                dialog.Text = "Connect";
+                dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
+                dialog.MaximizeBox = false;
+                dialog.MinimizeBox = false;
+                dialog.ShowInTaskbar = false;
+                dialog.StartPosition = FormStartPosition.CenterParent;
+                dialog.ClientSize = new System.Drawing.Size(344, 83);
+                dialog.Controls.Add(comboBoxPorts);
+                dialog.Controls.Add(buttonConnect);
+                dialog.Controls.Add(buttonCancel);
+                dialog.AcceptButton = buttonConnect;
+                dialog.CancelButton = buttonCancel;
+
+                if (dialog.ShowDialog(this) != DialogResult.OK || comboBoxPorts.SelectedIndex == -1)
+                {
+                    return;
+                }
+                Settings.Port.PortName = ports[comboBoxPorts.SelectedIndex].Name;
+            }
+            quickConnectToolStripMenuItem_Click(sender, e);
+        }
+
+        private void disconnectToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            CommPort.Instance.Close();
+            disconnectToolStripMenuItem.Enabled = false;
+            InitializeControlsForDisconnect();
+        }
+
+        public void OnPortStatusChanged(string status, System.Drawing.Color foreColor)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new CommPort.EventHandlerStringAndStatus(OnPortStatusChanged), new object[] { status, foreColor });
+                return;
+            }
+            toolStripStatusLabelPortInfo.Text = status;
+            toolStripStatusLabelPortInfo.ForeColor = foreColor;
+        }
+
+        private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            MessageBox.Show("Ignition System Configuration Software" + Environment.NewLine +
+                "Version : " + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(),
+                "About", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
        
         /// <summary>

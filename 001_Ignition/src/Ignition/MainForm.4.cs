@@ -11,15 +11,34 @@ using System.Reflection;
 using System.Threading;
 using log4net;
 using Microsoft.Win32;
-using PerpetuumSoft.Drawing;
-using PerpetuumSoft.Framework.Drawing;
 using PerpetuumSoft.Instrumentation.Windows.Forms;
 using USBClassLibrary;
-using Ignition.DataStorage;
 namespace Ignition
 {
     public partial class MainForm : Form
     {
+        // Per-channel controls built by InitializeFiringAngleControls, 8 each
+        private Label[] labelChannels;
+        private ComboBox[] comboBoxFiringOrder;
+        private ComboBox[] comboBoxSlaveFiringOrder;
+        private TextBox[] numericUpDownFiringAngle;
+        private TextBox[] TxtMasterTDCAngle;
+        private TextBox[] TxtSlaveTDCAngle;
+        private TextBox[] TxtSlaveFiringAngle;
+
+        // Designer zoom and size of the gauges, the base the window scaling starts from
+        private double WidgetSpeedZoomScale;
+        private double WidgetAngleZoomScale;
+        private Size WidgetSpeedSize;
+        private Size WidgetAngleSize;
+
+        private USBClass USBPort;
+        private USBClass.DeviceProperties USBDeviceProperties;
+        private static int nUSBDetachCounter = 0;
+
+        private OutPutFlags formOutPutFlags;
+        private bool _OutputflagsFormOpened = false;
+
         private void InitializeFiringAngleControls()
         {
             // Rows start 10 pixels below the offset-angle header, and each channel is one row of

@@ -16,6 +16,24 @@ namespace Ignition
     /// </summary>
     public partial class MainForm : Form
     {
+        private bool _checkBoxFiringAngleEnabledChangable = false;
+        // Angle mode as the device reported it
+        private int _comboBoxAngleMode;
+
+        // Points of the interpolation chart series
+        private System.Collections.Generic.List<double> SortedInterpolation1XVal = new System.Collections.Generic.List<double>();
+        private System.Collections.Generic.List<double> SortedInterpolation1YVal = new System.Collections.Generic.List<double>();
+        private System.Collections.Generic.List<double> SortedInterpolation2XVal = new System.Collections.Generic.List<double>();
+        private System.Collections.Generic.List<double> SortedInterpolation2YVal = new System.Collections.Generic.List<double>();
+        private System.Collections.Generic.List<double> ResultingInterpolationXVal = new System.Collections.Generic.List<double>();
+        private System.Collections.Generic.List<double> ResultingInterpolationYVal = new System.Collections.Generic.List<double>();
+        private int responseCounter1 = 0;
+        private int responseCounter2 = 0;
+        private int responseCounter3 = 0;
+
+        // Days of the event log view to the cbDays entry
+        private System.Collections.Generic.Dictionary<int, string> logdates;
+
         /// <summary>
         /// Occurs each time when the button 'Correct Offset Angle' was clicked.
         ///     1) CPU sends 'Correct Offset Angle' command to servo
@@ -888,6 +906,17 @@ namespace Ignition
 
             chartInterpolation.Invalidate();
             responseCounter3++;
+        }
+
+        /// <summary>
+        /// Starts the three interpolation series from the point lists the sorted-table handlers
+        /// fill, so the chart is drawn empty until the device sends its tables.
+        /// </summary>
+        private void ChartPopulatingData()
+        {
+            chartInterpolation.Series["Curve 1"].Points.DataBindXY(SortedInterpolation1XVal, SortedInterpolation1YVal);
+            chartInterpolation.Series["Curve 2"].Points.DataBindXY(SortedInterpolation2XVal, SortedInterpolation2YVal);
+            chartInterpolation.Series["Resulting Interpolation"].Points.DataBindXY(ResultingInterpolationXVal, ResultingInterpolationYVal);
         }
 
         /// <summary>

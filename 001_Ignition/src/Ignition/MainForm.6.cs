@@ -16,6 +16,29 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        // Event log grid: its table, saved column widths and the queues of live records
+        private DataTable logDataTable = new DataTable();
+        private DataTable LogGrdDataTable = new DataTable();
+        private Dictionary<string, int> _logGdvWidthdata;
+        private Dictionary<string, int> _dgvColumnShow = new Dictionary<string, int>();
+        private Queue<Dictionary<string, int>> event_initdata = new Queue<Dictionary<string, int>>();
+        private Queue<Dictionary<string, string>> event_record = new Queue<Dictionary<string, string>>();
+        private string _tableName;
+        private bool _update = false;
+        public static bool IsLogDataUpdate = false;
+        public static bool IsManualReload = false;
+        public static bool _reLoad = false;
+        private BackgroundWorker bgWorker;
+
+        private FormEventLogConfig formEventLogConfig;
+        private FormEventLogView formEventLogView;
+
+        // Set while the dialog is open
+        private bool _eventLogSettingFormOpened = false;
+        private bool _dwellTimeFormOpened = false;
+        private bool _AdjTDCFormOpened = false;
+        private bool _synchronizeTimeFormOpened = false;
+
         #region Methods
         private void textBoxFiringAngle_Leave(object sender, EventArgs e)
         {

@@ -20,6 +20,31 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        // Coil chart on the coil graphs tab and the last coil current round
+        private Chart _activeChart;
+        private Dictionary<int, double[]> _currX = new Dictionary<int, double[]>();
+        private Dictionary<int, double[]> _currY = new Dictionary<int, double[]>();
+        private double[] xVals;
+        private double[] yVals;
+        private double _coilVoltageMeasurePeriod;
+        private string applicationPath;
+
+        // Event log paging
+        private string _tabelName;
+        private int _dgvLogIdHead;
+        private int _dgvLogIdPageHead;
+        private int _dgvLogIdPageTail;
+        private bool _eventLogUpdateEnabled = false;
+
+        private bool _deviceTimeSynchronized = false;
+        private FormSynchronizeTime formsynchronizeTime;
+
+        // Divider positions, set in groupBoxCylinderParas_Paint and grpMisFiringPaint
+        private int CylinderParasDrawLineVx1;
+        private int CylinderParasDrawLineVx2;
+        private int CylinderParasDrawLineVx3;
+        private int CylinderParasDrawLineYEnd;
+
         #region "Delegate callback"
         /// <summary>
         /// Bit i of dataArray[0] drives the deviation lamp for cylinder i+1, lowest bit first. If
@@ -681,10 +706,18 @@ namespace Ignition
         {
             const int StateThreadMarshalPending = 0x400000;
 
+            // Mono's Control has no SetState (and no such state bit), so there is nothing to
+            // clear there.
+            try
+            {
             typeof(Control).InvokeMember(
                 "SetState",
                 BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod,
                  null, control, new object[] { StateThreadMarshalPending, false });
+            }
+            catch (MissingMethodException)
+            {
+            }
         }
         private void ChartCoilSingle_MouseDown(object sender, MouseEventArgs e)
         {

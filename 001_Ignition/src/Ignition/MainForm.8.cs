@@ -8,6 +8,30 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        private bool _checkBoxAutoDwellTimeEnabledChangable = false;
+        private bool _comboBoxAngleModeChangable = false;
+        private bool[] _numericUpDownFiringAngleEditEnabled = new bool[8];
+        private bool[] _txtSlaveFiringAngleEditEnabled = new bool[8];
+        private bool[] _txtSlaveTDCAngleEditEnabled = new bool[8];
+
+        // Misfiring criteria as read: time [ms], voltage [V] and relation (true = above)
+        private double[] _criteriaTime = new double[3];
+        private double[] _criteriaVoltage = new double[3];
+        private bool[] _criteriaRelation = new bool[3];
+
+        // Maintenance log records waiting for the grid
+        private System.Collections.Generic.Queue<string[]> mLogQ = new System.Collections.Generic.Queue<string[]>();
+        private BackgroundWorker mLogbgWorker;
+        private CommonPaprasForm formParasLogConfig;
+
+        // Left end of the separators, also the pair count of the resulting curve and the leading
+        // byte of the clock write
+        private const int FiringAngleDrawLineXStart = 12;
+        // Divider positions, set in groupBoxFiringAngle_Paint
+        private int FiringAngleDrawLineVx1;
+        private int FiringAngleDrawLineVx2;
+        private int FiringAngleDrawLineYEnd;
+
         // Function code used for writing a single register
         private const byte ModbusWriteSingleRegister = 6;
 

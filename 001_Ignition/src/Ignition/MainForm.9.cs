@@ -29,6 +29,14 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+		private bool[] _comboBoxFiringOrdersEditEnabled = new bool[8];
+		private bool[] _comboBoxSlaveFiringOrdersEditEnabled = new bool[8];
+		private bool[] _txtMasterTDCAngleEditEnabled = new bool[8];
+		private bool[] _numericUpDownFiringAngleMousedUp = new bool[8];
+		private bool _numericUpDownFlyWheelTeethEditEnabled = false;
+		private bool _numericUpDownFlyWheelTeethMousedUp = false;
+		private bool _numericUpDownCamResetAngleMousedUp = false;
+
 		#region Events
 		#region Leave
         private void TxtSlaveTDCAngle_KeyPress(object sender, KeyPressEventArgs e)

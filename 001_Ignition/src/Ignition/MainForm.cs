@@ -1,12 +1,226 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Threading;
+using Bulb;
+using Microsoft.Win32;
+using USBClassLibrary;
 using static System.UInt16;
 
 namespace Ignition
 {
     public partial class MainForm : Form
     {
+        // Text of the box being edited, taken on Enter; Leave writes only when it changed
+        private string _inputTextStore = "";
+        private int _selectedCylinders = 0;
+        private int nMaxCylinders = 0;
+
+        // Set while the user edits the control, so device updates leave it alone
+        private bool _comboBoxCylindersChangable = false;
+        private bool _comboBoxResetToothChangable = false;
+        private bool _textBoxOffsetAngleEditEnabled = false;
+        private bool _textBoxVAngleEditEnabled = false;
+        private bool _textBoxCoilVoltPeriodEditEnabled = false;
+        private bool _textBoxMaxCoilCurrentEditEnabled = false;
+        private bool _textBoxDwellTimeEditEnabled = false;
+        private bool _textBoxFrequencyEditEnabled = false;
+        private bool _textBoxDutyCycleEditEnabled = false;
+        private bool _checkBoxPWMEnabledChangable = false;
+        // Shows the "Offset Angle Updated" tip once after a correction was sent
+        private bool _toolTipOffsetAngleShow = false;
+
+        public MainForm()
+        {
+            // WndProc hands every message to USBPort, so it has to exist before the window handle.
+            USBPort = new USBClass();
+            InitializeComponent();
+
+            labelCylinder = new Label[8];
+            lblCoilCurrentValue = new Label[8];
+            lblDwellTimeValue = new Label[8];
+            lblBurnTimeValue = new Label[8];
+            lbCylinderNumber = new Label[8];
+            lblVoltageCurveLengthValues = new Label[8];
+            lbMisfirngCounterValues = new Label[8];
+            lblCoilCurrentIndicator = new LedBulb[8];
+            lblCoilCurrentDeviation = new LedBulb[8];
+            lblCoilMisfiring = new LedBulb[8];
+            labelChannels = new Label[8];
+            comboBoxFiringOrder = new ComboBox[8];
+            comboBoxSlaveFiringOrder = new ComboBox[8];
+            numericUpDownFiringAngle = new TextBox[8];
+            TxtMasterTDCAngle = new TextBox[8];
+            TxtSlaveTDCAngle = new TextBox[8];
+            TxtSlaveFiringAngle = new TextBox[8];
+            // The burn times have no column on the monitoring page; these labels only hold the
+            // values OnCyliderBurnTimeChanged writes.
+            for (int i = 0; i < 8; i++)
+            {
+                lblBurnTimeValue[i] = new Label();
+            }
+
+            // MainFormLoad and rResize scale the gauges from their designer zoom and size.
+            WidgetSpeedZoomScale = IndicatorWidgetSpeed.ZoomScale;
+            WidgetAngleZoomScale = IndicatorWidgetAngle.ZoomScale;
+            WidgetSpeedSize = IndicatorWidgetSpeed.Size;
+            WidgetAngleSize = IndicatorWidgetAngle.Size;
+            applicationPath = Application.StartupPath;
+
+            InitializeCoilsControls();
+            InitializeMisFiringConfigControls();
+            InitializeFiringAngleControls();
+            InitGrapgPage();
+            // Rows 0 to 2 of both curve tables and of the misfiring criteria table
+            InitDatagridReset();
+            InitializeStatusOfControls();
+            FirwarePageUpdate();
+            _ParamCols = new Dictionary<string, string>();
+
+            // Event log grid, set up as EventlogViewForm does; SetDgvHeader needs the widths.
+            dataGridViewEventRecord.DataSource = logDataTable;
+            GetDgvColumnWidth();
+            cbDays.Items.AddRange(new object[] { "3 Days", "1 Week", "1 Month", "ALL" });
+            logdates = new Dictionary<int, string>
+            {
+                { 3, "3 Days" },
+                { 7, "1 Week" },
+                { 31, "1 Month" },
+                { 0, "ALL" }
+            };
+
+            bgWorker = new BackgroundWorker();
+            bgWorker.WorkerSupportsCancellation = true;
+            bgWorker.DoWork += new DoWorkEventHandler(bgWorker_DoWork);
+            bgWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgWorker_RunWorkerCompleted);
+            bgWorker.ProgressChanged += new ProgressChangedEventHandler(bgWorker_ProgressChanged);
+            mLogbgWorker = new BackgroundWorker();
+            mLogbgWorker.DoWork += new DoWorkEventHandler(mLogbgWorker_DoWork);
+            mLogbgWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(mLogbgWorker_RunWorkerCompleted);
+
+            dgFirmware1.CallAlert += new MelbeRen.DataGridViewEx.AlertEventHandler(OndgEnter);
+            Resize += new EventHandler(MainForm_Resize);
+            SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            USBPort.USBDeviceAttached += new USBClass.USBDeviceEventHandler(USBPort_USBDeviceAttached);
+            USBPort.USBDeviceRemoved += new USBClass.USBDeviceEventHandler(USBPort_USBDeviceRemoved);
+
+            // Not connected: the disconnect item's Enabled is the connected flag the form reads.
+            disconnectToolStripMenuItem.Enabled = false;
+
+            // The working area is the size rResize scales from and the smallest it allows.
+            resolution = Screen.FromHandle(Handle).WorkingArea;
+            rW = resolution.Width;
+            rH = resolution.Height;
+            fW = resolution.Width;
+            fH = resolution.Height;
+            // rResize reads the design layout from every control's Tag.
+            updateControlsdata();
+            m_OkayToRunResThr = new ManualResetEvent(true);
+            Thread resolutionThread = new Thread(Resolution);
+            resolutionThread.IsBackground = true;
+            resolutionThread.Start();
+
+            // CommPort raises its events without a null check, so each one needs a handler; they are
+            // added last, once the handle exists for BeginInvoke. Other forms add theirs to the same
+            // fields, hence +=.
+            CommPort port = CommPort.Instance;
+            port.SpeedChanged += new CommPort.EventHandler(OnSpeedChanged);
+            port.AngleChanged += new CommPort.EventHandler(OnAngleChanged);
+            port.PowerVoltageChanged += new CommPort.EventHandler(OnPowerVoltageChanged);
+            port.DwellTimeChanged += new CommPort.EventHandler(OnDwellTimeChanged);
+            port.FrequencyChanged += new CommPort.EventHandler(OnFrequencyChanged);
+            port.DutyCycleChanged += new CommPort.EventHandler(OnDutyCycleChanged);
+            port.PwmEnabledChanged += new CommPort.EventHandler(OnPwmEnabledChanged);
+            port.CylindersChanged += new CommPort.EventHandler(OnCylindersChanged);
+            port.ResetToothChanged += new CommPort.EventHandler(OnResetToothChanged);
+            port.OffsetAngleChanged += new CommPort.EventHandler(OnOffsetAngleChanged);
+            port.VAngleChanged += new CommPort.EventHandler(OnVAngleChanged);
+            port.MisFiringCountLimitChanged += new CommPort.EventHandler(OnMisFiringCountLimitChanged);
+            port.MisFiringDetectionTimeChanged += new CommPort.EventHandler(OnMisFiringDetectionTimeChanged);
+            port.AutoDwellTimeChanged += new CommPort.EventHandler(OnAutoDwellTimeChanged);
+            port.CamResetAngleChanged += new CommPort.EventHandler(OnCamResetAngleChanged);
+            port.FlyWheelTeethChanged += new CommPort.EventHandler(OnFlyWheelTeethChanged);
+            port.ResetMarkerChanged += new CommPort.EventHandler(OnResetMarketNoChanged);
+            port.VoltageCurvelengthThresholdChanged += new CommPort.EventHandler(OnVoltageCurvelengthThresholdChanged);
+            port.CurrentDevThresholdChanged += new CommPort.EventHandler(OnCurrentDevThresholdChanged);
+            port.SpeedLimitChanged += new CommPort.EventHandler(OnSpeedLimitChanged);
+            port.RemoveDgvMaintenanceLastItem += new CommPort.EventHandler(OnRemoveDgvMaintenanceLastItem);
+            port.CoilVoltMeasurePeriodChanged += new CommPort.EventHandler(OnCoilVoltMeasurePeriodChanged);
+            port.PickUpsChanged += new CommPort.EventHandler(OnPickUpsChanged);
+            port.WorkingModeChanged += new CommPort.EventHandler(OnWorkingModeChanged);
+            port.MaxCoilCurrentChanged += new CommPort.EventHandler(OnMaxCoilCurrentChanged);
+            port.FirmwareVersionChanged += new CommPort.EventHandler(OnFirmwareVersionChanged);
+            port.AngleModeChanged += new CommPort.EventHandler(OnAngleModeChanged);
+            port.FiringAngleInputEnabledChanged += new CommPort.EventHandler(OnFiringAngleInputEnabledChanged);
+            port.AnalogInputInterpolationChanged += new CommPort.EventHandler(OnAnalogInputInterpolationChanged);
+            port.Rs485BaudRateChanged += new CommPort.EventHandler(OnRs485BaudRateChanged);
+            port.Rs485SlaveIDChanged += new CommPort.EventHandler(OnRs485SlaveIDChanged);
+            port.Rs485PLCFlagchanged += new CommPort.EventHandler(OnRs485PLCFlagchanged);
+            port.TimeOutErrorLimitReached += new CommPort.EventHandler(OnTimeOutErrorLimitReached);
+            port.CanNodeChanged += new CommPort.EventHandler(OnCanNodeChanged);
+            port.SensorTypeChanged += new CommPort.EventHandler(OnSensorStatusChanged);
+            port.SensorTypeBChanged += new CommPort.EventHandler(OnSensorBStatusChanged);
+            port.TriggerDiscTypeChanged += new CommPort.EventHandler(OnTriggerDiscTypeChanged);
+            port.TriggerDiscTypeBChanged += new CommPort.EventHandler(OnTriggerDiscTypeBChanged);
+            port.BatchIDChanged += new CommPort.EventHandler(OnBatchIDChanged);
+            port.DevIDInBatchChanged += new CommPort.EventHandler(OnDevIDInBatchChanged);
+            port.OverSpeed += new CommPort.EventHandler(OnOverSpeedChanged);
+            port.ClearEventLogView += new CommPort.EventHandler(OnClearEventLogView);
+            port.OutputConfigFlagsChanged += new CommPort.EventHandler(OnOutputConfigFlagsChanged);
+            port.OutputLatchFlagsChanged += new CommPort.EventHandler(OnOutputLatchFlagsChanged);
+            port.BoutPulsesNegativeFlagChanged += new CommPort.EventHandler(OnBoutPulsesNegativeFlagChanged);
+            port.BinaryOutputSignalConfigChanged += new CommPort.EventHandler(OnBinaryOutputSignalConfigChanged);
+            port.OneSecMinValueChanged += new CommPort.EventHandler(OnOneSecMinValueChanged);
+            port.EventLogConfigFlagsChanged += new CommPort.EventHandler(OnEventLogConfigFlagsChanged);
+            port.EventLogCountFlagChanged += new CommPort.EventHandler(OnEventLogCountFlagChanged);
+            port.FiringOnHoldMaskChanged += new CommPort.EventHandler(OnFiringOnHoldMaskChanged);
+            port.FiringOnHoldFlagsChanged += new CommPort.EventHandler(OnFiringOnHoldFlagsChanged);
+            port.ParametersWrittenChanged += new CommPort.EventHandler(OnParametersWrittenChanged);
+            port.NoOfCylindersChanged += new CommPort.EventHandler(OnNoOfCylindersChanged);
+            port.ManufactureTypeChanged += new CommPort.EventHandler(OnManufactureTypeChanged);
+            port.NoOfFlywheelTriggersChanged += new CommPort.EventHandler(OnNoOfFlywheelTriggersChanged);
+            port.ZeroDegressChanged += new CommPort.EventHandler(OnZeroDegressChanged);
+            port.ProximityOfResetToCrankToothChanged += new CommPort.EventHandler(OnProximityOfResetToCrankToothChanged);
+            port.ParameterdataChanged += new CommPort.EventHandlerParam(OnParameterdataChanged);
+            port.EnginRunningFlagChanged += new CommPort.EventHandler(OnEnginRunningFlagChanged);
+            port.CoilsCurrentChanged += new CommPort.EventHandlerShortArray(OnCoilsCurrentChanged);
+            port.CyliderBurnTimeChanged += new CommPort.EventHandlerShortArray(OnCyliderBurnTimeChanged);
+            port.CylinderActualDwellTimeChanged += new CommPort.EventHandlerShortArray(OnCylinderActualDwellTimeChanged);
+            port.GraphCylinderActualDwellTimeChanged += new CommPort.EventHandlerShortArray(OnGraphCylinderActualDwellTimeChanged);
+            port.InterpolationTable1Changed += new CommPort.EventHandlerInterpolationShortArray(OnInterpolationTable1Changed);
+            port.InterpolationTable2Changed += new CommPort.EventHandlerInterpolationShortArray(OnInterpolationTable2Changed);
+            port.SortedInterpolationTable1Changed += new CommPort.EventHandlerInterpolationShortArray(OnSortedInterpolationTable1Changed);
+            port.SortedInterpolationTable2Changed += new CommPort.EventHandlerInterpolationShortArray(OnSortedInterpolationTable2Changed);
+            port.SortedResultingTableChanged += new CommPort.EventHandlerInterpolationShortArray(OnSortedResultingTableChanged);
+            port.EventLogParametersChanged += new CommPort.EventHandlerShortArray(OnEventLogParametersChanged);
+            port.CurveLengthChanged += new CommPort.EventHandlerShortArray(OnCurveLengthChanged);
+            port.MisfireCounterChanged += new CommPort.EventHandlerShortArray(OnMisfireCounterChanged);
+            port.FiringAnglesChanged += new CommPort.EventHandlerFiringAngleShortArray(OnFiringAnglesChanged);
+            port.FiringOrdersChanged += new CommPort.EventHandlerShortArray(OnFiringOrdersChanged);
+            port.SlaveFiringAnglesChanged += new CommPort.EventHandlerFiringAngleShortArray(OnSlaveFiringAnglesChanged);
+            port.SlaveFiringOrdersChanged += new CommPort.EventHandlerShortArray(OnSlaveFiringOrdersChanged);
+            port.SlaveTDCAngleChanged += new CommPort.EventHandlerShortArray(OnSlaveTDCAngleChanged);
+            port.MasterTDCAngleChanged += new CommPort.EventHandlerShortArray(OnMasterTDCAngleChanged);
+            port.DateTimeChanged += new CommPort.EventHandlerShortArray(OnDateTimeChanged);
+            port.MisfiringCounterChanged += new CommPort.EventHandlerShortArray(OnMisfiringCounterChanged);
+            port.MisFiringCriteriaTableChanged += new CommPort.EventHandlerShortArray(OnMisFiringCriteriaTableChanged);
+            port.CoilVoltageDataChanged += new CommPort.EventHandlerUShortArrayAndIndex(OnCoilVoldageDataChanged);
+            port.CoilCurrentDataChanged += new CommPort.EventHandlerUShortArrayAndIndex(OnCoilCurrentDataChanged);
+            port.CurrentLimitationMaskChanged += new CommPort.EventHandlerByteArray(OnCurrentLimitationMaskChanged);
+            port.CurrentDeviationMaskChanged += new CommPort.EventHandlerByteArray(OnCurrentDeviationMaskChanged);
+            port.MisfiringMaskChanged += new CommPort.EventHandlerByteArray(OnMisfiringMaskChanged);
+            port.MaintenanceLogRecordChanged += new CommPort.EventHandlerByteArrayAndIndex(OnMaintenanceLogRecordChanged);
+            port.EventLogRecordRowsChanged += new CommPort.EventHandlerStringAndDictionary(OnEventLogRecordRowsChanged);
+            port.ModbusInfoChanged += new CommPort.EventHandlerStringAndColor(OnModbusInfoChanged);
+            port.LogScanInfoChanged += new CommPort.EventHandlerLogScan(OnLogScanInfoChanged);
+            port.SaveLoadInfoChanged += new CommPort.EventHandlerStringAndColor(OnSaveLoadInfoChanged);
+            port.PortStatusChanged += new CommPort.EventHandlerStringAndStatus(OnPortStatusChanged);
+            port.USBRetryCounterChanged += new CommPort.EventHandlerUSBRetryCounter(OnUSBRetryCounterChanged);
+            port.DeviceNameChanged += new CommPort.EventHandlerString(OnDeviceNameChanged);
+        }
+
         #region "GUI Handlers"
 
         public void OnManufactureTypeChanged(string status)
@@ -945,6 +1159,298 @@ namespace Ignition
             }
             _textBoxMaxCoilCurrentEditEnabled = false;
             textBoxMaxCoilCurrent.Text = "";
+        }
+
+        public void OnSpeedChanged(string status)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UShortDelegate(OnSpeedChanged), status);
+                return;
+            }
+            if (string.IsNullOrEmpty(status))
+            {
+                return;
+            }
+            lblSpeedValue.Text = status;
+            // Slider1 is the speed needle; Slider4 on the same gauge is the speed limit.
+            IndicatorWidgetSpeed.SliderName = "Slider1";
+            IndicatorWidgetSpeed.Value = Convert.ToDouble(status);
+        }
+
+        public void OnAngleChanged(string status)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UShortDelegate(OnAngleChanged), status);
+                return;
+            }
+            if (string.IsNullOrEmpty(status))
+            {
+                return;
+            }
+            lblFiringAngleValue.Text = status;
+            IndicatorWidgetAngle.SliderName = "Slider2";
+            IndicatorWidgetAngle.Value = Convert.ToDouble(status);
+        }
+
+        public void OnPowerVoltageChanged(string status)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UShortDelegate(OnPowerVoltageChanged), status);
+                return;
+            }
+            lbMenuItemSupplyVoltageValue.Text = status;
+        }
+
+        public void OnDwellTimeChanged(string status)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UShortDelegate(OnDwellTimeChanged), status);
+                return;
+            }
+
+            if (!_textBoxDwellTimeEditEnabled)
+            {
+                textBoxDwellTime.Text = status;
+            }
+        }
+
+        private void textBoxDwellTime_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar == 27)
+            {
+                textBoxDwellTime.Text = "";
+                ActiveControl = null;
+                e.Handled = true;
+            }
+            else
+            {
+                var valid = TextValidationDouble(sender, e, IndicatorWidgetAngle, 2, 4, false);
+                toolTipFromCode.Hide(textBoxDwellTime);
+                if (valid)
+                {
+                    toolTipFromCode.Show(getToolTipStringDouble(2, 2), textBoxDwellTime,
+                        new Point(0, 20), 1500);
+                }
+            }
+        }
+
+        private void textBoxDwellTime_Enter(object sender, EventArgs e)
+        {
+            textBoxDwellTime.ForeColor = Color.Red;
+            _textBoxDwellTimeEditEnabled = true;
+            _inputTextStore = textBoxDwellTime.Text;
+        }
+
+        private void textBoxDwellTime_Leave(object sender, EventArgs e)
+        {
+            textBoxDwellTime.ForeColor = Color.Black;
+            if (string.IsNullOrEmpty(textBoxDwellTime.Text.ToString().Trim()))
+            {
+                _textBoxDwellTimeEditEnabled = false;
+                return;
+            }
+            if (textBoxDwellTime.Text.Equals(_inputTextStore))
+            {
+                _textBoxDwellTimeEditEnabled = false;
+                return;
+            }
+            ushort registerValue;
+
+            // Two decimal digits are kept, as the device reports the dwell time in hundredths;
+            // the result goes to register 41000.
+            if (TryParse(ConvertDoubleToIntegerDigits(textBoxDwellTime.Text,
+                    2, false), out registerValue))
+            {
+                lock (UpdatedItems.LockerWritten)
+                {
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 41000,
+                        registerValue, 51));
+                }
+            }
+            _textBoxDwellTimeEditEnabled = false;
+            textBoxDwellTime.Text = "";
+        }
+
+        public void OnFrequencyChanged(string status)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UShortDelegate(OnFrequencyChanged), status);
+                return;
+            }
+
+            if (!_textBoxFrequencyEditEnabled)
+            {
+                textBoxFrequency.Text = status;
+            }
+        }
+
+        private void textBoxFrequency_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar == 27)
+            {
+                textBoxFrequency.Text = "";
+                ActiveControl = null;
+                e.Handled = true;
+            }
+            else
+            {
+                // Whole numbers up to 5 digits, the register holds 0 to 65535.
+                var valid = TextValidationInteger(sender, e, textBoxFrequency, 5);
+                toolTipFromCode.Hide(textBoxFrequency);
+                if (valid)
+                {
+                    toolTipFromCode.Show(getToolTipStringInteger(5), textBoxFrequency,
+                        new Point(0, 20), 1500);
+                }
+                if (e.KeyChar == '\r')
+                {
+                    ActiveControl = null;
+                }
+            }
+        }
+
+        private void textBoxFrequency_Enter(object sender, EventArgs e)
+        {
+            textBoxFrequency.ForeColor = Color.Red;
+            _textBoxFrequencyEditEnabled = true;
+            _inputTextStore = textBoxFrequency.Text;
+        }
+
+        private void textBoxFrequency_Leave(object sender, EventArgs e)
+        {
+            textBoxFrequency.ForeColor = Color.Black;
+            if (string.IsNullOrEmpty(textBoxFrequency.Text.ToString().Trim()))
+            {
+                _textBoxFrequencyEditEnabled = false;
+                return;
+            }
+            if (textBoxFrequency.Text.Equals(_inputTextStore))
+            {
+                _textBoxFrequencyEditEnabled = false;
+                return;
+            }
+            ushort registerValue;
+
+            // The PWM frequency is written as typed to register 43500.
+            if (TryParse(textBoxFrequency.Text, out registerValue))
+            {
+                lock (UpdatedItems.LockerWritten)
+                {
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 43500,
+                        registerValue, 56));
+                }
+            }
+            _textBoxFrequencyEditEnabled = false;
+            textBoxFrequency.Text = "";
+        }
+
+        public void OnDutyCycleChanged(string status)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UShortDelegate(OnDutyCycleChanged), status);
+                return;
+            }
+
+            if (!_textBoxDutyCycleEditEnabled)
+            {
+                textBoxDutyCycle.Text = status;
+            }
+        }
+
+        private void textBoxDutyCycle_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar == 27)
+            {
+                textBoxDutyCycle.Text = "";
+                ActiveControl = null;
+                e.Handled = true;
+            }
+            else
+            {
+                // A percentage, so at most 3 digits.
+                var valid = TextValidationInteger(sender, e, textBoxDutyCycle, 3);
+                toolTipFromCode.Hide(textBoxDutyCycle);
+                if (valid)
+                {
+                    toolTipFromCode.Show(getToolTipStringInteger(3), textBoxDutyCycle,
+                        new Point(0, 20), 1500);
+                }
+                if (e.KeyChar == '\r')
+                {
+                    ActiveControl = null;
+                }
+            }
+        }
+
+        private void textBoxDutyCycle_Enter(object sender, EventArgs e)
+        {
+            textBoxDutyCycle.ForeColor = Color.Red;
+            _textBoxDutyCycleEditEnabled = true;
+            _inputTextStore = textBoxDutyCycle.Text;
+        }
+
+        private void textBoxDutyCycle_Leave(object sender, EventArgs e)
+        {
+            textBoxDutyCycle.ForeColor = Color.Black;
+            if (string.IsNullOrEmpty(textBoxDutyCycle.Text.ToString().Trim()))
+            {
+                _textBoxDutyCycleEditEnabled = false;
+                return;
+            }
+            if (textBoxDutyCycle.Text.Equals(_inputTextStore))
+            {
+                _textBoxDutyCycleEditEnabled = false;
+                return;
+            }
+            ushort registerValue;
+
+            // The PWM duty cycle is written as typed to register 43501.
+            if (TryParse(textBoxDutyCycle.Text, out registerValue))
+            {
+                lock (UpdatedItems.LockerWritten)
+                {
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 43501,
+                        registerValue, 57));
+                }
+            }
+            _textBoxDutyCycleEditEnabled = false;
+            textBoxDutyCycle.Text = "";
+        }
+
+        public void OnPwmEnabledChanged(string status)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UShortDelegate(OnPwmEnabledChanged), status);
+                return;
+            }
+
+            if (_checkBoxPWMEnabledChangable)
+            {
+                return;
+            }
+
+            // CheckedChanged writes the box to the device, so it is detached while the box is set
+            // from device data.
+            checkBoxPWMEnabled.CheckedChanged -= new EventHandler(checkBoxPWMEnabled_CheckedChanged);
+            checkBoxPWMEnabled.Checked = !"0".Equals(status);
+            checkBoxPWMEnabled.CheckedChanged += new EventHandler(checkBoxPWMEnabled_CheckedChanged);
+        }
+
+        private void checkBoxPWMEnabled_Enter(object sender, EventArgs e)
+        {
+            _checkBoxPWMEnabledChangable = true;
+        }
+
+        private void checkBoxPWMEnabled_Leave(object sender, EventArgs e)
+        {
+            _checkBoxPWMEnabledChangable = false;
         }
 
         #endregion

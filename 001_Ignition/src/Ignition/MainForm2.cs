@@ -13,6 +13,31 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {
+        // Chart area positions in percent of the chart: one row of 1 or 2 coils, columns of 2, 3
+        // and 4 coils (the first column is wider for the axis title)
+        private const float Charts2Heighth1 = 92f;
+        private const float Charts4Width1 = 49f;
+        private const float Charts4Width2 = 48f;
+        private const float Charts6Width1 = 33f;
+        private const float Charts6Width2 = 32f;
+        private const float Charts8Width1 = 25f;
+        private const float Charts8Width2 = 24f;
+
+        private Chart _chartCoilMulti;
+        private Chart _chartCoilSingle;
+        private Chart _chartConfigureMisfiring;
+        private Color[] _coilChartSeriesColor = new Color[]
+        {
+            Color.Red, Color.Blue, Color.Green, Color.DarkOrange,
+            Color.Purple, Color.Brown, Color.Magenta, Color.DarkCyan
+        };
+
+        private bool _textBoxMaxCoilCurrent2EditEnabled = false;
+        private bool _textBoxMisFiringCountLimitEditEnabled = false;
+        private bool _textBoxMisFiringDetectionTimeEditEnabled = false;
+        private bool _dgvMisFiringCiteriaRelationCellEditEnabled = false;
+        private bool bIsComboBox = false;
+
         #region "IGN Graph"
 
         private void InitGrapgPage()

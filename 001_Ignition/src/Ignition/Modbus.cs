@@ -1,0 +1,13 @@
+namespace Ignition
+{
+    public static class Modbus
+    {
+        /// <summary>
+        /// Modbus function codes.
+        /// </summary>
+        public enum AccessCode
+        {
+            ADU_WR_HREG = 6
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ignition
+{
+    /// <summary>
+    /// Modbus function codes.
+    /// </summary>
+    public enum Reports
+    {
+        CmdWriteSingle = 6
+    }
+}

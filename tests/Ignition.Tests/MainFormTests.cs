@@ -1,0 +1,233 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using Bulb;
+using Xunit;
+
+namespace Ignition.Tests
+{
+    /// <summary>
+    /// The main window built and run the way Program.Main does it, on its own UI thread.
+    /// </summary>
+    [Collection("Device")]
+    public class MainFormTests : IClassFixture<MainFormTests.MainFormHost>
+    {
+        private const int Timeout = 10000;
+
+        private readonly DeviceFixture _device;
+        private readonly MainFormHost _host;
+
+        public MainFormTests(DeviceFixture device, MainFormHost host)
+        {
+            _device = device;
+            _host = host;
+        }
+
+        [Fact]
+        public void StartsWithItsTabsMenusAndBuiltControls()
+        {
+            _host.Run(() =>
+            {
+                // MainFormLoad takes the misfiring, misfire config and firmware tabs out
+                string[] tabs = _host.Field<TabControl>("tabControlText").TabPages.Cast<TabPage>().Select(p => p.Name).ToArray();
+                Assert.Equal(new[] { "tabPageBasicSettings", "tabPageInterpolation", "tabPageCoilGraphs", "tabPageMaintenance", "tabPageEventlog" }, tabs);
+
+                MenuStrip menu = _host.Field<MenuStrip>("menuStripMain");
+                Assert.Equal(new[] { "connectionToolStripMenuItem", "setupToolStripMenuItem", "helpToolStripMenuItem" },
+                    menu.Items.Cast<ToolStripItem>().Select(i => i.Name).ToArray());
+                ToolStripMenuItem connection = (ToolStripMenuItem)menu.Items[0];
+                Assert.Contains("quickConnectToolStripMenuItem", connection.DropDownItems.Cast<ToolStripItem>().Select(i => i.Name));
+                Assert.False(_host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").Enabled);
+
+                // One row of labels and lamps per cylinder, one row of inputs per channel
+                GroupBox cylinders = _host.Field<GroupBox>("groupBoxCylinderParas");
+                Assert.Equal(24, cylinders.Controls.OfType<LedBulb>().Count());
+                for (int i = 0; i < 8; i++)
+                {
+                    Assert.NotEmpty(cylinders.Controls.Find((i + 1).ToString(), false));
+                    Assert.Equal(4, _host.Field<GroupBox>("groupBoxFiringAngle").Controls.Find(i.ToString(), false).OfType<TextBox>().Count());
+                    Assert.NotEmpty(_host.Field<GroupBox>("grpMisfiringconfig").Controls.Find((i + 1).ToString(), false));
+                }
+                Assert.Single(_host.Field<TabPage>("tabPageCoilGraphs").Controls.OfType<Chart>());
+                Assert.Single(_host.Field<TabPage>("tabPageMisfiring").Controls.OfType<Chart>());
+
+                Assert.Equal(3, _host.Field<DataGridView>("dataGridViewCurve1").RowCount);
+                Assert.Equal(3, _host.Field<DataGridView>("dataGridViewCurve2").RowCount);
+                DataGridView criteria = _host.Field<DataGridView>("dgvMisFiringCriteria");
+                Assert.Equal(new[] { "1", "2", "3" }, criteria.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).ToArray());
+                Assert.Equal(4, _host.Field<ComboBox>("cbDays").Items.Count);
+            });
+        }
+
+        [Fact]
+        public void EveryEventCommPortRaisesReachesTheMainWindow()
+        {
+            // Never raised by CommPort
+            string[] unused = { "StatusChanged", "DataReceived", "USBStatusChanged" };
+            foreach (FieldInfo field in typeof(CommPort).GetFields(BindingFlags.Instance | BindingFlags.Public)
+                .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !unused.Contains(f.Name)))
+            {
+                Delegate handlers = (Delegate)field.GetValue(CommPort.Instance);
+                Assert.True(handlers != null && handlers.GetInvocationList().Any(d => d.Target == _host.Main),
+                    field.Name + " has no MainForm handler");
+            }
+        }
+
+        [Fact]
+        public void ConnectAndDisconnectFollowThePort()
+        {
+            Settings.Port.PortName = _device.PortName;
+            _host.Run(() => _host.Main.OpenPortDefault());
+            Assert.True(CommPort.Instance.IsOpen);
+            Assert.True(_host.WaitUntil(() => _host.Field<ToolStripStatusLabel>("toolStripStatusLabelPortInfo").Text == _device.PortName + " Connected", Timeout));
+            Assert.True(_host.Run(() => _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").Enabled));
+
+            _host.Run(() => _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick());
+            Assert.False(CommPort.Instance.IsOpen);
+            Assert.True(_host.WaitUntil(() => _host.Field<ToolStripStatusLabel>("toolStripStatusLabelPortInfo").Text == "Connection closed", Timeout));
+            Assert.False(_host.Run(() => _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").Enabled));
+        }
+
+        [Theory]
+        [InlineData("textBoxDwellTime", "2.5", 41000, 250)]
+        [InlineData("textBoxFrequency", "120", 43500, 120)]
+        [InlineData("textBoxDutyCycle", "45", 43501, 45)]
+        public void PwmBoxesWriteTheirRegisterOnLeave(string box, string text, int address, int value)
+        {
+            int seed = _device.ReadRegister(address);
+            Settings.Port.PortName = _device.PortName;
+            _host.Run(() => _host.Main.OpenPortDefault());
+            try
+            {
+                _device.ClearWrites();
+                _host.Run(() =>
+                {
+                    _host.Handler(box + "_Enter");
+                    _host.Field<TextBox>(box).Text = text;
+                    _host.Handler(box + "_Leave");
+                });
+                Assert.True(_device.WaitForWrite(address, value, Timeout), box + " did not write " + value + " to " + address);
+            }
+            finally
+            {
+                _host.Run(() => _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick());
+                _device.SetRegister(address, seed);
+            }
+        }
+
+        public sealed class MainFormHost : IDisposable
+        {
+            private readonly Thread _thread;
+            private Exception _error;
+
+            public MainForm Main;
+
+            public MainFormHost()
+            {
+                ManualResetEventSlim shown = new ManualResetEventSlim(false);
+                _thread = new Thread(() =>
+                {
+                    Application.ThreadException += (s, e) => _error = e.Exception;
+                    try
+                    {
+                        // As Program.Main builds and runs it
+                        Main = new MainForm();
+                        Main.Size = new Size(200, 200);
+                        Main.FormBorderStyle = FormBorderStyle.Fixed3D;
+                        Main.Shown += (s, e) => shown.Set();
+                        Application.Run(Main);
+                    }
+                    catch (Exception ex)
+                    {
+                        _error = ex;
+                        shown.Set();
+                    }
+                });
+                _thread.SetApartmentState(ApartmentState.STA);
+                _thread.IsBackground = true;
+                _thread.Start();
+                Assert.True(shown.Wait(60000), "MainForm did not show");
+                CheckError();
+            }
+
+            public T Field<T>(string name)
+            {
+                return (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Main);
+            }
+
+            public void Handler(string name)
+            {
+                typeof(MainForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(Main, new object[] { Main, EventArgs.Empty });
+            }
+
+            public void Run(Action action)
+            {
+                Run(() =>
+                {
+                    action();
+                    return true;
+                });
+            }
+
+            public T Run<T>(Func<T> func)
+            {
+                CheckError();
+                T result = (T)Main.Invoke(func);
+                CheckError();
+                return result;
+            }
+
+            public bool WaitUntil(Func<bool> condition, int timeoutMs)
+            {
+                DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
+                while (!Run(condition))
+                {
+                    if (DateTime.Now > end)
+                    {
+                        return false;
+                    }
+                    Thread.Sleep(50);
+                }
+                return true;
+            }
+
+            private void CheckError()
+            {
+                Exception error = _error;
+                _error = null;
+                Assert.True(error == null, "MainForm threw: " + error);
+            }
+
+            public void Dispose()
+            {
+                if (Main != null && !Main.IsDisposed)
+                {
+                    Main.Invoke((MethodInvoker)(() => Main.Close()));
+                }
+                _thread.Join(10000);
+                // CommPort is one per process and other tests run their own MainForm, so this
+                // window's handlers are taken off its events again.
+                foreach (FieldInfo field in typeof(CommPort).GetFields(BindingFlags.Instance | BindingFlags.Public)
+                    .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                {
+                    Delegate handlers = (Delegate)field.GetValue(CommPort.Instance);
+                    if (handlers == null)
+                    {
+                        continue;
+                    }
+                    foreach (Delegate d in handlers.GetInvocationList().Where(d => d.Target == Main))
+                    {
+                        handlers = Delegate.Remove(handlers, d);
+                    }
+                    field.SetValue(CommPort.Instance, handlers);
+                }
+            }
+        }
+    }
+}
