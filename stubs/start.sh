@@ -66,6 +66,7 @@ if [ ! -e "$PORT" ] || [ ! -e "$DEVICE_PORT" ]; then
     exit 1
 fi
 
+rm -f /tmp/ignition-cbus   # CBUS levels of an earlier run would start the device in bootloader mode
 mkdir -p "$BY_ID_DIR"
 ln -sf ../../ttyUSB9 "$BY_ID_LINK"
 

@@ -201,6 +201,8 @@ namespace Ignition.Tests
 
         private void StartPort()
         {
+            // CBUS levels left by an earlier run would start the device in bootloader mode.
+            File.Delete("/tmp/ignition-cbus");
             if (IsLink(PortName))
             {
                 // A link left by a run that was killed points at a pty that is gone.

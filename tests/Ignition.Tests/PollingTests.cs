@@ -152,7 +152,8 @@ namespace Ignition.Tests
             {
                 if (got == null && accept(a))
                 {
-                    got = a;
+                    // MainForm's handlers may change a shared array in place later on.
+                    got = Array.ConvertAll(a, x => x is Array ? ((Array)x).Clone() : x);
                     arrived.Set();
                 }
             });

@@ -202,7 +202,10 @@ namespace Ignition
                 btReconnect.Enabled = false;
                 btsearch.Enabled = false;
                 btHexFile.Enabled = true;
-
+                if (setbootloaderMode() == true)
+                {
+                    mBootLoader.PortConnected(this);
+                }
             }
             else
             {

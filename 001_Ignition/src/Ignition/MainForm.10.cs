@@ -703,8 +703,8 @@ namespace Ignition
                 // Row 0 numbers the five points and column 0 holds the captions, so neither is
                 // edited; speed is row 1 and the firing angle row 2 (Settings.TableIndex).
                 dgv.Rows.Add(deutsch ? "Punkt" : "Point", "1", "2", "3", "4", "5");
-                dgv.Rows.Add(deutsch ? "Drehzahl [1/min]" : "Speed [rpm]", "", "", "", "", "");
-                dgv.Rows.Add(deutsch ? "Winkel [°]" : "Angle [°]", "", "", "", "", "");
+                dgv.Rows.Add(deutsch ? "Drehzahl" : "Speed", "", "", "", "", "");
+                dgv.Rows.Add(deutsch ? "Winkel" : "Angle", "", "", "", "", "");
                 dgv.Rows[0].ReadOnly = true;
             }
 

@@ -638,7 +638,7 @@ namespace Ignition
                 // by a zero byte, then the year split high byte first. For example, a year of
                 // 0x07E8 is sent as 0x07, 0xE8.
                 byte[] dataArray = { FiringAngleDrawLineXStart, 0, (byte)hostTimestamp.Hour, 0, (byte)hostTimestamp.Minute, 0, (byte)hostTimestamp.Second, 0, (byte)hostTimestamp.Day, 0, (byte)hostTimestamp.Month, (byte)((hostTimestamp.Year & 0xff00) >> 8), (byte)(hostTimestamp.Year & 0xff) };
-                WrittenItem writtenItem = new WrittenItem(16, 46000, 6, 69);
+                WrittenItem writtenItem = new WrittenItem(16, 46000, (ushort)6, 69);
                 writtenItem.DataArray = dataArray;
                 UpdatedItems.WrittenItems.Enqueue(writtenItem);
             }

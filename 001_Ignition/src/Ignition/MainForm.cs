@@ -69,9 +69,17 @@ namespace Ignition
             WidgetAngleSize = IndicatorWidgetAngle.Size;
             applicationPath = Application.StartupPath;
 
+            // One layout per group once its rows are in; laying out after every added control
+            // moves the top-anchored rows.
+            groupBoxCylinderParas.SuspendLayout();
+            grpMisfiringconfig.SuspendLayout();
+            groupBoxFiringAngle.SuspendLayout();
             InitializeCoilsControls();
             InitializeMisFiringConfigControls();
             InitializeFiringAngleControls();
+            groupBoxCylinderParas.ResumeLayout(false);
+            grpMisfiringconfig.ResumeLayout(false);
+            groupBoxFiringAngle.ResumeLayout(false);
             InitGrapgPage();
             // Rows 0 to 2 of both curve tables and of the misfiring criteria table
             InitDatagridReset();
