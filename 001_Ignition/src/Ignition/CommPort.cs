@@ -230,6 +230,10 @@ namespace Ignition
             log4net.Config.XmlConfigurator.Configure();
             Log.Debug("Log4net started!");
             LogDatabase = new SqLiteDatabase();
+            CheckDeviceTable("Device_Details");
+            CheckLogdgvDBTable("Log_gdv");
+            CheckLogdgvDBTable("Offline_Log_gdv");
+            CheckParamDatabaseTable("Firmware_Param");
 
         }
 

@@ -293,9 +293,8 @@ namespace Ignition
         }
 
         /// <summary>
-        /// Tables the program reads but never creates. Where the program has its own CREATE
-        /// statement (CommPort.CheckDeviceTable, CheckLogdgvDBTable, CheckParamDatabaseTable)
-        /// the same columns are used; LogView_Parameter also gets the SeqNo column the forms use.
+        /// Tables the program reads but has no CREATE statement for; LogView_Parameter with the
+        /// SeqNo column the forms use. The others are made by CommPort's Check...Table methods.
         /// </summary>
         private void CreateTables()
         {
@@ -319,27 +318,7 @@ namespace Ignition
                         Execute(cn, "CREATE TABLE event_attribute ([attribute_id] integer, [event_attribute_text] text)");
                         Execute(cn, "INSERT INTO event_attribute (attribute_id, event_attribute_text) VALUES (1, 'Information'), (2, 'Warning'), (3, 'Error')");
                     }
-                    Execute(cn, @"CREATE TABLE IF NOT EXISTS Device_Details (
-                                [Device_id] ntext PRIMARY KEY ASC ON CONFLICT Ignore  UNIQUE NOT NULL
-                               ,[Device_name] ntext);
-                        CREATE TABLE IF NOT EXISTS LogView_Parameter ([Paramater] text, [SeqNo] integer);
-                        CREATE TABLE IF NOT EXISTS Log_gdv (
-                                [Col_name] text PRIMARY KEY ASC ON CONFLICT Ignore  UNIQUE NOT NULL
-                               ,[width] text NOT NULL);
-                        CREATE TABLE IF NOT EXISTS Offline_Log_gdv (
-                                [Col_name] text PRIMARY KEY ASC ON CONFLICT Ignore  UNIQUE NOT NULL
-                               ,[width] text NOT NULL);
-                        CREATE TABLE IF NOT EXISTS Firmware_Param (
-                                [Register_id] ntext PRIMARY KEY ASC ON CONFLICT Ignore  UNIQUE NOT NULL
-                               ,[Function_Code] ntext  NOT NULL
-                               ,[Param_Name] ntext
-                               ,[AutoIncrement] bool
-                               ,[Signed] bool
-                               ,[Selected] bool
-                               ,[StartValue] ntext
-                               ,[EndValue] ntext
-                               ,[Step] ntext
-                               ,[Timeinterval] ntext);");
+                    Execute(cn, "CREATE TABLE IF NOT EXISTS LogView_Parameter ([Paramater] text, [SeqNo] integer)");
                     tr.Commit();
                 }
             }
