@@ -1,40 +1,44 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
 namespace Ignition.Tests
 {
     /// <summary>
-    /// The dialogs MainForm opens, each driven from MainForm's own handler against the device
-    /// stand-in. MainForm runs on its own UI thread (Application.Run) the way the program runs it;
-    /// the tests reach into it with Invoke.
+    /// The dialogs MainForm opens, each from its menu item, against the device stand-in.
     /// </summary>
     [Collection("Device")]
-    public class DialogTests
+    public class DialogTests : IClassFixture<MainFormTests.MainFormHost>, IDisposable
     {
         private const int Timeout = 10000;
 
         private readonly DeviceFixture _device;
-        private readonly UiHost _ui;
+        private readonly MainFormTests.MainFormHost _host;
 
-        public DialogTests(DeviceFixture device)
+        public DialogTests(DeviceFixture device, MainFormTests.MainFormHost host)
         {
             _device = device;
-            _ui = UiHost.Get(device.PortName);
-            _ui.Connect();
+            _host = host;
+            Settings.Port.PortName = device.PortName;
+            _host.Run(() => _host.Main.OpenPortDefault());
             _device.ClearWrites();
+        }
+
+        public void Dispose()
+        {
+            _host.Run(() => _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick());
         }
 
         [Fact]
         public void SynchronizeWritesThePcClockToTheDevice()
         {
-            _ui.Menu("synchronizeToolStripMenuItem_Click");
-            FormSynchronizeTime dialog = _ui.WaitForForm<FormSynchronizeTime>();
-            _ui.Run(() => Find<Button>(dialog, "buttonSynchronize").PerformClick());
+            Menu("synchronizeToolStripMenuItem");
+            FormSynchronizeTime dialog = _host.WaitForForm<FormSynchronizeTime>();
+            _host.Run(() => Find<Button>(dialog, "buttonSynchronize").PerformClick());
 
             // 46000..46005 = hour, min, sec, day, month, year
             Assert.True(_device.WaitForWrite(46005, DateTime.Now.Year, Timeout), "the year was not written");
@@ -42,17 +46,32 @@ namespace Ignition.Tests
         }
 
         [Fact]
-        public void Rs485SetupWritesBaudRateSlaveIdAndPlcFlag()
+        public void Rs485SetupShowsTheDeviceValuesWritesChangesAndRefusesABadSlaveId()
         {
-            _ui.Menu("Rs485SetupClicked");
-            RS485Setup dialog = _ui.WaitForForm<RS485Setup>();
+            Menu("Rs485SetupMenuiItem");
+            RS485Setup dialog = _host.WaitForForm<RS485Setup>();
+            TextBox slaveId = Find<TextBox>(dialog, "textBoxSlaveId");
             try
             {
-                _ui.Run(() =>
+                // Seeded: baud rate index 4, slave id 1
+                Assert.True(_host.WaitUntil(() => Find<ComboBox>(dialog, "comboBoxBaudRate").Text == "19200" && slaveId.Text == "1", Timeout),
+                    "the device's values were not shown");
+
+                _host.Run(() =>
                 {
+                    Handler(dialog, "textBoxSlaveId_Enter");
+                    slaveId.Text = "300";
+                });
+                _host.CloseMessageBox(() => Handler(dialog, "textBoxSlaveId_Leave"), "RS485 Setup");
+                Assert.True(_host.WaitUntil(() => slaveId.Text == "1", Timeout), "the refused slave id was kept");
+
+                _host.Run(() =>
+                {
+                    Handler(dialog, "comboBoxBaudRate_Enter");
                     Find<ComboBox>(dialog, "comboBoxBaudRate").SelectedIndex = 3;
                     Handler(dialog, "comboBoxBaudRate_SelectionChangeCommitted");
-                    Find<TextBox>(dialog, "textBoxSlaveId").Text = "5";
+                    Handler(dialog, "textBoxSlaveId_Enter");
+                    slaveId.Text = "5";
                     Handler(dialog, "textBoxSlaveId_Leave");
                     Find<CheckBox>(dialog, "checkBoxPlcFlag").Checked = true;
                     Handler(dialog, "checkBoxPlcFlag_Click");
@@ -61,10 +80,11 @@ namespace Ignition.Tests
                 Assert.True(_device.WaitForWrite(41011, 3, Timeout), "baud rate index not written");
                 Assert.True(_device.WaitForWrite(41012, 5, Timeout), "slave id not written");
                 Assert.True(_device.WaitForWrite(41013, 1, Timeout), "PLC flag not written");
+                Assert.DoesNotContain(300, _device.Writes(41012));
             }
             finally
             {
-                _ui.Run(() => dialog.Close());
+                _host.Run(() => dialog.Close());
                 _device.SetRegister(41011, 4);
                 _device.SetRegister(41012, 1);
                 _device.SetRegister(41013, 0);
@@ -75,11 +95,12 @@ namespace Ignition.Tests
         public void DeviceNameIsWrittenAndReadBack()
         {
             int[] seed = Enumerable.Range(40200, 10).Select(a => _device.ReadRegister(a)).ToArray();
-            _ui.Menu("DeviceMenuClick");
-            FormDevice dialog = _ui.WaitForForm<FormDevice>();
+            Menu("toolStripDevice");
+            FormDevice dialog = _host.WaitForForm<FormDevice>();
             try
             {
-                _ui.Run(() =>
+                _host.CloseMessageBox(() => Find<Button>(dialog, "buttonWrite").PerformClick(), "Device Name");
+                _host.Run(() =>
                 {
                     Find<TextBox>(dialog, "textBoxNewName").Text = "Test Unit 7";
                     Find<Button>(dialog, "buttonWrite").PerformClick();
@@ -87,12 +108,13 @@ namespace Ignition.Tests
 
                 Assert.True(_device.WaitForWrite(40200, ('T' << 8) | 'e', Timeout), "the name was not written");
                 Assert.True(_device.WaitForWrite(40205, ('7' << 8), Timeout), "the name was not NUL terminated");
-                Assert.True(_ui.WaitUntil(() => Find<Label>(dialog, "labelCurrentNameValue").Text == "Test Unit 7", Timeout),
+                Assert.True(_host.WaitUntil(() => Find<Label>(dialog, "labelCurrentNameValue").Text == "Test Unit 7", Timeout),
                     "the name was not read back");
+                Assert.Contains("Test Unit 7", _host.Run(() => _host.Main.Text));
             }
             finally
             {
-                _ui.Run(() => dialog.Close());
+                _host.Run(() => dialog.Close());
                 for (int i = 0; i < seed.Length; i++)
                 {
                     _device.SetRegister(40200 + i, seed[i]);
@@ -106,57 +128,89 @@ namespace Ignition.Tests
             // CommPort's folder; on Linux the "c:\..." name is relative to the working directory
             string folder = Path.GetFullPath(@"c:\IgnitionDataFolder");
             string[] before = LogFiles(folder);
-            _ui.Menu("logToolStripMenuItem_Click");
-            CommonPaprasForm dialog = _ui.WaitForForm<CommonPaprasForm>();
+            Menu("logToolStripMenuItem");
+            CommonPaprasForm dialog = _host.WaitForForm<CommonPaprasForm>();
             try
             {
-                _ui.Run(() =>
+                _host.CloseMessageBox(() => Find<Button>(dialog, "buttonStart").PerformClick(), "Parameters Log");
+                _host.Run(() =>
                 {
                     Find<DataGridView>(dialog, "dataGridViewRegisters").Rows.Add("40100", "2");
                     Find<Button>(dialog, "buttonStart").PerformClick();
                 });
                 string file = null;
-                Assert.True(WaitUntil(() => (file = LogFiles(folder).Except(before).FirstOrDefault()) != null, Timeout),
+                Assert.True(_host.WaitUntil(() => (file = LogFiles(folder).Except(before).FirstOrDefault()) != null, Timeout),
                     "no LoggedParameters CSV was created");
-                _ui.Run(() => Find<Button>(dialog, "buttonStop").PerformClick());
+                _host.Run(() => Find<Button>(dialog, "buttonStop").PerformClick());
 
                 // The file is written out when the row in progress is complete
-                Assert.True(WaitUntil(() => ReadLines(file).Length >= 2, Timeout), "the CSV was not completed");
+                Assert.True(_host.WaitUntil(() => ReadLines(file).Length >= 2, Timeout), "the CSV was not completed");
                 string[] lines = ReadLines(file);
                 Assert.Equal("40100,40101,", lines[0]);
                 Assert.Equal("1,2,", lines[1]);
             }
             finally
             {
-                _ui.Run(() => dialog.Close());
+                _host.Run(() => dialog.Close());
             }
+            // MainForm's polling is back on its own tab
+            Assert.Equal(UpdatedItems.TabPage.Monitoring, UpdatedItems.CurrentTabPage);
         }
 
         [Fact]
-        public void SignInRefusesAWrongEntry()
+        public void SignInRefusesAWrongEntryAndUnlocksTheAdvancedOptionsOnARightOne()
         {
-            _ui.Menu("advanceduser_clicked");
-            AdvancedUser dialog = _ui.WaitForForm<AdvancedUser>();
+            // No user is shipped: one is added for this test only
+            IDictionary users = (IDictionary)typeof(AdvancedUser).GetField("Users", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            object user = Activator.CreateInstance(typeof(AdvancedUser).GetNestedType("UserEntry", BindingFlags.NonPublic), true);
+            user.GetType().GetField("PasswordHash").SetValue(user,
+                typeof(AdvancedUser).GetMethod("HashPassword", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { "right" }));
+            users["tester"] = user;
+            Menu("advancedUserToolStripMenuItem");
+            AdvancedUser dialog = _host.WaitForForm<AdvancedUser>();
             try
             {
-                _ui.Run(() =>
+                _host.Run(() =>
                 {
-                    Find<TextBox>(dialog, "textBoxUser").Text = "admin";
-                    Find<TextBox>(dialog, "textBoxPassword").Text = "admin";
+                    Find<TextBox>(dialog, "textBoxUser").Text = "tester";
+                    Find<TextBox>(dialog, "textBoxPassword").Text = "wrong";
                 });
-                // The refusal is a modal message box, so the click is posted, not waited for
-                _ui.Post(() => Find<Button>(dialog, "buttonLogin").PerformClick());
-                Form message = _ui.WaitForForm<Form>(f => !(f is AdvancedUser) && f.Text == "Advanced User");
-                _ui.Run(() => message.Close());
-
+                _host.CloseMessageBox(() => Find<Button>(dialog, "buttonLogin").PerformClick(), "Advanced User");
                 Assert.False(CommPort.IsAdvancedUser);
-                Assert.False(CommPort.IsFirmwareUser);
-                Assert.True(_ui.Run(() => dialog.Visible), "the sign-in closed on a wrong entry");
+                Assert.True(_host.Run(() => dialog.Visible), "the sign-in closed on a wrong entry");
+
+                _host.Run(() =>
+                {
+                    Find<TextBox>(dialog, "textBoxPassword").Text = "right";
+                    Find<Button>(dialog, "buttonLogin").PerformClick();
+                });
+                ToolStripMenuItem menuItem = _host.Field<ToolStripMenuItem>("advancedUserToolStripMenuItem");
+                Assert.True(_host.WaitUntil(() => !menuItem.Enabled, Timeout), "the menu item stayed enabled");
+                Assert.True(CommPort.IsAdvancedUser);
+                string[] tabs = _host.Run(() => _host.Field<TabControl>("tabControlText").TabPages.Cast<TabPage>().Select(p => p.Name).ToArray());
+                Assert.Contains("MisfireConfig", tabs);
+                Assert.Contains("FirmwareParam", tabs);
             }
             finally
             {
-                _ui.Run(() => dialog.Close());
+                users.Remove("tester");
+                CommPort.IsAdvancedUser = false;
+                _host.Run(() =>
+                {
+                    dialog.Close();
+                    _host.Field<ToolStripMenuItem>("advancedUserToolStripMenuItem").Enabled = true;
+                });
             }
+        }
+
+        /// <summary>
+        /// Clicks a menu item once the connection has enabled it; it may open a modal dialog.
+        /// </summary>
+        private void Menu(string item)
+        {
+            ToolStripMenuItem menuItem = _host.Field<ToolStripMenuItem>(item);
+            Assert.True(_host.WaitUntil(() => menuItem.Enabled, Timeout), item + " is not enabled");
+            _host.Post(() => menuItem.PerformClick());
         }
 
         private static T Find<T>(Control parent, string name) where T : Control
@@ -182,149 +236,6 @@ namespace Ignition.Tests
             {
                 return reader.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries)
                     .Select(l => l.TrimEnd('\r')).ToArray();
-            }
-        }
-
-        private static bool WaitUntil(Func<bool> condition, int timeoutMs)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
-            while (!condition())
-            {
-                if (DateTime.Now > end)
-                {
-                    return false;
-                }
-                Thread.Sleep(50);
-            }
-            return true;
-        }
-
-        /// <summary>
-        /// One MainForm for all tests, on its own thread running Application.Run.
-        /// </summary>
-        private sealed class UiHost
-        {
-            private static readonly object Locker = new object();
-            private static UiHost _instance;
-
-            private readonly string _portName;
-            private MainForm _main;
-            private Exception _error;
-
-            public static UiHost Get(string portName)
-            {
-                lock (Locker)
-                {
-                    if (_instance == null)
-                    {
-                        _instance = new UiHost(portName);
-                    }
-                    return _instance;
-                }
-            }
-
-            private UiHost(string portName)
-            {
-                _portName = portName;
-                ManualResetEventSlim shown = new ManualResetEventSlim(false);
-                Thread thread = new Thread(() =>
-                {
-                    Application.ThreadException += (s, e) => _error = e.Exception;
-                    try
-                    {
-                        Settings.Port.PortName = portName;
-                        _main = new MainForm();
-                        _main.Shown += (s, e) => shown.Set();
-                        Application.Run(_main);
-                    }
-                    catch (Exception ex)
-                    {
-                        _error = ex;
-                        shown.Set();
-                    }
-                });
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.IsBackground = true;
-                thread.Start();
-                Assert.True(shown.Wait(60000), "MainForm did not show");
-                CheckError();
-            }
-
-            /// <summary>
-            /// Opens the saved port the way Quick connect does, unless it is open.
-            /// </summary>
-            public void Connect()
-            {
-                if (CommPort.Instance.IsOpen)
-                {
-                    return;
-                }
-                Settings.Port.PortName = _portName;
-                Post(() => _main.OpenPortDefault());
-                Assert.True(WaitUntil(() => CommPort.Instance.IsOpen, Timeout), "the port did not open");
-            }
-
-            /// <summary>
-            /// Posts one of MainForm's menu handlers; it may open a modal dialog.
-            /// </summary>
-            public void Menu(string handler)
-            {
-                MethodInfo method = typeof(MainForm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                Post(() => method.Invoke(_main, new object[] { _main, EventArgs.Empty }));
-            }
-
-            public void Post(Action action)
-            {
-                _main.BeginInvoke((MethodInvoker)delegate
-                {
-                    try
-                    {
-                        action();
-                    }
-                    catch (Exception ex)
-                    {
-                        _error = ex;
-                    }
-                });
-            }
-
-            public void Run(Action action)
-            {
-                Run(() =>
-                {
-                    action();
-                    return true;
-                });
-            }
-
-            public T Run<T>(Func<T> func)
-            {
-                CheckError();
-                return (T)_main.Invoke(func);
-            }
-
-            public bool WaitUntil(Func<bool> condition, int timeoutMs)
-            {
-                return DialogTests.WaitUntil(() => Run(condition), timeoutMs);
-            }
-
-            public T WaitForForm<T>(Func<T, bool> match = null) where T : Form
-            {
-                T found = null;
-                WaitUntil(() => (found = Application.OpenForms.OfType<T>().FirstOrDefault(f => match == null || match(f))) != null, Timeout);
-                CheckError();
-                Assert.True(found != null, typeof(T).Name + " did not open");
-                return found;
-            }
-
-            private void CheckError()
-            {
-                Exception error = _error;
-                if (error != null)
-                {
-                    _error = null;
-                    throw new InvalidOperationException("MainForm's thread failed", error);
-                }
             }
         }
     }

@@ -153,6 +153,9 @@ namespace Ignition.Tests
                 _thread.Start();
                 Assert.True(shown.Wait(60000), "MainForm did not show");
                 CheckError();
+                // 1.2 s after start the window clears its device controls once; a connection made
+                // before that would be cleared under way
+                Assert.True(WaitUntil(() => !Field<System.Windows.Forms.Timer>("timerClearControlsDisconnected").Enabled, 10000), "the start-up clear did not run");
             }
 
             public T Field<T>(string name)
@@ -181,6 +184,46 @@ namespace Ignition.Tests
                 T result = (T)Main.Invoke(func);
                 CheckError();
                 return result;
+            }
+
+            /// <summary>
+            /// Runs the action on the UI thread without waiting for it (it may open a modal
+            /// window); what it throws fails the next Run.
+            /// </summary>
+            public void Post(Action action)
+            {
+                Main.BeginInvoke((MethodInvoker)delegate
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception ex)
+                    {
+                        _error = ex;
+                    }
+                });
+            }
+
+            /// <summary>
+            /// An open window of type T (a MessageBox is a Form under Mono), found by match.
+            /// </summary>
+            public T WaitForForm<T>(Func<T, bool> match = null, int timeoutMs = 10000) where T : Form
+            {
+                T found = null;
+                WaitUntil(() => (found = Application.OpenForms.OfType<T>().FirstOrDefault(f => match == null || match(f))) != null, timeoutMs);
+                Assert.True(found != null, typeof(T).Name + " did not open");
+                return found;
+            }
+
+            /// <summary>
+            /// Posts the action, waits for the message box with this title that it shows, and closes it.
+            /// </summary>
+            public void CloseMessageBox(Action action, string title)
+            {
+                Post(action);
+                Form message = WaitForForm<Form>(f => f.GetType().Name == "MessageBoxForm" && f.Text == title);
+                Run(() => message.Close());
             }
 
             public bool WaitUntil(Func<bool> condition, int timeoutMs)

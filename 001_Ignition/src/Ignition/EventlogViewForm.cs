@@ -626,7 +626,7 @@ namespace Ignition
             }
         }
 
-        private void SaveToCSV(DataGridView DGV)
+        internal static void SaveToCSV(DataGridView DGV)
         {
             string path = "";
             SaveFileDialog saveFileDialog1 = new SaveFileDialog();

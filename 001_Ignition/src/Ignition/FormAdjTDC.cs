@@ -368,6 +368,8 @@ namespace Ignition
 
         private void FormAdjTDC_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // The port outlives the dialog; its updates must not be posted to a closed form.
+            CommPort.Instance.MasterTDCAngleChanged -= OnTDCmChanged;
             _parentForm.AdjTDCFormClosed();
         }
 

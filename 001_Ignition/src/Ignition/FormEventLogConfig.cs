@@ -25,6 +25,9 @@ namespace Ignition
         public const int LABEL_PARAS_VERTICAL_DISTANCE = 37;
         private static bool bChkBoxEditEnabled = false;
         private static bool[] bCBEditEnabled = new bool[20];
+        // Each slot's name when its box got the focus. Under Mono the box's text is already the
+        // picked item when SelectionChangeCommitted runs.
+        private string[] comboBoxTextOnEnter = new string[20];
         private static readonly object LockerChkbox = new object();
 
         private Label[] labelParameterLogInRecord = new Label[20];
@@ -134,6 +137,7 @@ namespace Ignition
         private void comboBox_SelectionChangeCommitted(object sender, EventArgs e)
         {
             var cb = (ComboBox)sender;
+            string previousText = comboBoxTextOnEnter[(int)cb.Tag] ?? "";
             int index;
             ushort indexParameterRange = 0;
             if (int.TryParse(cb.Tag.ToString(), out index))
@@ -152,14 +156,14 @@ namespace Ignition
                     UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, indexParameterRange, (ushort)65534, 68));
                 }
                 ushort index_in_list;
-                // cb.Text still holds the name that was previously in this slot. It is returned to
+                // previousText is the name that was previously in this slot. It is returned to
                 // the pick list, taking its code from the original full list, because the slot no
                 // longer uses it. Dictionary.Add throws if that name is already present in the
                 // list.
-                if (!cb.Text.Equals("")
-                    && UpdatedItems.EventLogParameterNamesOri.TryGetValue(cb.Text, out index_in_list))
+                if (!previousText.Equals("")
+                    && UpdatedItems.EventLogParameterNamesOri.TryGetValue(previousText, out index_in_list))
                 {
-                    UpdatedItems.EventLogParameterNames.Add(cb.Text, index_in_list);
+                    UpdatedItems.EventLogParameterNames.Add(previousText, index_in_list);
                 }
                 cb.Text = "";
             }
@@ -176,10 +180,10 @@ namespace Ignition
                         UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, indexParameterRange, index_selected, 68));
                     }
                     ushort index_in_list;
-                    if (!cb.Text.Equals("")
-                    && UpdatedItems.EventLogParameterNamesOri.TryGetValue(cb.Text, out index_in_list))
+                    if (!previousText.Equals("")
+                    && UpdatedItems.EventLogParameterNamesOri.TryGetValue(previousText, out index_in_list))
                     {
-                        UpdatedItems.EventLogParameterNames.Add(cb.Text, index_in_list);
+                        UpdatedItems.EventLogParameterNames.Add(previousText, index_in_list);
                     }
                     cb.Text = "";
                 }
@@ -194,6 +198,7 @@ namespace Ignition
         {
             var comboBox = (ComboBox)sender;
             bCBEditEnabled[((int)comboBox.Tag)] = true;
+            comboBoxTextOnEnter[((int)comboBox.Tag)] = comboBox.Text;
         }
 
         private void comboBox_Leave(object sender, EventArgs e)

@@ -253,6 +253,8 @@ namespace Ignition
 
 		private void FormIndividualDwellTime_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			// The port outlives the dialog; its updates must not be posted to a closed form.
+			CommPort.Instance.CylinderActualDwellTimeChanged -= new CommPort.EventHandlerShortArray(OnIndividualActualDwellTimeChanged);
 			// The parent is told about the close so it can track whether this window is open.
 			_parentForm.DwellTimeFormClosed();
 		}

@@ -633,6 +633,7 @@ namespace Ignition
                     col.HeaderText = "Value";
                 }
             }
+            this.ResumeLayout();
         }
 
         /// <summary>

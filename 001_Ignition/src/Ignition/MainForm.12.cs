@@ -580,7 +580,7 @@ namespace Ignition
                             }
                         }
 
-                        UpdatedItems.RequestedItems.Add(new RequestedItem(item2, item, 0x01, incr));
+                        UpdatedItems.RequestedItems.Add(new RequestedItem(item2, item, 0x01, 500 + incr));
                     }
                 }
 

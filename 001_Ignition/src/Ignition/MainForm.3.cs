@@ -573,8 +573,8 @@ namespace Ignition
             CommPort.bLogscan = true;
             _previousWorkingMode = 0;
             // Rows are removed one at a time while the same collection is being enumerated, so
-            // each pass stops early or throws; the outer loop keeps going until at most one row is
-            // left, which is the new-row placeholder when user row adding is on.
+            // each pass stops early or throws; the outer loop keeps going until no row is left
+            // (user row adding is off, so there is no placeholder row).
             do{
                // Mono's row enumerator throws once the collection changed; that ends the pass
                // the same way.
@@ -597,7 +597,7 @@ namespace Ignition
                catch (InvalidOperationException)
                {
                }
-            }while(dgvMaintenance.Rows.Count>1);
+            }while(dgvMaintenance.Rows.Count>0);
             mLogQ.Clear();
             dgvMaintenance.Refresh();
             UpdatedItems.MaintenanceLogRecordPointer = 0;

@@ -622,10 +622,12 @@ namespace Ignition
             try
             {
                 // The configured device is gone. Disconnect is clicked only if the port is already
-                // closed, and the detach counter is increased.
+                // closed, and the detach counter is increased. Windows reports the port closed once
+                // its adapter is gone; Mono's SerialPort stays open until Close, so there the
+                // adapter being gone is enough.
                 if (!USBClass.GetUSBDevice(UInt32.Parse(Settings.Option.VID, System.Globalization.NumberStyles.AllowHexSpecifier), UInt32.Parse(Settings.Option.PID, System.Globalization.NumberStyles.AllowHexSpecifier), ref USBDeviceProperties, true, null))
                 {
-                    if (!com.IsOpen)
+                    if (!com.IsOpen || Type.GetType("Mono.Runtime") != null)
                     {
                         this.Invoke(new MethodInvoker(() =>
                         {

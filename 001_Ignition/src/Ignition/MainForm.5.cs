@@ -1100,14 +1100,14 @@ namespace Ignition
 
             if (dgv != null)
             {
-                // A zero typed into the only row that is not "-" is refused and the old value
-                // restored, so the table always keeps at least one point.
+                // A zero typed into the only point (column) that is not "-" is refused and the old
+                // value restored, so the table always keeps at least one point.
                 if ((dgv.CurrentCell.FormattedValue.ToString().Equals("0")) || (dgv.CurrentCell.FormattedValue.ToString().Equals("00")) || (dgv.CurrentCell.FormattedValue.ToString().Equals("000")) || (dgv.CurrentCell.FormattedValue.ToString().Equals("0000")))
                 {
                     validationFlag = true;
                     for (int i = 0; i < 5; i++)
                     {
-                        if (dgv.CurrentCell.RowIndex != i && dgv[(int)Settings.TableIndex.AISSOTColumn, i].Value.ToString() != "-")
+                        if (dgv.CurrentCell.ColumnIndex != i + (int)Settings.TableIndex.AISSOTColumn && dgv[i + (int)Settings.TableIndex.AISSOTColumn, dgv.CurrentCell.RowIndex].Value.ToString() != "-")
                         {
                             validationFlag = false;
                             break;

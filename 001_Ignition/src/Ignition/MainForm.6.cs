@@ -79,6 +79,11 @@ namespace Ignition
             Cursor.Current = Cursors.Default;
         }
 
+        private void btnlogSave_Click(object sender, EventArgs e)
+        {
+            EventlogViewForm.SaveToCSV(dataGridViewEventRecord);
+        }
+
         private void SetLogViewParameters(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
@@ -690,6 +695,12 @@ namespace Ignition
                     ModifyDgvRowData(dt);
                     SetDgvHeader();
                     ResetDgvColumnShow();
+                    // The newest and oldest record shown are where the previous and next pages start.
+                    if (logDataTable.Rows.Count > 0)
+                    {
+                        _dgvLogIdPageHead = Convert.ToInt32(logDataTable.Rows[0]["log_id"]);
+                        _dgvLogIdPageTail = Convert.ToInt32(logDataTable.Rows[logDataTable.Rows.Count - 1]["log_id"]);
+                    }
                 }
                 buttonSetLogParas.Enabled = true;
             }
@@ -1120,6 +1131,7 @@ namespace Ignition
                 if (!string.IsNullOrEmpty(_tableName) &&  CommPort.LogDatabase.TableExists(_tableName))
                 {
                     UpdateDataGridView(sqlQuery);
+                    _dgvLogIdHead = _dgvLogIdPageHead;
                 }
                 
 

@@ -29,8 +29,8 @@ namespace Ignition
         private double _coilVoltageMeasurePeriod;
         private string applicationPath;
 
-        // Event log paging
-        private string _tabelName;
+        // Event log paging; the paging queries name the grid's log table _tabelName
+        private string _tabelName { get { return _tableName; } }
         private int _dgvLogIdHead;
         private int _dgvLogIdPageHead;
         private int _dgvLogIdPageTail;
@@ -488,7 +488,7 @@ namespace Ignition
                 lastLogID = CommPort.LogDatabase.ExecuteScalar(SQL);
                 int tmpLastID;
                 // ExecuteScalar returns a string. If fewer than viewedRecords+1 newer rows exist,
-                // it is not a number and paging restarts below _dgvLogIdHead.
+                // it is not a number and paging restarts at _dgvLogIdHead, the first page.
                 if (int.TryParse(lastLogID, out tmpLastID))
                 {
                     SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, " +
@@ -503,7 +503,7 @@ namespace Ignition
                         "interpo_analog_input, alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
                         "FROM " + _tabelName + " LEFT OUTER JOIN event_type ON event_type.type_id=" + _tabelName + ".event_type_id " +
                         " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
-                        " WHERE log_id < " + _dgvLogIdHead.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
+                        " WHERE log_id <= " + _dgvLogIdHead.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
                 }
             }
 

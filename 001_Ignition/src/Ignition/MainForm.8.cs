@@ -367,6 +367,9 @@ namespace Ignition
         {
             logToolStripMenuItem.Enabled = true;
             formParasLogConfig = null;
+            // Mono without a window manager never activates the main window again, so the polling
+            // is switched back here as MainForm_Activated would.
+            MainForm_Activated(this, EventArgs.Empty);
         }
 
         public void SetStopParasRecoding(bool stopCmd)

@@ -578,8 +578,7 @@ namespace Ignition
                 return;
             }
             
-            // Both menu items are disabled while the save runs. If the write-permission check
-            // below fails, it returns without turning them back on.
+            // Both menu items are disabled while the save runs.
             saveConfigSettingsToolStripMenuItem1.Enabled = false;
             loadConfigurationSettingsToolStripMenuItem.Enabled = false;
 
@@ -588,6 +587,8 @@ namespace Ignition
             {
                 MessageBox.Show(UpdatedItems.ConfigurationSaveFilePath + "\n This File PATH Don't Have Permission to write",
                     "Directory Permisssion Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                saveConfigSettingsToolStripMenuItem1.Enabled = true;
+                loadConfigurationSettingsToolStripMenuItem.Enabled = true;
                 return;
             }
 
@@ -662,7 +663,8 @@ namespace Ignition
         /// <summary>
         /// This walks both explicit and inherited ACL rules for the file, or for its folder if the
         /// file does not exist yet. Any matching Deny returns false at once; otherwise a matching
-        /// Allow is needed. Any exception counts as no permission.
+        /// Allow is needed. Any other exception than the platform having no ACLs counts as no
+        /// permission.
         /// </summary>
         private static bool HasWritePermission(string FilePath)
         {
@@ -713,6 +715,11 @@ namespace Ignition
                         result = true;
                 }
                 return result;
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // Mono keeps no ACLs: there only the folder has to exist, the rest is up to the OS
+                return Directory.Exists(Path.GetDirectoryName(FilePath));
             }
             catch (Exception)
             {

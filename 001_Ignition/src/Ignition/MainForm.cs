@@ -229,6 +229,24 @@ namespace Ignition
             port.DeviceNameChanged += new CommPort.EventHandlerString(OnDeviceNameChanged);
         }
 
+        /// <summary>
+        /// The handlers take the focus off a box with ActiveControl = null, so its Leave writes
+        /// the value. Mono ignores null there and the focus stays, so the focus goes to a caption
+        /// label instead, which takes no input.
+        /// </summary>
+        public new Control ActiveControl
+        {
+            get { return base.ActiveControl; }
+            set
+            {
+                base.ActiveControl = value;
+                if (value == null && base.ActiveControl != null)
+                {
+                    base.ActiveControl = lbMenuItemSupplyVolatge;
+                }
+            }
+        }
+
         #region "GUI Handlers"
 
         public void OnManufactureTypeChanged(string status)

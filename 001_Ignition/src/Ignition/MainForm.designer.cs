@@ -1991,6 +1991,7 @@ namespace Ignition
             this.btnlogSave.Name = "btnlogSave";
             this.btnlogSave.Tag = "2";
             this.btnlogSave.UseVisualStyleBackColor = true;
+            this.btnlogSave.Click += new System.EventHandler(this.btnlogSave_Click);
             // 
             // cbDays
             // 

@@ -88,6 +88,9 @@ namespace Ignition
                 UpdatedItems.ReadingOutPutFlagAttribute = true;
             }
             this.ActiveControl = null;
+            // Mono ignores ActiveControl = null and focuses the first alarm box only after Shown,
+            // which would leave its edit guard set; focus goes to Close once that has happened.
+            BeginInvoke((MethodInvoker)delegate { btnclose.Focus(); });
 
             // Only firmware versions 9000 to 9119 inclusive take the else branch, which locks the
             // output mode to index 0 and the polarity box to unchecked, leaving only the alarm

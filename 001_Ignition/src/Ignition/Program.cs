@@ -104,8 +104,21 @@ namespace Ignition
             // The named mutex "Ignition" allows one instance per session. A second instance raises
             // the existing window by title, which only finds it if the main window's caption is
             // exactly "Ignition".
+            // Under Mono a named mutex is seen by its own process only. A lock on a file in the
+            // temp folder is seen by every process; named after the X display, it keeps one
+            // instance per display as the mutex keeps one per Windows session.
+            string lockFile = Path.Combine(Path.GetTempPath(), "Ignition" + Environment.GetEnvironmentVariable("DISPLAY") + ".lock");
+            using (FileStream instanceLock = new FileStream(lockFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
             using (Mutex mutex = new Mutex(true, "Ignition", out createdNew))
             {
+                try
+                {
+                    instanceLock.Lock(0, 1);
+                }
+                catch (IOException)
+                {
+                    createdNew = false;
+                }
                 if (createdNew)
                 {
                     Application.Run(form);
