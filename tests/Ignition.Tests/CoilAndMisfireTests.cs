@@ -36,6 +36,30 @@ namespace Ignition.Tests
         }
 
         [Fact]
+        public void CoilGraphsShowTheVoltageThenTheCurrentCurveOfEveryCoil()
+        {
+            Jobs.Open(_host, _device, CoilGraphsTab);
+            try
+            {
+                // Multi voltage chart: 256 samples over the 5.00 ms measure period
+                Assert.True(_host.WaitUntil(() => Enumerable.Range(1, 6).All(c => Points(c).Count == 256)
+                    && Points(6).Last().XValue == 5.0 && Points(1).Max(p => p.YValues[0]) > 0, Timeout), "no voltage curves");
+
+                SelectChart(3);
+                // Multi current chart: 32 samples over each coil's dwell time (the device moves the currents around 8 A)
+                _device.SetRegister(45052, 200);
+                Assert.True(_host.WaitUntil(() => Enumerable.Range(1, 6).All(c => Points(c).Count == 32)
+                    && Points(1).Last().XValue == 2.5 && Points(3).Last().XValue == 2.0 && Points(1).Max(p => p.YValues[0]) > 5, Timeout),
+                    "no current curves over the dwell times");
+            }
+            finally
+            {
+                SelectChart(1);
+                _device.SetRegister(45052, 250);
+            }
+        }
+
+        [Fact]
         public void LegendTickShowsAndHidesACoil()
         {
             Jobs.Open(_host, _device, CoilGraphsTab);
@@ -96,17 +120,18 @@ namespace Ignition.Tests
                 SignIn();
             }
             Jobs.Open(_host, _device, tab);
-            Jobs.Post(_host, () => _host.Handler(button));
-            FormIndividualDwellTime dialog = Jobs.WaitForForm<FormIndividualDwellTime>(_host, f => true);
+            _host.Post(() => _host.Handler(button));
+            FormIndividualDwellTime dialog = _host.WaitForForm<FormIndividualDwellTime>();
             TextBox channel3 = DwellBox(dialog, 2);
             try
             {
                 Assert.True(_host.WaitUntil(() => channel3.Text == "2.50", Timeout), "the dialog did not show the dwell times");
+                // Typed into the focused box and committed with the Enter key
+                Assert.True(_host.Run(() => channel3.Focus()), "the box took no focus");
                 _host.Run(() =>
                 {
-                    Jobs.Call(dialog, "textBoxDwellTime_Enter", channel3, EventArgs.Empty);
                     channel3.Text = "1.25";
-                    Jobs.Call(dialog, "textBoxDwellTime_Leave", channel3, EventArgs.Empty);
+                    Jobs.Call(dialog, "textBoxDwellTime_KeyPress", channel3, new KeyPressEventArgs('\r'));
                 });
                 Assert.True(_device.WaitForWrite(45052, 125, Timeout), "channel 3 was not written");
                 Assert.True(_host.WaitUntil(() => channel3.Text == "1.25", Timeout), "the new dwell time was not read back");
@@ -204,8 +229,8 @@ namespace Ignition.Tests
             // Over speed and misfiring alarms (bits 1 and 2), latched
             _device.SetRegister(44011, 6);
             _device.SetRegister(44020, 1);
-            Jobs.Post(_host, () => _host.Handler("btnOutPutFlags_Click"));
-            OutPutFlags dialog = Jobs.WaitForForm<OutPutFlags>(_host, f => true);
+            _host.Post(() => _host.Handler("btnOutPutFlags_Click"));
+            OutPutFlags dialog = _host.WaitForForm<OutPutFlags>();
             try
             {
                 CheckBox deviation = Jobs.Find<CheckBox>(dialog, "chk2");
@@ -218,12 +243,24 @@ namespace Ignition.Tests
                     Jobs.Call(dialog, "chk_Clicked", deviation, EventArgs.Empty);
                 });
                 Assert.True(_device.WaitForWrite(44011, 14, Timeout), "the current deviation alarm was not added");
+
+                // Timing signal output: the box shows the device's mode again once it is written
+                ComboBox mode = Jobs.Find<ComboBox>(dialog, "comboBoxBinOutConfig");
+                Assert.True(_host.Run(() => mode.Focus()), "the output mode box took no focus");
+                _host.Run(() =>
+                {
+                    mode.SelectedIndex = 1;
+                    Jobs.Call(dialog, "comboBoxBinOutConfig_SelectionChangeCommitted", mode, EventArgs.Empty);
+                });
+                Assert.True(_device.WaitForWrite(41017, 1, Timeout), "the output mode was not written");
+                Assert.True(_host.WaitUntil(() => mode.SelectedIndex == 1, Timeout), "the output mode was not shown back");
             }
             finally
             {
                 _host.Run(() => Jobs.Find<Button>(dialog, "btnclose").PerformClick());
                 _device.SetRegister(44011, 0);
                 _device.SetRegister(44020, 0);
+                _device.SetRegister(41017, 0);
             }
             Assert.False(UpdatedItems.ReadingOutPutFlagAttribute);
         }

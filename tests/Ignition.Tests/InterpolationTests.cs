@@ -201,9 +201,9 @@ namespace Ignition.Tests
                 Assert.Equal("10.0", _host.Run(() => TdcBox(dialog, 0).Text));
 
                 _device.ClearWrites();
-                Jobs.Post(_host, () => Jobs.Find<Button>(dialog, "buttonWrite").PerformClick());
-                Form done = Jobs.WaitForForm<Form>(_host, f => f.Text == "Done");
-                Assert.Equal("Values are verified and written.", Jobs.MessageText(done));
+                _host.Post(() => Jobs.Find<Button>(dialog, "buttonWrite").PerformClick());
+                Form done = _host.WaitForForm<Form>(f => f.Text == "Done");
+                Assert.Equal("Values are verified and written.", MonitoringPage.MessageText(done));
                 _host.Run(() => done.Close());
 
                 for (int channel = 0; channel < 6; channel++)
@@ -232,18 +232,19 @@ namespace Ignition.Tests
             {
                 if (channel1 != null)
                 {
+                    // Typed into the focused box and taken with the Enter key
+                    TextBox box = TdcBox(dialog, 0);
+                    Assert.True(_host.Run(() => box.Focus()), "the box took no focus");
                     _host.Run(() =>
                     {
-                        TextBox box = TdcBox(dialog, 0);
-                        Jobs.Call(dialog, "textBoxTDCm_Enter", box, EventArgs.Empty);
                         box.Text = channel1;
-                        Jobs.Call(dialog, "textBoxTDCm_Leave", box, EventArgs.Empty);
+                        Jobs.Call(dialog, "textBoxTDCm_KeyPress", box, new KeyPressEventArgs('\r'));
                     });
                 }
                 _device.ClearWrites();
-                Jobs.Post(_host, () => Jobs.Find<Button>(dialog, "buttonWrite").PerformClick());
-                Form error = Jobs.WaitForForm<Form>(_host, f => f.Text == "Error");
-                Assert.Equal(message, Jobs.MessageText(error));
+                _host.Post(() => Jobs.Find<Button>(dialog, "buttonWrite").PerformClick());
+                Form error = _host.WaitForForm<Form>(f => f.Text == "Error");
+                Assert.Equal(message, MonitoringPage.MessageText(error));
                 _host.Run(() => error.Close());
                 Assert.Empty(_device.Writes(45130));
             }
@@ -267,8 +268,8 @@ namespace Ignition.Tests
 
         private FormAdjTDC OpenAdjustTdc()
         {
-            Jobs.Post(_host, () => Jobs.Call(_host.Main, "btnAdjTDC_Click", _host.Main, EventArgs.Empty));
-            FormAdjTDC dialog = Jobs.WaitForForm<FormAdjTDC>(_host, f => true);
+            _host.Post(() => Jobs.Call(_host.Main, "btnAdjTDC_Click", _host.Main, EventArgs.Empty));
+            FormAdjTDC dialog = _host.WaitForForm<FormAdjTDC>();
             Assert.True(_host.WaitUntil(() => TdcBox(dialog, 5).Text == "600.0", Timeout), "the dialog did not show the master TDCs");
             return dialog;
         }
@@ -288,7 +289,7 @@ namespace Ignition.Tests
 
     /// <summary>
     /// Small helpers the job tests share: the main window connected on a tab, handlers with their
-    /// own arguments, and modal dialogs (posted, then found among the open forms).
+    /// own arguments and controls of a dialog.
     /// </summary>
     internal static class Jobs
     {
@@ -322,28 +323,9 @@ namespace Ignition.Tests
             return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
         }
 
-        public static void Post(MainFormTests.MainFormHost host, Action action)
-        {
-            host.Main.BeginInvoke((MethodInvoker)(() => action()));
-        }
-
-        public static T WaitForForm<T>(MainFormTests.MainFormHost host, Func<T, bool> match) where T : Form
-        {
-            T found = null;
-            host.WaitUntil(() => (found = Application.OpenForms.OfType<T>().FirstOrDefault(match)) != null, Timeout);
-            Assert.True(found != null, typeof(T).Name + " did not open");
-            return found;
-        }
-
         public static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
-        }
-
-        /// <summary>The text of a message box (Mono's MessageBox is a form holding it in a field).</summary>
-        public static string MessageText(Form box)
-        {
-            return (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
         }
     }
 }

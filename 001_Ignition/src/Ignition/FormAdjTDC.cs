@@ -80,6 +80,23 @@ namespace Ignition
         /// </summary>
         private bool[] valueChanged = new bool[8] {false, false, false, false, false, false, false, false };
 
+        /// <summary>
+        /// Enter takes the focus off a box with ActiveControl = null, so its Leave takes the value.
+        /// Mono ignores null there and the focus stays, so the focus goes to a caption label instead.
+        /// </summary>
+        public new Control ActiveControl
+        {
+            get { return base.ActiveControl; }
+            set
+            {
+                base.ActiveControl = value;
+                if (value == null && base.ActiveControl != null)
+                {
+                    base.ActiveControl = labelTop[0];
+                }
+            }
+        }
+
         #region Construct form and Initial
 
         public FormAdjTDC()

@@ -45,6 +45,23 @@ namespace Ignition
 
 		internal delegate void UShortArrayDelegate(ushort[] data);
 
+		/// <summary>
+		/// Enter takes the focus off a box with ActiveControl = null, so its Leave writes the value.
+		/// Mono ignores null there and the focus stays, so the focus goes to a caption label instead.
+		/// </summary>
+		public new Control ActiveControl
+		{
+			get { return base.ActiveControl; }
+			set
+			{
+				base.ActiveControl = value;
+				if (value == null && base.ActiveControl != null)
+				{
+					base.ActiveControl = labelDwellTime[0];
+				}
+			}
+		}
+
 		#endregion
 
 		public FormIndividualDwellTime()

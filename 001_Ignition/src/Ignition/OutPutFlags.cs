@@ -24,6 +24,24 @@ namespace Ignition
         private MainForm _parentForm;
 
         /// <summary>
+        /// The handlers take the focus off a control with ActiveControl = null, so its Leave ends
+        /// the edit guard. Mono ignores null there and the focus stays, so the focus goes to the
+        /// separator instead, which takes no input.
+        /// </summary>
+        public new Control ActiveControl
+        {
+            get { return base.ActiveControl; }
+            set
+            {
+                base.ActiveControl = value;
+                if (value == null && base.ActiveControl != null)
+                {
+                    base.ActiveControl = separator;
+                }
+            }
+        }
+
+        /// <summary>
         /// Edit guards: while true, the matching device-to-UI update is refused so a value read
         /// back from the device cannot overwrite a control the user is working with.
         /// </summary>
@@ -88,9 +106,9 @@ namespace Ignition
                 UpdatedItems.ReadingOutPutFlagAttribute = true;
             }
             this.ActiveControl = null;
-            // Mono ignores ActiveControl = null and focuses the first alarm box only after Shown,
-            // which would leave its edit guard set; focus goes to Close once that has happened.
-            BeginInvoke((MethodInvoker)delegate { btnclose.Focus(); });
+            // Mono focuses the first alarm box only after Shown, which would leave its edit guard
+            // set; the focus is taken off again once that has happened.
+            BeginInvoke((MethodInvoker)delegate { this.ActiveControl = null; });
 
             // Only firmware versions 9000 to 9119 inclusive take the else branch, which locks the
             // output mode to index 0 and the polarity box to unchecked, leaving only the alarm

@@ -205,6 +205,7 @@ namespace Ignition
                         RequestedItems.Add(new RequestedItem(3, 41008, 1, 8));       // coil voltage measure period
                         RequestedItems.Add(new RequestedItem(3, 41007, 1, 11));
                         RequestedItems.Add(new RequestedItem(3, 48000, 8, 200));
+                        RequestedItems.Add(new RequestedItem(3, 45050, 8, 254));     // dwell times, the current chart's time axis
                         // 256 voltage samples per coil in chunks of 123, 123 and 10 registers,
                         // 32 current samples per coil
                         for (int coil = 0; coil < 8; coil++)
