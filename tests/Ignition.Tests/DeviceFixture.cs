@@ -153,6 +153,16 @@ namespace Ignition.Tests
             Command(string.Format("S {0} = {1}", address, (ushort)value), address);
         }
 
+        /// <summary>Sets consecutive registers from <paramref name="address"/> in the running device.</summary>
+        public void SetRegisters(int address, ushort[] values)
+        {
+            for (int i = 0; i < values.Length - 1; i++)
+            {
+                _device.StandardInput.WriteLine(string.Format("S {0} = {1}", address + i, values[i]));
+            }
+            SetRegister(address + values.Length - 1, values[values.Length - 1]);
+        }
+
         /// <summary>Reads a register of the running device.</summary>
         public int ReadRegister(int address)
         {

@@ -213,15 +213,15 @@ namespace Ignition.Tests
             _host.Post(() => menuItem.PerformClick());
         }
 
-        private static T Find<T>(Control parent, string name) where T : Control
+        internal static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
         }
 
-        private static void Handler(Form form, string name)
+        internal static void Handler(Form form, string name, object sender = null)
         {
             form.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(form, new object[] { form, EventArgs.Empty });
+                .Invoke(form, new object[] { sender ?? form, EventArgs.Empty });
         }
 
         private static string[] LogFiles(string folder)

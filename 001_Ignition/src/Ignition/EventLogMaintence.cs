@@ -229,7 +229,9 @@ namespace Ignition
         private void onCellClick(object sender, DataGridViewCellEventArgs e)
         {
             // Selects the whole row on any cell click so SelectedRows is filled for the buttons.
-            this.dgEventLog.Rows[e.RowIndex].Selected = true;
+            // Mono selects the clicked cell alone after this event, so the row is selected once
+            // the click is handled.
+            BeginInvoke(new MethodInvoker(() => this.dgEventLog.Rows[e.RowIndex].Selected = true));
         }
 
         protected override void Dispose(bool disposing)

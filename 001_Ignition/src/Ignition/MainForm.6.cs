@@ -773,8 +773,8 @@ namespace Ignition
             // for the next drain.
             while (event_initdata.Count > 0 && event_record.Count > 0)
             {
-                // When the loop breaks here, the remaining records stay queued, and later calls
-                // only enqueue while more than one is waiting.
+                // When the loop breaks here, the remaining records stay queued, later calls only
+                // enqueue, and bgWorker_RunWorkerCompleted merges them when the reload ends.
                 if (MainForm.IsLogDataUpdate || this._eventLogSettingFormOpened)
                     break;
                 Dictionary<string, int> intData = event_initdata.Dequeue();
@@ -873,7 +873,12 @@ namespace Ignition
                             // the user holds the mouse on the grid.
                             int curRow = dataGridViewEventRecord.FirstDisplayedScrollingRowIndex;
                             if (row2.Length == 0)
+                            {
                                 logDataTable.Rows.Add(row);
+                                // A newer record is where the first page and the shown page now start.
+                                _dgvLogIdHead = Math.Max(_dgvLogIdHead, log_id);
+                                _dgvLogIdPageHead = Math.Max(_dgvLogIdPageHead, log_id);
+                            }
 
                             dataGridViewEventRecord.Sort(dataGridViewEventRecord.Columns["log_id"]
                                                             , ListSortDirection.Descending);
@@ -958,8 +963,9 @@ namespace Ignition
                 MainForm.IsManualReload = false;
             }
 
-            // Clearing this flag lets processEventRecords merge queued live records again.
+            // Clearing this flag lets processEventRecords merge the live records queued meanwhile.
             MainForm.IsLogDataUpdate = false;
+            processEventRecords();
             Invoke(new MethodInvoker(() =>
             {
                 Application.DoEvents();
