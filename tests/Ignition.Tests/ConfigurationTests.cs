@@ -386,12 +386,23 @@ namespace Ignition.Tests
             {
                 _host.Run(() => _host.Field<ToolStripMenuItem>("deutschToolStripMenuItem").PerformClick());
                 Assert.Equal("deutsch", ini.ReadValue("InstallSettings", "Language", ""));
-                Assert.Equal(new[] { "Datensatz-ID|Wartungstyp|Wartungsdatum", "ID registrieren|Funktionscode|Wert", "Punkt" }, Captions());
+                string[] german = { "Datensatz-ID|Wartungstyp|Wartungsdatum", "ID registrieren|Funktionscode|Wert", "Punkt" };
+                Assert.Equal(german, Captions(_host));
                 Assert.False(_host.Run(() => _host.Field<ToolStripMenuItem>("englishToolStripMenuItem").Checked));
+                // Clicking the ticked language again keeps it
+                _host.Run(() => _host.Field<ToolStripMenuItem>("deutschToolStripMenuItem").PerformClick());
+                Assert.True(_host.Run(() => _host.Field<ToolStripMenuItem>("deutschToolStripMenuItem").Checked));
+                Assert.Equal(german, Captions(_host));
+                // A new window comes up in the stored language
+                using (MainFormTests.MainFormHost again = new MainFormTests.MainFormHost())
+                {
+                    Assert.True(again.Run(() => again.Field<ToolStripMenuItem>("deutschToolStripMenuItem").Checked));
+                    Assert.Equal(german, Captions(again));
+                }
 
                 _host.Run(() => _host.Field<ToolStripMenuItem>("englishToolStripMenuItem").PerformClick());
                 Assert.Equal("english", ini.ReadValue("InstallSettings", "Language", ""));
-                Assert.Equal(new[] { "RecordID|Maintenance Type|Maintenance Date", "RegisterID|FunctionCode|Value", "Point" }, Captions());
+                Assert.Equal(new[] { "RecordID|Maintenance Type|Maintenance Date", "RegisterID|FunctionCode|Value", "Point" }, Captions(_host));
                 Assert.False(_host.Run(() => _host.Field<ToolStripMenuItem>("deutschToolStripMenuItem").Checked));
 
                 // The window still lays itself out afterwards: the status bar stays at the bottom
@@ -409,13 +420,13 @@ namespace Ignition.Tests
             }
         }
 
-        private string[] Captions()
+        private static string[] Captions(MainFormTests.MainFormHost host)
         {
-            return _host.Run(() => new[]
+            return host.Run(() => new[]
             {
-                string.Join("|", _host.Field<DataGridView>("dgvMaintenance").Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)),
-                string.Join("|", new[] { 0, 1, 3 }.Select(i => Grid().Columns[i].HeaderText)),
-                (string)_host.Field<DataGridView>("dataGridViewCurve1").Rows[0].Cells[0].Value
+                string.Join("|", host.Field<DataGridView>("dgvMaintenance").Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)),
+                string.Join("|", new[] { 0, 1, 3 }.Select(i => host.Field<DataGridView>("dgFirmware1").Columns[i].HeaderText)),
+                (string)host.Field<DataGridView>("dataGridViewCurve1").Rows[0].Cells[0].Value
             });
         }
 

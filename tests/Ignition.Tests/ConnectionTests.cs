@@ -172,6 +172,8 @@ namespace Ignition.Tests
             Form about = _host.WaitForForm<Form>(f => f.Text == "About");
             try
             {
+                // The build declares the version
+                Assert.NotEqual(new Version(0, 0, 0, 0), typeof(MainForm).Assembly.GetName().Version);
                 Assert.Contains("Version : " + typeof(MainForm).Assembly.GetName().Version, MonitoringPage.MessageText(about));
             }
             finally

@@ -70,9 +70,10 @@ namespace Ignition.Tests
                     Handler(dialog, "comboBoxBaudRate_Enter");
                     Find<ComboBox>(dialog, "comboBoxBaudRate").SelectedIndex = 3;
                     Handler(dialog, "comboBoxBaudRate_SelectionChangeCommitted");
-                    Handler(dialog, "textBoxSlaveId_Enter");
+                    // Typed and ended with Enter
+                    Assert.True(slaveId.Focus());
                     slaveId.Text = "5";
-                    Handler(dialog, "textBoxSlaveId_Leave");
+                    typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(slaveId, new object[] { new KeyPressEventArgs('\r') });
                     Find<CheckBox>(dialog, "checkBoxPlcFlag").Checked = true;
                     Handler(dialog, "checkBoxPlcFlag_Click");
                 });

@@ -122,6 +122,7 @@ namespace Ignition.Tests
         // Sensor B and the reset marker belong to the crank and cam reset layout (pickups 3)
         [InlineData("cbSensorTypeB", 1, 41010, 2, "Notch", 3)]
         [InlineData("cbResetMarker", 2, 42006, 3, "3rd", 3)]
+        [InlineData("comboBoxRs485BaudRate", 5, 41011, 5, "38400", 0)]
         public void PickedSettingIsWrittenAndReadBack(string name, int index, int address, int value, string shown, int pickups)
         {
             ComboBox combo = _page.Field<ComboBox>(name);
@@ -221,10 +222,12 @@ namespace Ignition.Tests
             Assert.Empty(_device.Writes(49000));
         }
 
-        [Fact]
-        public void PwmCheckBoxIsWrittenAndReadBack()
+        [Theory]
+        [InlineData("checkBoxPWMEnabled", 43502)]
+        [InlineData("checkBoxAutoDwellTimeEnabled", 41001)]
+        public void CheckBoxIsWrittenAndReadBack(string name, int address)
         {
-            CheckBox box = _page.Field<CheckBox>("checkBoxPWMEnabled");
+            CheckBox box = _page.Field<CheckBox>(name);
             try
             {
                 _page.Run(() =>
@@ -233,15 +236,15 @@ namespace Ignition.Tests
                     typeof(CheckBox).GetMethod("OnClick", MonitoringPage.Any).Invoke(box, new object[] { EventArgs.Empty });
                     typeof(Control).GetMethod("OnMouseLeave", MonitoringPage.Any).Invoke(box, new object[] { EventArgs.Empty });
                 });
-                Assert.True(_device.WaitForWrite(43502, 1, MonitoringPage.Timeout), "PWM on was not written");
+                Assert.True(_device.WaitForWrite(address, 1, MonitoringPage.Timeout), name + " on was not written");
                 Assert.True(_page.WaitUntil(() => box.Checked && !box.ContainsFocus));
                 // Read back: the device's value replaces the box's
-                _device.SetRegister(43502, 0);
-                Assert.True(_page.WaitUntil(() => !box.Checked), "PWM off not read back");
+                _device.SetRegister(address, 0);
+                Assert.True(_page.WaitUntil(() => !box.Checked), name + " off not read back");
             }
             finally
             {
-                _device.SetRegister(43502, 0);
+                _device.SetRegister(address, 0);
             }
         }
 

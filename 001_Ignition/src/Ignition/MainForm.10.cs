@@ -595,6 +595,7 @@ namespace Ignition
             IniFile m_gINIFile = new IniFile(CommPort.m_gDataFolderPath + @"\Ignition.ini");
             m_gINIFile.WriteValue("InstallSettings", "Language", "english");  
             this.SuspendLayout();
+            englishToolStripMenuItem.Checked = true;
             deutschToolStripMenuItem.Checked = false;
             InitDatagridReset();
             // Headers are set by column index. Column 2 of dgFirmware1 keeps its header.
@@ -647,6 +648,7 @@ namespace Ignition
             IniFile m_gINIFile = new IniFile(CommPort.m_gDataFolderPath + @"\Ignition.ini");
             m_gINIFile.WriteValue("InstallSettings", "Language", "deutsch");          
             englishToolStripMenuItem.Checked = false;
+            deutschToolStripMenuItem.Checked = true;
             InitDatagridReset();
 
             foreach (DataGridViewColumn col in dgvMaintenance.Columns)

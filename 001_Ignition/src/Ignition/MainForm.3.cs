@@ -33,6 +33,7 @@ namespace Ignition
         // Actual dwell time per cylinder as read, in hundredths
         private ushort[] _actualDwellTime = new ushort[8];
         private System.Threading.Thread _updateEventlog;
+        private bool _comboBoxRs485BaudRateChangable = false;
 
         /// <summary>
         /// Runs the update on the UI thread, then shows each of the 8 burn times. The incoming
@@ -163,14 +164,22 @@ namespace Ignition
         }    
         private void comboBoxRs485BaudRate_Enter(object sender, EventArgs e)
         {
+            _comboBoxRs485BaudRateChangable = true;
         }
 
         private void comboBoxRs485BaudRate_Leave(object sender, EventArgs e)
         {
+            _comboBoxRs485BaudRateChangable = false;
         }
 
         private void comboBoxRs485BaudRate_SelectionChangeCommitted(object sender, EventArgs e)
         {
+            // The register takes the index into the baud rate list, as RS485Setup writes it.
+            lock (UpdatedItems.LockerWritten)
+            {
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, (ushort)41011, (ushort)comboBoxRs485BaudRate.SelectedIndex, 67));
+            }
+            this.ActiveControl = null;
         }
 
         public void OnRs485BaudRateChanged(string status)
@@ -178,6 +187,11 @@ namespace Ignition
             if (InvokeRequired)
             {
                 BeginInvoke(new UShortDelegate(OnRs485BaudRateChanged), new object[] { status });
+                return;
+            }
+            // the user is choosing a rate, don't overwrite it
+            if (_comboBoxRs485BaudRateChangable)
+            {
                 return;
             }
             // The register holds the index into the baud rate list; any other value clears the box.

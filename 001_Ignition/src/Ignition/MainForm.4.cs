@@ -430,6 +430,11 @@ namespace Ignition
             }
             dataGridViewCurve1.AllowUserToResizeColumns = false;
             dataGridViewCurve2.AllowUserToResizeColumns = false;
+            // The language chosen last time, applied as its menu item applies it
+            if ("deutsch".Equals(new IniFile(CommPort.m_gDataFolderPath + @"\Ignition.ini").ReadValue("InstallSettings", "Language", "english")))
+            {
+                deutschToolStripMenuItem.PerformClick();
+            }
             this.ResumeLayout();
             this.ActiveControl = null;
             bresize = true;

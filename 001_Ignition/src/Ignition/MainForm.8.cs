@@ -155,6 +155,12 @@ namespace Ignition
 
         private void checkBoxAutoDwellTimeEnabled_CheckedChanged(object sender, EventArgs e)
         {
+            // The checkbox state is written as 0 or 1 to the register the monitoring poll reads.
+            ushort register_value = (ushort)(checkBoxAutoDwellTimeEnabled.Checked ? 1 : 0);
+            lock (UpdatedItems.LockerWritten)
+            {
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Modbus.AccessCode.ADU_WR_HREG, (ushort)41001, register_value, 74));
+            }
         }
 
         public void OnAutoDwellTimeChanged(string status)

@@ -45,6 +45,24 @@ namespace Ignition
             InitializeComponent();
         }
 
+        /// <summary>
+        /// The handlers take the focus off a control with ActiveControl = null, so its Leave writes
+        /// the value. Mono ignores null there and the focus stays, so the focus goes to a caption
+        /// label instead, which takes no input.
+        /// </summary>
+        public new Control ActiveControl
+        {
+            get { return base.ActiveControl; }
+            set
+            {
+                base.ActiveControl = value;
+                if (value == null && base.ActiveControl != null)
+                {
+                    base.ActiveControl = labelSlaveId;
+                }
+            }
+        }
+
         public void InitRS485Setup(MainForm aParentForm)
         {
             _parentForm = aParentForm;
