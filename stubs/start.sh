@@ -70,9 +70,10 @@ rm -f /tmp/ignition-cbus   # CBUS levels of an earlier run would start the devic
 mkdir -p "$BY_ID_DIR"
 ln -sf ../../ttyUSB9 "$BY_ID_LINK"
 
-# The device stand-in prints every register the program writes ("W <address> = <value>").
+# The device stand-in prints every register the program writes ("W <address> = <value>") and reads
+# this terminal's input: "S <address> = <value>" sets a register, "G <address>" shows one.
 mono "$DEVICE_OUT/IgnitionDevice.exe" "$DEVICE_PORT" "$ROOT/stubs/Device/registers.txt" \
-    > >(sed -u 's/^/[device] /') 2>&1 < /dev/null &
+    > >(sed -u 's/^/[device] /') 2>&1 <&0 &
 DEVICE_PID=$!
 
 cd "$OUT" || exit 1

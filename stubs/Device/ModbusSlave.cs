@@ -1,6 +1,6 @@
 // Part of the device stand-in (see Program.cs): the controller's Modbus RTU slave.
 // Reads (3, 4) of 1..125 registers, writes (6, 16), exception 01 for any other function,
-// silence on a bad CRC or another slave id. Replies have the exact length the host parses by.
+// exception 02 for a register the controller does not have, silence on a bad CRC or another slave id. Replies have the exact length the host parses by.
 using System;
 using System.Collections.Generic;
 
@@ -147,6 +147,10 @@ namespace Ignition.Device
                     {
                         return Exception(request, 3);
                     }
+                    if (!_bank.Has(address, value))
+                    {
+                        return Exception(request, 2);
+                    }
                     ushort[] values = _bank.Read(address, value);
                     reply.Add((byte)(2 * value));
                     foreach (ushort v in values)
@@ -156,6 +160,10 @@ namespace Ignition.Device
                     }
                     break;
                 case 6:
+                    if (!_bank.Has(address, 1))
+                    {
+                        return Exception(request, 2);
+                    }
                     _bank.Write(address, new[] { (ushort)value });
                     reply.AddRange(request.GetRange(2, 4));
                     break;
@@ -165,6 +173,10 @@ namespace Ignition.Device
                     for (int i = 0; i < written.Length; i++)
                     {
                         written[i] = (ushort)((request[7 + 2 * i] << 8) | request[8 + 2 * i]);
+                    }
+                    if (!_bank.Has(address, written.Length))
+                    {
+                        return Exception(request, 2);
                     }
                     _bank.Write(address, written);
                     reply.AddRange(request.GetRange(2, 4));

@@ -29,6 +29,8 @@ namespace Ignition.Device
         public event Action<string> Info;
 
         private readonly ushort[] _registers = new ushort[65536];
+        // The registers the controller has: those seeded and those set through stdin.
+        private readonly bool[] _present = new bool[65536];
         private readonly object _locker = new object();
         private readonly Dictionary<int, ushort> _liveBase = new Dictionary<int, ushort>();
         private readonly DateTime _started = DateTime.UtcNow;
@@ -55,10 +57,15 @@ namespace Ignition.Device
                 {
                     throw new FormatException(string.Format("{0}:{1}: expected 'address = value'", path, lineNo));
                 }
-                int address = ParseNumber(line.Substring(0, eq));
-                foreach (string item in line.Substring(eq + 1).Split(','))
+                // `first .. last = value` fills a block with one value
+                string[] range = line.Substring(0, eq).Split(new[] { ".." }, StringSplitOptions.None);
+                int address = ParseNumber(range[0]);
+                int last = range.Length > 1 ? ParseNumber(range[1]) : -1;
+                string[] items = line.Substring(eq + 1).Split(',');
+                for (int i = 0; i < items.Length || address <= last; i++)
                 {
-                    _registers[address & 0xFFFF] = (ushort)ParseNumber(item);
+                    _registers[address & 0xFFFF] = (ushort)ParseNumber(items[Math.Min(i, items.Length - 1)]);
+                    _present[address & 0xFFFF] = true;
                     address++;
                 }
             }
@@ -102,12 +109,27 @@ namespace Ignition.Device
             }
         }
 
-        // For the stdin hook: sets a register; a live register keeps moving around the new value.
+        // True when the controller has every register from address on (Modbus exception 02 otherwise).
+        public bool Has(int address, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                if (!_present[(address + i) & 0xFFFF])
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        // For the stdin hook: sets a register, which the controller has from then on; a live
+        // register keeps moving around the new value.
         public void Set(int address, ushort value)
         {
             lock (_locker)
             {
                 _registers[address & 0xFFFF] = value;
+                _present[address & 0xFFFF] = true;
                 if (_liveBase.ContainsKey(address & 0xFFFF))
                 {
                     _liveBase[address & 0xFFFF] = value;

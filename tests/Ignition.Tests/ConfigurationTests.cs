@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
@@ -113,39 +112,37 @@ namespace Ignition.Tests
         [Fact]
         public void RegistersLeftUnconfirmedAreListedWithTheFileVersions()
         {
-            // An entry counts only with an ID that parses and a value that fits a short
+            // An entry counts only with an ID that parses and a value that fits a short; the device
+            // has no register 41500
             File.WriteAllText(_file + ".lef", "<Configuration><Version_Unitdetails><Firmware>91.13</Firmware><PC_Software>1.2.3</PC_Software></Version_Unitdetails>" +
                 "<HoldingRegister><ID>41002</ID><Name>Number_of_Cylinders</Name><Value>6</Value></HoldingRegister>" +
                 "<HoldingRegister><ID>x</ID><Name>Bad_Id</Name><Value>1</Value></HoldingRegister>" +
                 "<HoldingRegister><ID>42000</ID><Name>V_Angle</Name><Value>70000</Value></HoldingRegister>" +
+                "<HoldingRegister><ID>41500</ID><Name>Spare</Name><Value>1</Value></HoldingRegister>" +
                 "</Configuration>");
+            int cylinders = _device.ReadRegister(41002);
+            Connect();
             try
             {
-                // Disconnected, so nothing is written and every entry stays unconfirmed when CommPort
-                // reports the load's end
+                _device.SetRegister(41002, 4);
+                _device.ClearWrites();
                 _host.Post(() => _host.Handler("readInitialSettingsToolStripMenuItem_Click"));
                 AnswerFileDialog("Open", _file + ".lef");
-                Assert.True(_host.WaitUntil(() => UpdatedItems.WritingConfiguration, Timeout), "the load did not start");
-                Task.Run(() => CommPort.Instance.ParametersWrittenChanged("err"));
+                Assert.True(_device.WaitForWrite(41002, 6, Timeout), "41002 was not written");
 
                 FormLoadParamError list = _host.WaitForForm<FormLoadParamError>();
                 string[] rows = null;
                 _host.WaitUntil(() => (rows = Find<DataGridView>(list, "dgvParamaterError").Rows.Cast<DataGridViewRow>()
                     .Select(r => string.Join("|", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value))).ToArray()).Length > 0, Timeout);
-                Assert.Equal(new[] { "Number of Cylinders|41002|6" }, rows);
+                Assert.Equal(new[] { "Spare|41500|1" }, rows);
                 Assert.Equal("91.13", _host.Run(() => Find<Label>(list, "lbfirmwareVer").Text));
                 Assert.Equal("1.2.3", _host.Run(() => Find<Label>(list, "lbpcver").Text));
                 _host.Run(() => Find<Button>(list, "btnclose").PerformClick());
             }
             finally
             {
-                UpdatedItems.WritingConfiguration = false;
-                UpdatedItems.ConfigurationToWrite.Clear();
-                _host.Run(() =>
-                {
-                    _host.Field<ToolStripMenuItem>("saveConfigSettingsToolStripMenuItem1").Enabled = true;
-                    _host.Field<ToolStripMenuItem>("loadConfigurationSettingsToolStripMenuItem").Enabled = true;
-                });
+                _host.Run(() => _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick());
+                _device.SetRegister(41002, cylinders);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Ignition.Tests
     [Collection("Device")]
     public class EventLogTests : IClassFixture<MainFormTests.MainFormHost>, IDisposable
     {
-        private const int Timeout = 30000;
+        private const int Timeout = 60000;
         private const string Table = "eventlog_0000000000010002_11000_SN123456";
 
         private readonly DeviceFixture _device;

@@ -51,8 +51,6 @@ namespace Ignition.Tests
                 // The device clock is the PC's, shown as date and time
                 DateTime shown = DateTime.Parse(_page.Field<Label>("lbMenuItemDateTimeValue").Text);
                 Assert.InRange((DateTime.Now - shown).TotalSeconds, -60, 60);
-                // The engine runs, so the engine layout is locked
-                Assert.False(_page.Field<ComboBox>("comboBoxCylinders").Enabled);
             });
         }
 
@@ -139,7 +137,7 @@ namespace Ignition.Tests
             {
                 _device.SetRegister(address, seed);
                 _page.WaitUntil(() => combo.Text == before);
-                _page.StartEngine();
+                _page.RestoreLayout();
             }
         }
 
@@ -180,7 +178,7 @@ namespace Ignition.Tests
             {
                 _device.SetRegister(address, seed);
                 _page.WaitUntil(() => box.Text == before);
-                _page.StartEngine();
+                _page.RestoreLayout();
             }
         }
 
@@ -249,6 +247,26 @@ namespace Ignition.Tests
         }
 
         [Fact]
+        public void RunningEngineLocksTheLayoutAndTheLoadAndUpdateMenus()
+        {
+            ComboBox cylinders = _page.Field<ComboBox>("comboBoxCylinders");
+            ToolStripMenuItem load = _page.Field<ToolStripMenuItem>("loadConfigurationSettingsToolStripMenuItem");
+            ToolStripMenuItem update = _page.Field<ToolStripMenuItem>("firmwareUpdateToolStripMenuItem");
+            _page.StopEngine(0);
+            Assert.True(_page.Run(() => load.Enabled && update.Enabled));
+            _device.SetRegister(33000, 1);
+            try
+            {
+                Assert.True(_page.WaitUntil(() => !cylinders.Enabled && !load.Enabled && !update.Enabled), "a running engine did not lock");
+            }
+            finally
+            {
+                _device.SetRegister(33000, 0);
+            }
+            Assert.True(_page.WaitUntil(() => cylinders.Enabled && load.Enabled && update.Enabled), "a stopped engine did not unlock");
+        }
+
+        [Fact]
         public void ManufacturerPresetIsWrittenAndReadBack()
         {
             // Manufacturer A, first type: pickups 1, mode master, 6 cylinders, disc type 2, reset
@@ -281,7 +299,7 @@ namespace Ignition.Tests
                     _device.SetRegister(orders[i], orderSeeds[i]);
                 }
                 _page.WaitUntil(() => _page.Field<ComboBox>("comboBoxManufacturer").Text == "Generic");
-                _page.StartEngine();
+                _page.RestoreLayout();
             }
         }
 
@@ -388,7 +406,7 @@ namespace Ignition.Tests
                 _device.SetRegister(41002, 6);
                 _device.SetRegister(42000, 600);
                 _page.WaitUntil(() => _page.Field<ComboBox>("comboBoxManufacturer").Text == "Generic");
-                _page.StartEngine();
+                _page.RestoreLayout();
             }
         }
 
@@ -464,8 +482,8 @@ namespace Ignition.Tests
         }
 
         /// <summary>
-        /// Stops the engine (the engine layout is locked while it runs) and, unless 0, sets the
-        /// device's pickups for the layout a setting belongs to.
+        /// Stops the engine (the engine layout is locked while it runs), as seeded, and, unless 0,
+        /// sets the device's pickups for the layout a setting belongs to.
         /// </summary>
         public void StopEngine(int pickups)
         {
@@ -480,11 +498,12 @@ namespace Ignition.Tests
             _device.ClearWrites();
         }
 
-        public void StartEngine()
+        /// <summary>Puts the seeded layout back: pickups 1, engine stopped.</summary>
+        public void RestoreLayout()
         {
             _device.SetRegister(41005, 1);
-            _device.SetRegister(33000, 1);
-            WaitUntil(() => !Field<ComboBox>("comboBoxCylinders").Enabled && Field<ComboBox>("comboBoxPickups").SelectedIndex == 0);
+            _device.SetRegister(33000, 0);
+            WaitUntil(() => Field<ComboBox>("comboBoxPickups").SelectedIndex == 0);
         }
 
         /// <summary>The user opens the box and picks an entry.</summary>
