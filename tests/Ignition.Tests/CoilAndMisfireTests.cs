@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -74,6 +75,9 @@ namespace Ignition.Tests
                 _host.Run(() => Jobs.Call(_host.Main, "ChartCoilSingle_MouseDown", chart, click));
                 Assert.True(_host.Run(() => chart.Series["Coil 2"].Enabled));
                 Assert.EndsWith("chk_checked.png", _host.Run(() => chart.Legends["LegendDefault"].CustomItems[1].Cells[0].Image));
+                // The tick art lies beside the program, where that path leads
+                string folder = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "pngs");
+                Assert.True(File.Exists(Path.Combine(folder, "chk_checked.png")) && File.Exists(Path.Combine(folder, "chk_unchecked.png")));
 
                 _host.Run(() => Jobs.Call(_host.Main, "ChartCoilSingle_MouseDown", chart, click));
                 Assert.False(_host.Run(() => chart.Series["Coil 2"].Enabled));
@@ -134,6 +138,8 @@ namespace Ignition.Tests
                     Jobs.Call(dialog, "textBoxDwellTime_KeyPress", channel3, new KeyPressEventArgs('\r'));
                 });
                 Assert.True(_device.WaitForWrite(45052, 125, Timeout), "channel 3 was not written");
+                Assert.True(_host.WaitUntil(() => _host.Field<ToolStripStatusLabel>("toolStripStatusLabelModbusInfo").Text == "Individual Dwell Time Written.", Timeout),
+                    "the write's reply was not reported");
                 Assert.True(_host.WaitUntil(() => channel3.Text == "1.25", Timeout), "the new dwell time was not read back");
             }
             finally

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
@@ -30,6 +31,8 @@ namespace Ignition.Tests
             _device = device;
             _host = host;
             Settings.Port.PortName = device.PortName;
+            // The stand-in has the scratch register from here on
+            _device.SetRegister(Scratch, 0);
         }
 
         public void Dispose()
@@ -232,17 +235,24 @@ namespace Ignition.Tests
                 {
                     _host.Field<Button>("btnAdd").PerformClick();
                     SetRow(0, Scratch, "Sweep", false, false);
-                    Grid().Rows[0].Cells[4].Value = true;
                     Grid().Rows[0].Cells[7].Value = "10";
                     Grid().Rows[0].Cells[8].Value = "20";
                     Grid().Rows[0].Cells[9].Value = "5";
                     _host.Field<Button>("btnSave").PerformClick();
                 });
+                ClickAutoIncrement();
                 // Up from the lower limit and back down once the upper one is reached
                 int[] sweep = { 10, 15, 20, 15 };
                 int[] seen = null;
                 Assert.True(_host.WaitUntil(() => (seen = Distinct(_device.Writes(Scratch))).Length >= sweep.Length, 20000), "written: " + string.Join(",", _device.Writes(Scratch)));
                 Assert.Equal(sweep, seen.Take(sweep.Length).ToArray());
+
+                // Unticked, the sweep stops
+                ClickAutoIncrement();
+                Thread.Sleep(1500);
+                _device.ClearWrites();
+                Thread.Sleep(3000);
+                Assert.Empty(_device.Writes(Scratch));
             }
             finally
             {
@@ -471,6 +481,17 @@ namespace Ignition.Tests
                 _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick();
             });
             CommPort.IsAdvancedUser = false;
+        }
+
+        /// <summary>A click on the first row's Auto Increment box, as the grid takes it.</summary>
+        private void ClickAutoIncrement()
+        {
+            _host.Run(() =>
+            {
+                Grid().CurrentCell = Grid().Rows[0].Cells[4];
+                typeof(DataGridView).GetMethod("OnCellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(Grid(), new object[] { new DataGridViewCellEventArgs(4, 0) });
+            });
         }
 
         private DataGridView Grid()

@@ -47,7 +47,16 @@ namespace Ignition.Tests
                 DeleteLast("No");
                 DeleteLast("Yes");
                 Assert.True(_host.WaitUntil(() => Rows() == added, Timeout), "listed: " + Rows());
-                Assert.Equal(new[] { 1, 2, 3 }, _device.Writes(49004));
+                // The freed slot takes the next record: listed at once, and again after a reconnect
+                Press("buttonPlugReplacement");
+                Assert.True(_host.WaitUntil(() => Rows() == replaced, Timeout), "listed: " + Rows());
+                _host.Run(() =>
+                {
+                    _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick();
+                    _host.Main.OpenPortDefault();
+                });
+                Assert.True(_host.WaitUntil(() => Rows() == replaced, Timeout), "listed after a reconnect: " + Rows());
+                Assert.Equal(new[] { 1, 2, 3, 2 }, _device.Writes(49004));
             }
             finally
             {

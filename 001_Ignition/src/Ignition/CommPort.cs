@@ -1775,7 +1775,14 @@ namespace Ignition
                                             {
                                                 ModbusInfoChanged("Last maintenance log removed.", Color.Navy);
                                                 RemoveDgvMaintenanceLastItem("Remove Last.");
-                                                IsLogDeleted = true;
+                                                // The device files its next record in the slot it
+                                                // freed, so the log is read on from there.
+                                                lock (UpdatedItems.LockerTabPage)
+                                                {
+                                                    if (UpdatedItems.MaintenanceLogRecordPointer > 0)
+                                                        UpdatedItems.MaintenanceLogRecordPointer--;
+                                                    UpdatedItems.TabPageChanged = true;
+                                                }
                                             } break;
                                         case 74:
                                             {
@@ -1800,9 +1807,11 @@ namespace Ignition
                                                     _nextMaintenanceLogRecordAvailable = true;
                                                     lock (UpdatedItems.LockerTabPage)
                                                     {
-                                                        // Right after a "remove last" reply, the record is
-                                                        // filed one position back, never below 0, and the
-                                                        // flag is cleared once it has been used.
+                                                        // With IsLogDeleted set, the record is filed one
+                                                        // position back, never below 0, and the flag is
+                                                        // cleared once it has been used. The "remove last"
+                                                        // reply moves the pointer back instead and leaves
+                                                        // the flag clear.
                                                         if (false == IsLogDeleted)
                                                         {
                                                             recordNo = UpdatedItems.MaintenanceLogRecordPointer;

@@ -204,7 +204,8 @@ namespace Ignition
                     Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0))),
                     Location = new Point(40, 42 + (LabelChannelVerticalDistance) * i),
                     Size = new Size(20, 13),
-                    AutoSize = false,
+                    // Sized to the text: Mono draws no line that its label cannot hold whole
+                    AutoSize = true,
                     BorderStyle = BorderStyle.None,
                     ForeColor = Color.Black,
                     BackColor = Color.Transparent,

@@ -112,7 +112,8 @@ namespace Ignition
 					Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0))),
 					Location = new Point(62, 42 + LabelChannelVerticalDistance * i),
 					Size = new Size(70, 13),
-					AutoSize = false,
+					// Sized to the text: Mono draws no line that its label cannot hold whole
+					AutoSize = true,
 					BorderStyle = BorderStyle.None,
 					ForeColor = Color.Black,
 					BackColor = Color.Transparent,
@@ -145,7 +146,7 @@ namespace Ignition
                     Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0))),
                     Location = new Point(204, 42 + LabelChannelVerticalDistance * i),
                     Size = new Size(40, 13),
-                    AutoSize = false,
+                    AutoSize = true,
                     BorderStyle = BorderStyle.None,
                     ForeColor = Color.Black,
                     BackColor = Color.Transparent,
@@ -565,13 +566,13 @@ namespace Ignition
 				lock (UpdatedItems.LockerWritten)
 				{
 					// The queued write carries the register address (the firmware-dependent base
-					// plus the channel index), the new value in hundredths of a millisecond, and a
-					// second address that is always 48000 plus the channel index. For example,
-					// channel index 3 with value "1.25" on firmware 9050 gives address 48003 and
-					// value 125; on any other firmware the address is 45053.
+					// plus the channel index), the new value in hundredths of a millisecond, and the
+					// reply code 78 plus the channel index. For example, channel index 3 with value
+					// "1.25" on firmware 9050 gives address 48003 and value 125; on any other
+					// firmware the address is 45053.
 					UpdatedItems.WrittenItems.Enqueue(new WrittenItem(
 						06, (ushort)(tempBankedAddress + tempVal), tempNewBankAddress,
-						(ushort)(48000 + tempVal)));
+						(ushort)(78 + tempVal)));
 				}
 			}
 

@@ -532,7 +532,9 @@ namespace Ignition
         {
             if (dgFirmware1.CurrentCell.GetType() == typeof(DataGridViewCheckBoxCell))
             {
-                if (dgFirmware1.CurrentCell.IsInEditMode && dgFirmware1.IsCurrentCellDirty)
+                // Mono's check box cell toggles without marking the cell dirty
+                if (dgFirmware1.CurrentCell.IsInEditMode && (dgFirmware1.IsCurrentCellDirty
+                    || ((DataGridViewCheckBoxCell)dgFirmware1.CurrentCell).EditingCellValueChanged))
                 {
 
                     dgFirmware1.EndEdit();
