@@ -190,8 +190,8 @@ namespace Ignition.Tests
         }
 
         /// <summary>
-        /// Exit. BootLoaderForm leaves CBUS1/CBUS2 as they are, so they are first set back high
-        /// through its adapter, as the end of Setup > Firmware update does.
+        /// Exit: the dialog sets CBUS1/CBUS2 back high and hands the port back, and the device
+        /// answers the main window's polling again.
         /// </summary>
         private void CloseBootLoader(BootLoaderForm form)
         {
@@ -199,15 +199,10 @@ namespace Ignition.Tests
             {
                 return;
             }
-            _host.Run(() =>
-            {
-                if (form.myFtdiDevice != null && form.myFtdiDevice.IsOpen)
-                {
-                    form.myFtdiDevice.SetBitMode(0x66, 0x20);
-                }
-                Find<Button>(form, "btExit").PerformClick();
-            });
+            _host.Run(() => Find<Button>(form, "btExit").PerformClick());
             Assert.True(WaitUntil(() => CommPort.Instance.IsOpen, Timeout), "the port was not reopened");
+            Assert.True(_host.WaitUntil(() => _host.Field<ToolStripStatusLabel>("toolStripStatusLabelVersionValue").Text == "110.00", Timeout),
+                "the main window's polling was not answered");
         }
 
         /// <summary>

@@ -354,7 +354,12 @@ namespace Ignition
             if (myFtdiDevice != null)
             {
                 if (myFtdiDevice.IsOpen)
+                {
+                    // CBUS1 and CBUS2 high again (0x66): the device leaves its bootloader before
+                    // the port is handed back.
+                    myFtdiDevice.SetBitMode(0x02 | 0x04 | 0x20 | 0x40, 0x20);
                     myFtdiDevice.Close();
+                }
             }
             
             
@@ -465,7 +470,12 @@ namespace Ignition
             if (myFtdiDevice != null)
             {
                 if (myFtdiDevice.IsOpen)
+                {
+                    // CBUS1 and CBUS2 high again (0x66): the device leaves its bootloader before
+                    // the port is handed back.
+                    myFtdiDevice.SetBitMode(0x02 | 0x04 | 0x20 | 0x40, 0x20);
                     myFtdiDevice.Close();
+                }
             }
 
           

@@ -33,7 +33,7 @@ namespace Ignition
             FTDIOpen();
         }
 
-        private Boolean FTDIOpen()
+        private Boolean FTDIOpen(bool applyBitMode = true)
         {
             uint ftdiDeviceCount = 0;
             FTDI.FT_STATUS ftStatus = FTDI.FT_STATUS.FT_OK;
@@ -100,9 +100,9 @@ namespace Ignition
 
             // 1111 0110 / C3 C2 C1 C0 - TXD RXD RTS# CTS#
             ftStatus = myFtdiDevice.GetPinStates(ref PinState);
-            // Only a read-back exactly equal to 0xF6 skips the mode switch; any other reading
-            // re-applies the mask, which resets C1 and C2 high.
-            if (PinState != BITBANG_BITMODE_ON)
+            // Unless the pins are only read, any read-back other than 0xF6 re-applies the mask,
+            // which sets C1 and C2 high.
+            if (applyBitMode && PinState != BITBANG_BITMODE_ON)
             {
                 ftStatus = myFtdiDevice.SetBitMode(BITBANG_BITMODE_ON, BITBANG_BITMODE_OFF);
                 if (ftStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
@@ -161,7 +161,7 @@ namespace Ignition
         {
             // The device is reopened and re-matched on every button press, so a port change in
             // Settings is picked up without reopening the dialog.
-            if (FTDIOpen())
+            if (FTDIOpen(false))
             {
                 Readbit();
             }
