@@ -50,11 +50,9 @@ namespace Ignition.Tests
                 // The freed slot takes the next record: listed at once, and again after a reconnect
                 Press("buttonPlugReplacement");
                 Assert.True(_host.WaitUntil(() => Rows() == replaced, Timeout), "listed: " + Rows());
-                _host.Run(() =>
-                {
-                    _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick();
-                    _host.Main.OpenPortDefault();
-                });
+                _host.Run(() => _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick());
+                Assert.True(_host.WaitUntil(() => Rows() == "", Timeout), "listed after a disconnect: " + Rows());
+                _host.Run(() => _host.Main.OpenPortDefault());
                 Assert.True(_host.WaitUntil(() => Rows() == replaced, Timeout), "listed after a reconnect: " + Rows());
                 Assert.Equal(new[] { 1, 2, 3, 2 }, _device.Writes(49004));
             }

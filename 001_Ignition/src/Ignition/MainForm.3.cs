@@ -335,9 +335,6 @@ namespace Ignition
              buttonPlugAdjustment.Enabled = true;
              buttonPlugReplacement.Enabled = true;
              btnChannelDwellTime.Enabled = true;
-             // A new log queue is created on every connect. ResetControlsForDisconnect calls Clear
-             // on this field, so it must have been set before the first disconnect.
-             mLogQ = new Queue<string[]>();
              ToolStripDropdownFiringConditions.Enabled = true;
              btOutputflags.Enabled = true;
              btndwelltimes.Enabled = true;

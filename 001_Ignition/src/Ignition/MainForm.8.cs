@@ -19,7 +19,7 @@ namespace Ignition
         private double[] _criteriaVoltage = new double[3];
         private bool[] _criteriaRelation = new bool[3];
 
-        // Maintenance log records waiting for the grid
+        // Maintenance log records waiting for the grid; emptied on disconnect
         private System.Collections.Generic.Queue<string[]> mLogQ = new System.Collections.Generic.Queue<string[]>();
         private BackgroundWorker mLogbgWorker;
         private CommonPaprasForm formParasLogConfig;
