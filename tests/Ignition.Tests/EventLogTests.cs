@@ -130,6 +130,8 @@ namespace Ignition.Tests
         public void DeviceLogConfigurationShowsTheDeviceSlotsAndWritesAChoice()
         {
             Open();
+            // Once the log has loaded, as a user waits for it
+            Assert.True(_host.WaitUntil(() => Ids().SequenceEqual(Range(5, 1)), Timeout), "shown: " + string.Join(",", Ids()));
             Button configure = _host.Field<Button>("buttonSetLogParas");
             Assert.True(_host.WaitUntil(() => configure.Enabled, Timeout));
             _host.Post(() => configure.PerformClick());
