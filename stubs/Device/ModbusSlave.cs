@@ -1,6 +1,7 @@
 // Part of the device stand-in (see Program.cs): the controller's Modbus RTU slave.
 // Reads (3, 4) of 1..125 registers, writes (6, 16), exception 01 for any other function,
-// exception 02 for a register the controller does not have, silence on a bad CRC or another slave id. Replies have the exact length the host parses by.
+// exception 02 for a register the controller does not have, silence on a bad CRC or another
+// slave id. Replies have the exact length the host parses by.
 using System;
 using System.Collections.Generic;
 

@@ -9,7 +9,8 @@
 //
 // stdout: "W <address> = <value>" for every register a host write stores; other lines start with "#"
 // (among them "# CBUS 0x60: bootloader mode" / "# CBUS 0x66: application mode" on each pin change).
-// stdin (optional, for tests): "S <address> = <value>" sets a register, "G <address>" prints "V <address> = <value>".
+// stdin (optional; stubs/start.sh hands it the terminal, the tests their own pipe): "S <address> = <value>"
+// sets a register, "G <address>" prints "V <address> = <value>".
 using System;
 using System.IO;
 using System.Threading;
