@@ -108,8 +108,9 @@ namespace Ignition.Tests
             CloseMessage("Directory Permisssion Info", path + "\n This File PATH Don't Have Permission to write");
 
             Assert.False(UpdatedItems.ReadingConfiguration);
-            Assert.True(_host.Run(() => _host.Field<ToolStripMenuItem>("saveConfigSettingsToolStripMenuItem1").Enabled &&
-                _host.Field<ToolStripMenuItem>("loadConfigurationSettingsToolStripMenuItem").Enabled), "the menu items stayed off");
+            // Enabled once the box has returned to the handler
+            Assert.True(_host.WaitUntil(() => _host.Field<ToolStripMenuItem>("saveConfigSettingsToolStripMenuItem1").Enabled &&
+                _host.Field<ToolStripMenuItem>("loadConfigurationSettingsToolStripMenuItem").Enabled, Timeout), "the menu items stayed off");
         }
 
         [Fact]

@@ -23,8 +23,7 @@ namespace Ignition.Tests
         {
             _device = device;
             _host = host;
-            Settings.Port.PortName = device.PortName;
-            _host.Run(() => _host.Main.OpenPortDefault());
+            Jobs.Connect(_host, _device);
             _device.ClearWrites();
         }
 

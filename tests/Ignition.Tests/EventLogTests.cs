@@ -16,7 +16,7 @@ namespace Ignition.Tests
     public class EventLogTests : IClassFixture<MainFormTests.MainFormHost>, IDisposable
     {
         private const int Timeout = 60000;
-        private const string Table = "eventlog_0000000000010002_11000_SN123456";
+        internal const string Table = "eventlog_0000000000010002_11000_SN123456";
 
         private readonly DeviceFixture _device;
         private readonly MainFormTests.MainFormHost _host;
@@ -26,11 +26,12 @@ namespace Ignition.Tests
             _device = device;
             _host = host;
             Settings.Port.PortName = device.PortName;
-            // Every record is new to the database, as on a first read
+            // Every record is new to the database and to the view, as on a first read
             if (CommPort.LogDatabase.TableExists(Table))
             {
                 CommPort.LogDatabase.ClearTable(Table);
             }
+            _host.Run(() => _host.Main.ClearLogDatagrid());
         }
 
         public void Dispose()
@@ -98,7 +99,7 @@ namespace Ignition.Tests
         public void ChosenEventTypesAndParametersAreTheOnesShown()
         {
             Open();
-            Assert.True(_host.WaitUntil(() => Ids().SequenceEqual(Range(5, 1)), Timeout), "shown: " + string.Join(",", Ids()));
+            WaitForLog();
             _host.Post(() => _host.Field<Button>("btnlogParameterView").PerformClick());
             FormEventLogView view = _host.WaitForForm<FormEventLogView>();
             try
@@ -130,8 +131,7 @@ namespace Ignition.Tests
         public void DeviceLogConfigurationShowsTheDeviceSlotsAndWritesAChoice()
         {
             Open();
-            // Once the log has loaded, as a user waits for it
-            Assert.True(_host.WaitUntil(() => Ids().SequenceEqual(Range(5, 1)), Timeout), "shown: " + string.Join(",", Ids()));
+            WaitForLog();
             Button configure = _host.Field<Button>("buttonSetLogParas");
             Assert.True(_host.WaitUntil(() => configure.Enabled, Timeout));
             _host.Post(() => configure.PerformClick());
@@ -163,8 +163,8 @@ namespace Ignition.Tests
         public void MaintenanceListsTheStoredLogShowsItOfflineAndDeletesIt()
         {
             Open();
-            Assert.True(_host.WaitUntil(() => Ids().SequenceEqual(Range(5, 1)) && CommPort.LogDatabase.TableExists(Table)
-                && CommPort.LogDatabase.ExecuteScalar("SELECT COUNT(*) FROM " + Table) == "5", Timeout), "shown: " + string.Join(",", Ids()));
+            WaitForLog();
+            Assert.Equal("5", CommPort.LogDatabase.ExecuteScalar("SELECT COUNT(*) FROM " + Table));
             ToolStripMenuItem item = _host.Field<ToolStripMenuItem>("eventLogMaintenceToolStripMenuItem");
             _host.Post(() => item.PerformClick());
             EventLogMaintence maintenance = _host.WaitForForm<EventLogMaintence>();
@@ -195,11 +195,18 @@ namespace Ignition.Tests
         /// <summary>Connects and shows the Event Log tab.</summary>
         private void Open()
         {
-            _host.Run(() =>
-            {
-                _host.Main.OpenPortDefault();
-                _host.Field<TabControl>("tabControlText").SelectedIndex = 4;
-            });
+            Jobs.Connect(_host, _device);
+            _host.Run(() => _host.Field<TabControl>("tabControlText").SelectedIndex = 4);
+        }
+
+        /// <summary>
+        /// Waits, as a user waits for the log to load, until the five seeded records are shown
+        /// and the reload is over; the reader then has no record left to hand the window.
+        /// </summary>
+        private void WaitForLog()
+        {
+            Assert.True(_host.WaitUntil(() => Ids().SequenceEqual(Range(5, 1)) && !MainForm.IsLogDataUpdate, Timeout), "shown: " + string.Join(",", Ids()));
+            Jobs.WaitForReader(_host);
         }
 
         private void Page(string button, int[] expected)

@@ -297,16 +297,52 @@ namespace Ignition.Tests
 
         public static void Open(MainFormTests.MainFormHost host, DeviceFixture device, int tab)
         {
-            // Another window may have left the port on another page
-            host.Run(() => Call(host.Main, "SetCurrentTabPage"));
             if (!CommPort.Instance.IsOpen)
             {
-                Settings.Port.PortName = device.PortName;
-                host.Run(() => host.Main.OpenPortDefault());
+                Connect(host, device);
+            }
+            else
+            {
+                // Another window may have left the port on another page
+                host.Run(() => Call(host.Main, "SetCurrentTabPage"));
             }
             Assert.True(host.WaitUntil(() => host.Field<int>("_selectedCylinders") == 6, Timeout), "the cylinders were not read");
             host.Run(() => host.Field<TabControl>("tabControlText").SelectedIndex = tab);
             device.ClearWrites();
+        }
+
+        /// <summary>
+        /// Connects on a page that reads the device id, and waits until the connection has settled.
+        /// The reader names the event log table from the firmware version, which the window takes
+        /// on its own thread: the first name after a connect may still lack it, and each change of
+        /// the name clears the log view inside a call that holds the reader until the window has
+        /// done it. A dialog that a click opens meanwhile opens inside that call, and the reader
+        /// stays held until it closes. So the tests click once the name holds the version and the
+        /// reader has come back to its loop.
+        /// </summary>
+        public static void Connect(MainFormTests.MainFormHost host, DeviceFixture device)
+        {
+            // As at start-up, so that only this connection's replies name the table
+            CommPort.currLogTable = "";
+            Settings.Port.PortName = device.PortName;
+            host.Run(() =>
+            {
+                // Another window may have left the port on another page
+                Call(host.Main, "SetCurrentTabPage");
+                host.Main.OpenPortDefault();
+            });
+            Assert.True(host.WaitUntil(() => CommPort.currLogTable == EventLogTests.Table, Timeout), "the event log was named " + CommPort.currLogTable);
+            WaitForReader(host);
+        }
+
+        /// <summary>
+        /// Waits until the reader takes up a page change, which it does between requests: by then
+        /// every call it was making into the window has returned.
+        /// </summary>
+        public static void WaitForReader(MainFormTests.MainFormHost host)
+        {
+            host.Run(() => Call(host.Main, "SetCurrentTabPage"));
+            Assert.True(host.WaitUntil(() => !UpdatedItems.TabPageChanged, Timeout), "the reader did not come back");
         }
 
         public static void Close(MainFormTests.MainFormHost host)

@@ -129,6 +129,14 @@ namespace Ignition.Tests
 
             public MainFormHost()
             {
+                // Mono's file dialogs open in the folder that ~/.mono/mwf_config names last; where an
+                // earlier run's folder is gone they turn to ~/Desktop, and without one they stop at a
+                // message box. Here they start in the working folder, as with no such file.
+                Type config = typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig");
+                if (config != null)
+                {
+                    config.GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", Environment.CurrentDirectory });
+                }
                 ManualResetEventSlim shown = new ManualResetEventSlim(false);
                 _thread = new Thread(() =>
                 {
