@@ -402,7 +402,7 @@ namespace Ignition.Tests
                 Assert.True(_host.Run(() => _host.Field<ToolStripMenuItem>("deutschToolStripMenuItem").Checked));
                 Assert.Equal(german, Captions(_host));
                 // A new window comes up in the stored language
-                using (MainFormTests.MainFormHost again = new MainFormTests.MainFormHost())
+                using (MainFormTests.MainFormHost again = new MainFormTests.MainFormHost(_host))
                 {
                     Assert.True(again.Run(() => again.Field<ToolStripMenuItem>("deutschToolStripMenuItem").Checked));
                     Assert.Equal(german, Captions(again));
@@ -552,6 +552,7 @@ namespace Ignition.Tests
         private void CloseMessage(string title, string text)
         {
             Form message = _host.WaitForForm<Form>(f => f.Text == title, 2 * Timeout);
+            Assert.False(_host.Run(() => message.InvokeRequired), title + " opened off the window's thread");
             Assert.Equal(text, message.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(message));
             message.Invoke((MethodInvoker)message.Close);
         }

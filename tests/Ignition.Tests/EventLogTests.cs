@@ -32,6 +32,8 @@ namespace Ignition.Tests
                 CommPort.LogDatabase.ClearTable(Table);
             }
             _host.Run(() => _host.Main.ClearLogDatagrid());
+            // and is read from the first one
+            UpdatedItems.EventLogRecordPointer = 0;
         }
 
         public void Dispose()

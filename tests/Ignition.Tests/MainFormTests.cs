@@ -166,6 +166,22 @@ namespace Ignition.Tests
                 Assert.True(WaitUntil(() => !Field<System.Windows.Forms.Timer>("timerClearControlsDisconnected").Enabled, 10000), "the start-up clear did not run");
             }
 
+            /// <summary>
+            /// A second window on the UI thread of <paramref name="first"/>, as Program.Main shows
+            /// one: Mono's X11 driver serves the window system's events to one UI thread at a time.
+            /// </summary>
+            internal MainFormHost(MainFormHost first)
+            {
+                Main = first.Run(() =>
+                {
+                    MainForm main = new MainForm();
+                    main.Size = new Size(200, 200);
+                    main.FormBorderStyle = FormBorderStyle.Fixed3D;
+                    main.Show();
+                    return main;
+                });
+            }
+
             public T Field<T>(string name)
             {
                 return (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Main);
@@ -261,7 +277,10 @@ namespace Ignition.Tests
                 {
                     Main.Invoke((MethodInvoker)(() => Main.Close()));
                 }
-                _thread.Join(10000);
+                if (_thread != null)
+                {
+                    _thread.Join(10000);
+                }
                 // CommPort is one per process and other tests run their own MainForm, so this
                 // window's handlers are taken off its events again.
                 foreach (FieldInfo field in typeof(CommPort).GetFields(BindingFlags.Instance | BindingFlags.Public)

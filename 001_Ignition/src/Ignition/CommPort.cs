@@ -2287,7 +2287,6 @@ namespace Ignition
                                                             
                                                             SaveLoadInfoChanged("Done saving configuration file.",
                                                                                           Color.Navy);
-                                                            MessageBox.Show("Done saving configuration file.", "Save Settings", MessageBoxButtons.OK, MessageBoxIcon.Information);
                                                         }
                                                         catch (IOException ex)
                                                         {                                                           
@@ -2748,7 +2747,6 @@ namespace Ignition
 
                                     SaveLoadInfoChanged("Done saving configuration file.",
                                                                   Color.Navy);
-                                    MessageBox.Show("Done saving configuration file.", "Save Settings", MessageBoxButtons.OK, MessageBoxIcon.Information);
                                 }
                                 catch (IOException ex)
                                 {                                    
@@ -3603,7 +3601,6 @@ namespace Ignition
                                 // example, pointer 3 gives 10312. 20296 is 10000 + 104 × 99, and
                                 // past it the scan wraps to 10000 with the pointer set to 1.
                                 int address = 10000 + 104 * UpdatedItems.EventLogRecordPointer;
-                                Application.DoEvents();
                                 if (address <= 20296)
                                 {
                                     UpdatedItems.RequestedItems[_requestedItemIndex].StartingAddress = (ushort)address;
@@ -3626,7 +3623,6 @@ namespace Ignition
                     else if (UpdatedItems.TabPage.Maintenance ==
                         UpdatedItems.CurrentTabPage)
                     {
-                        Application.DoEvents();
                         // The maintenance log holds records 0 to 498, four registers each from
                         // 21000; for example, pointer 3 reads 21012. At the last item the pointer
                         // advances only if the previous reply found a record. With no record at

@@ -577,8 +577,12 @@ namespace Ignition
                     return;
 
                 // Shows the live value in column 3, the same cell the user types a new value into
-                // for a write.
-                dgFirmware1.Rows[rowno - 1].Cells[3].Value = value;
+                // for a write. The grid is written on the UI thread that owns it.
+                dgFirmware1.BeginInvoke((MethodInvoker)(() =>
+                {
+                    if (dgFirmware1.Rows.Count >= rowno)
+                        dgFirmware1.Rows[rowno - 1].Cells[3].Value = value;
+                }));
                 DataGridViewCheckBoxCell chkboxsel = (DataGridViewCheckBoxCell)dgFirmware1.Rows[rowno - 1].Cells[6];
 
                 // Convert.ToInt32(null) gives 0, so an unticked cell and an empty cell both leave

@@ -1107,6 +1107,12 @@ namespace Ignition
             OnModbusInfoChanged(infoText, foreColor);
             saveConfigSettingsToolStripMenuItem1.Enabled = true;
             loadConfigurationSettingsToolStripMenuItem.Enabled = true;
+            // Shown here on the UI thread: a box on the reader thread made that thread a second UI
+            // thread, whose message loop took the main window's events.
+            if (infoText == "Done saving configuration file.")
+            {
+                MessageBox.Show(infoText, "Save Settings", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
         }
 
         public void OnMaxCoilCurrentChanged(string status)
