@@ -277,8 +277,12 @@ namespace Ignition.Tests
                 {
                     Main.Invoke((MethodInvoker)(() => Main.Close()));
                 }
-                if (_thread != null)
+                if (_thread != null && !_thread.Join(10000))
                 {
+                    // Under Mono the quit message that the close posts is at times dropped once the
+                    // window is gone, and Application.Run waits on; a second thread that takes the
+                    // window system's events would hold up the next window's, so this one is ended.
+                    _thread.Abort();
                     _thread.Join(10000);
                 }
                 // CommPort is one per process and other tests run their own MainForm, so this
