@@ -243,12 +243,17 @@ namespace Ignition.Tests
                 Assert.True(_host.WaitUntil(() => Jobs.Find<CheckBox>(dialog, "chk0").Checked && Jobs.Find<CheckBox>(dialog, "chk_Latch").Checked
                     && !deviation.Checked, Timeout), "the dialog did not show the device flags");
 
+                CheckBox current = Jobs.Find<CheckBox>(dialog, "chk3");
                 _host.Run(() =>
                 {
                     deviation.Checked = true;
                     Jobs.Call(dialog, "chk_Clicked", deviation, EventArgs.Empty);
+                    // a second alarm before the device reads back keeps the first one
+                    current.Checked = true;
+                    Jobs.Call(dialog, "chk_Clicked", current, EventArgs.Empty);
                 });
                 Assert.True(_device.WaitForWrite(44011, 14, Timeout), "the current deviation alarm was not added");
+                Assert.True(_device.WaitForWrite(44011, 30, Timeout), "the second alarm dropped the first");
 
                 // Timing signal output: the box shows the device's mode again once it is written
                 ComboBox mode = Jobs.Find<ComboBox>(dialog, "comboBoxBinOutConfig");

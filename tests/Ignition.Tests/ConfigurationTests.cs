@@ -271,9 +271,13 @@ namespace Ignition.Tests
             {
                 _host.Run(() =>
                 {
+                    // A row with no parameter name is left out; the rows after it are saved
                     _host.Field<Button>("btnAdd").PerformClick();
-                    SetRow(0, Scratch, "Scratch", signed: true, toFile: false);
+                    SetRow(0, Scratch + 1, null, signed: false, toFile: false);
+                    _host.Field<Button>("btnAdd").PerformClick();
+                    SetRow(1, Scratch, "Scratch", signed: true, toFile: false);
                     _host.Field<Button>("btnSave").PerformClick();
+                    Grid().Rows.RemoveAt(0);
                 });
                 _host.Post(() => _host.Handler("btnSaveParaTable_Click"));
                 AnswerFileDialog("Save As", _file + ".par");
@@ -296,6 +300,15 @@ namespace Ignition.Tests
                 Assert.True(_host.WaitUntil(() => Grid().Rows.Count == 1 && (string)Grid().Rows[0].Cells[2].Value == "Scratch", Timeout), "the table was not loaded");
                 // Read as signed, as the file says
                 Assert.True(_host.WaitUntil(() => Cell(0, 3) == "-5", Timeout), "shown: " + Cell(0, 3));
+
+                // A Signed text that is no boolean is refused with the code's message, and both buttons work again
+                File.WriteAllText(_file + ".par", File.ReadAllText(_file + ".par").Replace(">True<", ">yes<"));
+                _host.Post(() => _host.Handler("btnLoadParaTable_Click"));
+                question = _host.WaitForForm<Form>(f => f.Text == "Load Parameter Table");
+                _host.Run(() => question.Controls.OfType<Button>().Single(b => b.Text == "Yes").PerformClick());
+                AnswerFileDialog("Open", _file + ".par");
+                CloseMessage("Load Parameter Table", "Failed loading parameters table from file");
+                Assert.True(_host.Run(() => _host.Field<Button>("btnLoadParaTable").Enabled && _host.Field<Button>("btnSaveParaTable").Enabled));
             }
             finally
             {

@@ -129,6 +129,39 @@ namespace Ignition.Tests
         }
 
         [Fact]
+        public void Firmware9000IsTakenAsReportedAndKeepsTheManufacturerLocked()
+        {
+            _device.SetRegister(40000, 9000);
+            try
+            {
+                Connect();
+                Assert.True(_host.WaitUntil(() => CommPort.nfirmwareVer == 9000, Timeout), "firmware " + CommPort.nfirmwareVer);
+                Assert.False(_host.Run(() => _host.Field<ComboBox>("comboBoxManufacturer").Enabled));
+            }
+            finally
+            {
+                Disconnect();
+                _device.SetRegister(40000, 11000);
+            }
+        }
+
+        [Fact]
+        public void AnotherUsbDeviceRemovedKeepsTheConnection()
+        {
+            Connect();
+            try
+            {
+                // The adapter stays plugged in
+                _host.Run(() => Jobs.Call(_host.Main, "USBPort_USBDeviceRemoved", null, new USBClassLibrary.USBClass.USBDeviceEventArgs()));
+                Assert.True(CommPort.Instance.IsOpen, "the connection was cut");
+            }
+            finally
+            {
+                Disconnect();
+            }
+        }
+
+        [Fact]
         public void ClockOffByMinutesIsOfferedForSynchronizingOnce()
         {
             Connect();

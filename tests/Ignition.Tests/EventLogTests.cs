@@ -81,6 +81,8 @@ namespace Ignition.Tests
                     SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
                     _host.Field<ComboBox>("cbDays").SelectedIndex = 1;
                     _host.Handler("cbLogViewDaysChanged");
+                    // and again while that reload still runs: it runs once that one ends
+                    _host.Handler("cbLogViewDaysChanged");
                 });
                 DateTime from = first.AddHours(22 * 44).Date.AddDays(-7);
                 int[] week = Range(45, 1).Where(n => first.AddHours(22 * (n - 1)).Date >= from).ToArray();
@@ -176,6 +178,8 @@ namespace Ignition.Tests
                 Assert.Equal("65538|IGN Demo Unit|SN123456|5", _host.Run(() => string.Join("|",
                     devices.Rows[0].Cells.Cast<DataGridViewCell>().Where(c => c.Visible).Select(c => c.Value))));
 
+                // A click on a column header (row -1) selects nothing and the list stays usable
+                _host.Run(() => Jobs.Call(maintenance, "onCellClick", devices, new DataGridViewCellEventArgs(1, -1)));
                 ClickCell(devices);
                 _host.Post(() => DialogTests.Find<Button>(maintenance, "btnView").PerformClick());
                 EventlogViewForm offline = _host.WaitForForm<EventlogViewForm>();

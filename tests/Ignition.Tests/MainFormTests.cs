@@ -147,7 +147,14 @@ namespace Ignition.Tests
                         Main = new MainForm();
                         Main.Size = new Size(200, 200);
                         Main.FormBorderStyle = FormBorderStyle.Fixed3D;
-                        Main.Shown += (s, e) => shown.Set();
+                        Main.Shown += (s, e) =>
+                        {
+                            // Mono's WindowsFormsSynchronizationContext posts to the process's first
+                            // UI thread, gone with an earlier test class's window: this window's
+                            // BackgroundWorkers report to the pool instead.
+                            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                            shown.Set();
+                        };
                         Application.Run(Main);
                     }
                     catch (Exception ex)

@@ -191,8 +191,8 @@ namespace Ignition
                 txtStatus.Text = time + " Device Connected Succeessfuly in BootLoaderMode...";
                 for (int i = 0; i < PortsList.Items.Count; i++)
                 {
-                    // The first entry whose text contains the saved port name is selected.
-                    if (PortsList.Items[i].ToString().Contains(Settings.Port.PortName))
+                    // The entry of the saved port name ("name - description") is selected.
+                    if (PortsList.Items[i].ToString().StartsWith(Settings.Port.PortName + " - "))
                     {
                         PortsList.SelectedIndex = i;
                         break;
@@ -303,6 +303,17 @@ namespace Ignition
                         }
 
                     }
+                    else
+                    {
+                        myFtdiDevice.Close();
+                    }
+            }
+
+            // No adapter has the requested port name.
+            if (!myFtdiDevice.IsOpen)
+            {
+                err = "Unable to find Port " + (string.IsNullOrEmpty(portname) ? Settings.Port.PortName : portname).Trim();
+                return false;
             }
 
             
@@ -321,9 +332,9 @@ namespace Ignition
             byte Mode = 0x20;
             byte CurrMode=0;
             ftStatus = myFtdiDevice.GetPinStates(ref CurrMode);
-            // Bit mode is only reapplied when the read pin byte differs from Mask
+            // Bit mode is only reapplied when the pin levels (low nibble) differ from Mask's
             // (0x02|0x04|0x10|0x20|0x40|0x80 = 0xF6).
-            if (CurrMode != Mask)
+            if ((CurrMode & 0x0F) != (Mask & 0x0F))
             {
                 ftStatus = myFtdiDevice.SetBitMode(Mask, Mode);
                 if (ftStatus != FTDI.FT_STATUS.FT_OK)

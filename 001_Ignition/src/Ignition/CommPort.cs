@@ -1651,7 +1651,8 @@ namespace Ignition
                                                     else
                                                     {
 
-                                                        UpdatedItems.WrittenItems.Enqueue(new WrittenItem(0x06, 46110, 0, 234));
+                                                        lock (UpdatedItems.LockerWritten)
+                                                            UpdatedItems.WrittenItems.Enqueue(new WrittenItem(0x06, 46110, 0, 234));
                                                     }
                                                 }
                                             }
@@ -1881,30 +1882,36 @@ namespace Ignition
                                                      
                                                         // The writer task drains the queue until
                                                         // CompleteAdding, then closes the file and clears
-                                                        // the queue and the busy flag. The queue being null
+                                                        // the queue and the busy flag, also on an error. The queue being null
                                                         // afterwards is why the adds below check for null.
                                                         Task.Factory.StartNew(() =>
                                                         {
-                                                            Directory.CreateDirectory(pathString);
-                                                            string fileName = "LoggedParameters-" + DateTime.Now.ToString("yyMMddHmmss") + ".csv";
-
-                                                            StreamWriter sw = new StreamWriter(System.IO.Path.Combine(pathString, fileName));
-                                                            foreach (string item in _blockingCollection.GetConsumingEnumerable())
+                                                            try
                                                             {
-                                                                if (item.Equals(";"))
+                                                                Directory.CreateDirectory(pathString);
+                                                                string fileName = "LoggedParameters-" + DateTime.Now.ToString("yyMMddHmmss") + ".csv";
+
+                                                                using (StreamWriter sw = new StreamWriter(System.IO.Path.Combine(pathString, fileName)))
                                                                 {
-                                                                    sw.WriteLine();
-                                                                }
-                                                                else
-                                                                {
-                                                                    sw.Write(item);
-                                                                    sw.Write(Delimiter);
+                                                                    foreach (string item in _blockingCollection.GetConsumingEnumerable())
+                                                                    {
+                                                                        if (item.Equals(";"))
+                                                                        {
+                                                                            sw.WriteLine();
+                                                                        }
+                                                                        else
+                                                                        {
+                                                                            sw.Write(item);
+                                                                            sw.Write(Delimiter);
+                                                                        }
+                                                                    }
                                                                 }
                                                             }
-                                                            sw.Dispose();
-                                                            _blockingCollection = null;
-                                                            
-                                                            _fileWritting = false;
+                                                            finally
+                                                            {
+                                                                _blockingCollection = null;
+                                                                _fileWritting = false;
+                                                            }
                                                         });
                                                         _fileWritting = true;
                                                     }

@@ -230,7 +230,9 @@ namespace Ignition
         {
             // Selects the whole row on any cell click so SelectedRows is filled for the buttons.
             // Mono selects the clicked cell alone after this event, so the row is selected once
-            // the click is handled.
+            // the click is handled. A header click (row -1) selects nothing.
+            if (e.RowIndex < 0)
+                return;
             BeginInvoke(new MethodInvoker(() => this.dgEventLog.Rows[e.RowIndex].Selected = true));
         }
 

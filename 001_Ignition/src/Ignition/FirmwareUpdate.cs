@@ -63,8 +63,8 @@ namespace Ignition
             string lbDescription = "";
             foreach (FTDI.FT_DEVICE_INFO_NODE devInfo in ftdiDeviceList)
             {
-                // Each device is opened just to read its COM port name; a device that reports no
-                // port name is left open and the next OpenByLocation reuses the same handle.
+                // Each device is opened just to read its COM port name, and closed again unless it
+                // is the configured port.
                 ftStatus = myFtdiDevice.OpenByLocation(devInfo.LocId);
                 string comPortName;
                 myFtdiDevice.GetCOMPort(out comPortName);
@@ -89,6 +89,8 @@ namespace Ignition
                     else
                         myFtdiDevice.Close();
                 }
+                else
+                    myFtdiDevice.Close();
             }
 
             // The high nibble selects which CBUS pins are outputs and the low nibble gives their
@@ -100,9 +102,9 @@ namespace Ignition
 
             // 1111 0110 / C3 C2 C1 C0 - TXD RXD RTS# CTS#
             ftStatus = myFtdiDevice.GetPinStates(ref PinState);
-            // Unless the pins are only read, any read-back other than 0xF6 re-applies the mask,
-            // which sets C1 and C2 high.
-            if (applyBitMode && PinState != BITBANG_BITMODE_ON)
+            // The read-back holds the levels of C0 to C3 (low nibble). Unless the pins are only
+            // read, levels other than the mask's (C1 and C2 high) re-apply it.
+            if (applyBitMode && (PinState & 0x0F) != (BITBANG_BITMODE_ON & 0x0F))
             {
                 ftStatus = myFtdiDevice.SetBitMode(BITBANG_BITMODE_ON, BITBANG_BITMODE_OFF);
                 if (ftStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)

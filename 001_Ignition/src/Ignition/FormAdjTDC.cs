@@ -121,10 +121,10 @@ namespace Ignition
             // Only the first cylinderNo channels are validated, shifted and written. The rest stay
             // in the arrays but are hidden.
             cylinderNo = (ushort)cylinders;
-            // Eight or more cylinders leaves every row visible and returns before ActiveControl is
-            // cleared.
+            // Eight or more cylinders leaves every row visible; the focus is cleared as below.
             if (cylinders >= 8)
             {
+                ActiveControl = null;
                 return;
             }
             for (int i = cylinders; i < 8; i++)

@@ -45,9 +45,10 @@ namespace Ignition
         private void rResize(Control t, bool hasTabs )
         {
              // The resolution monitor thread blocks on this event, so it stays paused while
-             // controls are being rescaled. It is set again only at the end, and an exception
-             // partway through leaves the thread waiting.
+             // controls are being rescaled. It is set again when the method ends, however it ends.
              m_OkayToRunResThr.Reset();
+             try
+             {
              string[] values = null;
              double scalingH = 0, scalingV = 0;
              Rectangle Size1 = Screen.FromControl(this).Bounds;
@@ -113,10 +114,9 @@ namespace Ignition
 
                                  foreach (Control ta in tc.Controls)
                                  {
-                                     // Unlike the top level, this line calls Tag.ToString()
-                                     // without a null check, so every control on a tab page needs
-                                     // a Tag. updateControlsdata sets one for each of them.
-                                     if (!string.IsNullOrEmpty(ta.Tag.ToString()))
+                                     // A control added after updateControlsdata set the Tags (a
+                                     // grid's editing control) has none and is skipped.
+                                     if (ta.Tag != null && !string.IsNullOrEmpty(ta.Tag.ToString()))
                                      {
                                          values = ta.Tag.ToString().Split('/');
                                          ta.AutoSize = false;
@@ -133,7 +133,7 @@ namespace Ignition
                                      // their size.
                                      foreach (Control tchd in ta.Controls)
                                      {
-                                         if (!string.IsNullOrEmpty(tchd.Tag.ToString()))
+                                         if (tchd.Tag != null && !string.IsNullOrEmpty(tchd.Tag.ToString()))
                                          {
                                              values = tchd.Tag.ToString().Split('/');
                                              tchd.AutoSize = false;
@@ -248,8 +248,11 @@ namespace Ignition
 
              IndicatorWidgetSpeed.Visible = true;
              IndicatorWidgetAngle.Visible = true;
-
-             m_OkayToRunResThr.Set();
+             }
+             finally
+             {
+                 m_OkayToRunResThr.Set();
+             }
 
 
             }
@@ -540,7 +543,8 @@ namespace Ignition
                 HandlingRightClick = true;
                 if (!RightClickMenuStrip.Visible)
                 {
-                    RightClickMenuStrip.Show(this, e.Location);
+                    // e.Location is relative to the tab control that was clicked.
+                    RightClickMenuStrip.Show((Control)sender, e.Location);
                 }
                 else
                 {
@@ -885,11 +889,11 @@ namespace Ignition
                         {
                             p_name = ParamDataTable.Rows[i]["Param_Name"].ToString();
                         }
-                        if (ParamDataTable.Rows[i]["Signed"] != null)
+                        if (ParamDataTable.Rows[i]["Signed"] != DBNull.Value)
                         {
                             signed = Convert.ToBoolean(ParamDataTable.Rows[i]["Signed"]);
                         }
-                        if (ParamDataTable.Rows[i]["Selected"] != null)
+                        if (ParamDataTable.Rows[i]["Selected"] != DBNull.Value)
                         {
                             sel = Convert.ToBoolean(ParamDataTable.Rows[i]["Selected"]);
                         }
@@ -927,8 +931,8 @@ namespace Ignition
                 DataGridViewCheckBoxCell cbCell = (DataGridViewCheckBoxCell)this.dgFirmware1.Rows[row.Index].Cells[5];
                 int[] cbVal = new int[2];
                 int checked_value = (System.Convert.ToInt32(cbCell.Value));
-                // If cell 0 is null, reg_id keeps the previous row's value, and that value is
-                // added to the dictionary again.
+                // A row whose cell 0 is null (the new-row placeholder) adds no register id.
+                reg_id = "";
                 if(dgFirmware1.Rows[row.Index].Cells[0].Value!=null)
                 {
                      reg_id = dgFirmware1.Rows[row.Index].Cells[0].Value.ToString().Trim();

@@ -361,9 +361,9 @@ namespace Ignition
                     string endval = "";
                     string stepsize = "";
                     string startval = "";
-                    // A row with no parameter name ends the save, so rows after it are not stored.
+                    // A row with no parameter name is not stored; the rows after it are.
                     if (r.Cells[0].Value == null || r.Cells[1].Value == null || r.Cells[2].Value == null)
-                        return;
+                        continue;
 
                     string regaddress = r.Cells[0].Value.ToString();
                     string functioncode = r.Cells[1].Value.ToString();
@@ -488,10 +488,10 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                // BeginInvoke only queues this same call on the UI thread and does not wait, so
-                // the rest of this block runs on the calling thread at the same time, alongside
-                // the queued call.
+                // The same call is queued on the UI thread, where the rest runs.
                 this.BeginInvoke(new ParameterDelegate(OnParameterdataChanged), new object[] { value, rowno,IslastRow });
+                return;
+            }
 
                 string paramname = "";
                 if (IslastRow && _ParamCols.Count > 0 && cbSavefile.Checked)
@@ -577,12 +577,8 @@ namespace Ignition
                     return;
 
                 // Shows the live value in column 3, the same cell the user types a new value into
-                // for a write. The grid is written on the UI thread that owns it.
-                dgFirmware1.BeginInvoke((MethodInvoker)(() =>
-                {
-                    if (dgFirmware1.Rows.Count >= rowno)
-                        dgFirmware1.Rows[rowno - 1].Cells[3].Value = value;
-                }));
+                // for a write.
+                dgFirmware1.Rows[rowno - 1].Cells[3].Value = value;
                 DataGridViewCheckBoxCell chkboxsel = (DataGridViewCheckBoxCell)dgFirmware1.Rows[rowno - 1].Cells[6];
 
                 // Convert.ToInt32(null) gives 0, so an unticked cell and an empty cell both leave
@@ -605,7 +601,6 @@ namespace Ignition
                     else
                         _ParamCols.Add(paramname, value);
                 }
-            }
         }
 
         public void ResizeGrid(DataGridView dataGrid, ref int prevWidth)
@@ -753,8 +748,11 @@ namespace Ignition
                         // example 65535 becomes -1.
                         if (!ushort.TryParse(strStartVal, out ushStartVal))
                             dgFirmware1.Rows[e.RowIndex].Cells[7].Value = "";
-                        shStartVal = (short)ushStartVal;
-                        dgFirmware1.Rows[e.RowIndex].Cells[7].Value = shStartVal.ToString();
+                        else
+                        {
+                            shStartVal = (short)ushStartVal;
+                            dgFirmware1.Rows[e.RowIndex].Cells[7].Value = shStartVal.ToString();
+                        }
                     }
                     else
                     {
@@ -762,8 +760,11 @@ namespace Ignition
                         // -1 becomes 65535.
                         if (!short.TryParse(strStartVal, out shStartVal))
                             dgFirmware1.Rows[e.RowIndex].Cells[7].Value = "";
-                        ushStartVal = (ushort)shStartVal;
-                        dgFirmware1.Rows[e.RowIndex].Cells[7].Value = ushStartVal.ToString();
+                        else
+                        {
+                            ushStartVal = (ushort)shStartVal;
+                            dgFirmware1.Rows[e.RowIndex].Cells[7].Value = ushStartVal.ToString();
+                        }
                     }
 
 

@@ -77,15 +77,16 @@ namespace Ignition
        
         private void UpdateTextPosition()
         {
-            Graphics g = this.CreateGraphics();
             UpdatedItems.currDeviceName = this.Text.Trim();
             if (String.IsNullOrEmpty(UpdatedItems.currDeviceName))
                 return;
+            Graphics g = this.CreateGraphics();
             // Width / 2 is integer division before the conversion. result is the left margin that
             // would centre the title.
             double result = (double)(this.Width / 2) 
             - ((double)g.MeasureString(this.Text.Trim(), this.Font).Width / 2);
             double len = (double)g.MeasureString(this.Text.Trim(), this.Font).Width / 2;
+            g.Dispose();
             string  str_empty = "         ";
             double emp_len_sum = 0;
             // Padding is added in chunks of five spaces, and the number of chunks is counted in
@@ -412,26 +413,24 @@ namespace Ignition
                             int startvalue = 0;
                             ushort startStringUshortValue = 0;
 
-                            // Each of these returns ends the tick for every remaining row, not
-                            // just this one. A blank limit or step cell on one row stops
-                            // auto-increment for all rows after it.
+                            // A blank limit or step cell skips this row only.
                             if (!string.IsNullOrEmpty(dgFirmware1.Rows[i].Cells[7].Value as string))
                                 int.TryParse(dgFirmware1.Rows[i].Cells[7].Value.ToString(), out low_int);
                             else
                             {
-                                return;
+                                continue;
                             }
                             if (!string.IsNullOrEmpty(dgFirmware1.Rows[i].Cells[8].Value as string))
                                 int.TryParse(dgFirmware1.Rows[i].Cells[8].Value.ToString(), out up_int);
                             else
                             {
-                                return;
+                                continue;
                             }
                             if (!string.IsNullOrEmpty(dgFirmware1.Rows[i].Cells[9].Value as string))
                                 int.TryParse(dgFirmware1.Rows[i].Cells[9].Value.ToString(), out step);
                             else
                             {
-                                return;
+                                continue;
                             }
                             // Inverted limits would make the bounce below flip direction every
                             // tick, so the whole tick is skipped instead.
@@ -797,8 +796,8 @@ namespace Ignition
 
             ftStatus = myFtdiDevice.GetPinStates(ref PinState);
 
-            // The bit mode is only set when the pins do not already match the direction mask.
-            if (PinState != Direction)
+            // The bit mode is only set when the pin levels (low nibble) differ from the mask's.
+            if ((PinState & 0x0F) != (Direction & 0x0F))
             {
                 ftStatus = myFtdiDevice.SetBitMode(Direction, BitBang);
                 if (ftStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
@@ -889,6 +888,8 @@ namespace Ignition
                     else
                         myFtdiDevice.Close();
                 }
+                else
+                    myFtdiDevice.Close();
 
             }
             if (myFtdiDevice != null && myFtdiDevice.IsOpen)
@@ -1019,8 +1020,8 @@ namespace Ignition
                     ClearLogDatagrid();
 
                     IsLogDataUpdate = true;
-                    // RunWorkerAsync throws while the worker is still busy. CancelAsync only asks
-                    // it to stop, and logReload catches that throw.
+                    // CancelAsync only asks a busy worker to stop; it runs this reload again when
+                    // it ends.
                     if (bgWorker.IsBusy)
                         bgWorker.CancelAsync();
                     MainForm._reLoad = true;
@@ -1030,7 +1031,10 @@ namespace Ignition
                     event_record = new Queue<Dictionary<string, string>>();
 
                     IsManualReload = true;
-                    bgWorker.RunWorkerAsync();
+                    if (bgWorker.IsBusy)
+                        _reLoadPending = true;
+                    else
+                        bgWorker.RunWorkerAsync();
 
             }
         }
@@ -1057,7 +1061,10 @@ namespace Ignition
             IsManualReload = true;
             try
             {
-                bgWorker.RunWorkerAsync();
+                if (bgWorker.IsBusy)
+                    _reLoadPending = true;
+                else
+                    bgWorker.RunWorkerAsync();
             }
             catch (Exception e1)
             {

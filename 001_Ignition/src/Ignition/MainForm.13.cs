@@ -460,6 +460,7 @@ namespace Ignition
             // A Graphics still holding its HDC cannot be finalized cleanly (Mono aborts), so the
             // HDC is handed back once the device caps are read.
             g.ReleaseHdc(desktop);
+            g.Dispose();
 
             // Compares the physical desktop height with the logical (scaled) height. For example,
             // 1920 / 1536 gives 1.25 at 125 % scaling.
@@ -641,6 +642,7 @@ namespace Ignition
             formDwellTime = new FormIndividualDwellTime();
             formDwellTime.InitSettings(this, _selectedCylinders);
             formDwellTime.ShowDialog();
+            formDwellTime.Dispose();
 
         }
         private void nLeave(object sender, EventArgs e)
@@ -728,14 +730,13 @@ namespace Ignition
                 return;
             }
 
-            // Validation runs against IndicatorWidgetAngle and places the tooltip at
-            // textBoxDwellTime rather than at this box.
+            // Validation runs against IndicatorWidgetAngle; the tooltip is placed at this box.
             var ValidateEntry = TextValidationDouble(sender, e, IndicatorWidgetAngle, 2, 3, false);
 
-            toolTipFromCode.Hide(this.textBoxDwellTime);
+            toolTipFromCode.Hide(this.txtCurrentDeviationThres);
             if (ValidateEntry)
             {
-                toolTipFromCode.Show(getToolTipStringDouble(1, 2), this.textBoxDwellTime, new System.Drawing.Point(textBoxDwellTime.Location.X - 150, textBoxDwellTime.Location.Y - 210), 2000);
+                toolTipFromCode.Show(getToolTipStringDouble(1, 2), this.txtCurrentDeviationThres, new System.Drawing.Point(txtCurrentDeviationThres.Location.X - 150, txtCurrentDeviationThres.Location.Y - 210), 2000);
             }
             if (e.KeyChar == (char)Keys.Enter)
             {
@@ -902,6 +903,7 @@ namespace Ignition
             formDwellTime = new FormIndividualDwellTime();
             formDwellTime.InitSettings(this, _selectedCylinders);
             formDwellTime.ShowDialog();
+            formDwellTime.Dispose();
 
         }
 
@@ -1172,8 +1174,7 @@ namespace Ignition
 
             if (ValidateEntry)
             {
-                // The tooltip's horizontal position is taken from txtNoofTriggers.
-                toolTipFromCode.Show(getToolTipStringInteger(2), this.txtAngleZero, new System.Drawing.Point(txtNoofTriggers.Location.X - 100, txtAngleZero.Location.Y - 135), 1500);
+                toolTipFromCode.Show(getToolTipStringInteger(2), this.txtAngleZero, new System.Drawing.Point(txtAngleZero.Location.X - 100, txtAngleZero.Location.Y - 135), 1500);
             }
             if (e.KeyChar == (char)Keys.Enter)
             {

@@ -222,6 +222,8 @@ namespace Ignition
                     string pend = "";
                     string pstep = "";
 
+                    try
+                    {
                     using (XmlTextReader reader = new XmlTextReader(openFileDialog.FileName))
                     {
                         // A null resolver keeps the reader from fetching external DTDs or entities
@@ -248,7 +250,7 @@ namespace Ignition
                                     case "Signed":
                                         // Save writes bool.ToString(), so "True" and "False" are
                                         // expected here. Any other text makes Convert.ToBoolean
-                                        // throw a FormatException.
+                                        // throw a FormatException, which ends the load.
                                         signed = Convert.ToBoolean(reader.ReadString());
                                         i++;
                                         break;
@@ -299,6 +301,17 @@ namespace Ignition
                         UpdateParameterDataGridView();
                         SetCurrentTabPage();
 
+                        btnSaveParaTable.Enabled = true;
+                        btnLoadParaTable.Enabled = true;
+                    }
+                    }
+                    catch (Exception ex) when (ex is XmlException || ex is FormatException)
+                    {
+                        // A malformed file or a Signed/To_File text that is not a boolean: the
+                        // rows read before it stay, and both buttons work again.
+                        Log.Error(ex.Message);
+                        System.Windows.Forms.MessageBox.Show("Failed loading parameters table from file", "Load Parameter Table", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        UpdateParameterDataGridView();
                         btnSaveParaTable.Enabled = true;
                         btnLoadParaTable.Enabled = true;
                     }

@@ -330,6 +330,7 @@ namespace Ignition {
             formAdjTDC.InitSettings(this, _selectedCylinders);
             // ShowDialog is modal, so this form stays blocked until the dialog closes.
             formAdjTDC.ShowDialog();
+            formAdjTDC.Dispose();
         }
     }
 }

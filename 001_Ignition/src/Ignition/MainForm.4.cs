@@ -648,15 +648,15 @@ namespace Ignition
                 else
                 {
                     // The configured device is still present, so another device was removed. The
-                    // port is still closed here.
+                    // port is closed only when it is no longer open.
                     this.Invoke(new MethodInvoker(() =>
                     {
                         if (!com.IsOpen)
                         {
                             if (disconnectToolStripMenuItem.Enabled)
                                 disconnectToolStripMenuItem.PerformClick();
+                            com.Close();
                         }
-                        com.Close();
                     }));
                 }
             }

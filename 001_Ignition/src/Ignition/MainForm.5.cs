@@ -436,8 +436,11 @@ namespace Ignition
                                 int nRegNum = Convert.ToInt32(((DataGridViewCheckBoxCell)dgFirmware1.Rows[dr.Index].Cells[4]).Value);
                                 int nSigned = Convert.ToInt32(((DataGridViewCheckBoxCell)dgFirmware1.Rows[dr.Index].Cells[5]).Value);
 
-                                // Min and Max are declared outside the loop, so a row with an
-                                // empty limit cell inherits the value from the previous row.
+                                // Min, Max and Default start at 0 for every row, so an empty cell
+                                // sends 0 and not the previous row's value.
+                                Min = 0;
+                                Max = 0;
+                                Default = 0;
                                 if (!string.IsNullOrEmpty(dr.Cells[7].Value as string))
                                 {
                                     short values = 0;
@@ -489,8 +492,7 @@ namespace Ignition
 
                                 if (dr.Cells[9].Value != null)
                                 {
-                                    // Default is also kept from the previous row when the cell is
-                                    // null or does not parse; a failed parse sets it to 0.
+                                    // A failed parse sets it to 0.
                                     int.TryParse(dr.Cells[9].Value.ToString(), out Default);
                                 }
 
@@ -838,7 +840,8 @@ namespace Ignition
                     double curve1MaxValue;
                     double curve2MaxValue;
 
-                    curve1MaxValue = chartInterpolation.Series["Curve 1"].Points.FindMaxByValue("X").XValue;
+                    // Curve 1 may have no points yet; the axis then follows curve 2.
+                    curve1MaxValue = chartInterpolation.Series["Curve 1"].Points.Count > 0 ? chartInterpolation.Series["Curve 1"].Points.FindMaxByValue("X").XValue : 0;
                     curve2MaxValue = chartInterpolation.Series["Curve 2"].Points.FindMaxByValue("X").XValue;
 
                     if (curve1MaxValue == curve2MaxValue)
@@ -1189,6 +1192,7 @@ namespace Ignition
             Brush b = Brushes.Crimson;
             g.DrawString(text, f, b, ptPosition.X + 10f,
                     ptPosition.Y - 12f);
+            f.Dispose();
         }
 
         /// <summary>

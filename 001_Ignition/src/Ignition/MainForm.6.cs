@@ -28,6 +28,8 @@ namespace Ignition
         public static bool IsLogDataUpdate = false;
         public static bool IsManualReload = false;
         public static bool _reLoad = false;
+        // Set when a reload is asked for while the worker is busy
+        private bool _reLoadPending = false;
         private BackgroundWorker bgWorker;
 
         private FormEventLogConfig formEventLogConfig;
@@ -122,9 +124,10 @@ namespace Ignition
             }
 
             // These two flags are cleared after the lock. Until then, processEventRecords keeps
-            // skipping live records.
+            // skipping live records; those queued meanwhile are merged here.
             UpdatedItems.ReadingEventLogAttribute = false;
             _eventLogSettingFormOpened = false;
+            processEventRecords();
         }
 
         public void EventLogSettingsFormOpened()
@@ -538,19 +541,19 @@ namespace Ignition
             }
             DataTable dt = new DataTable();
             string table = "SELECT * from LogView_Parameter";
-            string colName = "";
+            List<string> colNames = new List<string>();
 
             dt = CommPort.LogDatabase.GetDataTable(table);
 
             if (dt.Rows.Count > 0)
             {
-                // Only the last parameter row's name is kept, so every other column in the count
-                // dictionary gets hidden.
+                // Every chosen parameter stays visible; any other column is hidden when no row
+                // has a value in it.
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     if (dt.Rows[i]["Paramater"] != null)
                     {
-                        colName = dt.Rows[i]["Paramater"].ToString();
+                        colNames.Add(dt.Rows[i]["Paramater"].ToString());
                     }
 
 
@@ -559,7 +562,7 @@ namespace Ignition
 
                 foreach (KeyValuePair<string, int> kvp in tdgvColumnShow)
                 {
-                    if (!colName.Equals(kvp.Key))
+                    if (kvp.Value == 0 && !colNames.Contains(kvp.Key))
                     {
                         DataGridViewColumn dgvc = dataGridViewEventRecord.Columns[kvp.Key];
                         if (dgvc != null)
@@ -722,8 +725,8 @@ namespace Ignition
                     // the whole grid from the database.
                     if (reLoad)
                     {
-                        // CancelAsync only sets a flag; if the worker is still busy, the
-                        // RunWorkerAsync call below throws, and the catch just logs it.
+                        // CancelAsync only sets a flag; a worker that is still busy runs this
+                        // reload again when it ends.
                         if (bgWorker.IsBusy)
                         {
                             bgWorker.CancelAsync();
@@ -734,7 +737,10 @@ namespace Ignition
                         IsLogDataUpdate = true;
                         event_initdata = new Queue<Dictionary<string, int>>();
                         event_record = new Queue<Dictionary<string, string>>();
-                        this.bgWorker.RunWorkerAsync();
+                        if (bgWorker.IsBusy)
+                            _reLoadPending = true;
+                        else
+                            this.bgWorker.RunWorkerAsync();
                     }
                     else
                     {
@@ -774,7 +780,8 @@ namespace Ignition
             while (event_initdata.Count > 0 && event_record.Count > 0)
             {
                 // When the loop breaks here, the remaining records stay queued, later calls only
-                // enqueue, and bgWorker_RunWorkerCompleted merges them when the reload ends.
+                // enqueue, and bgWorker_RunWorkerCompleted merges them when the reload ends,
+                // EventLogSettingsFormClosed when the dialog closes.
                 if (MainForm.IsLogDataUpdate || this._eventLogSettingFormOpened)
                     break;
                 Dictionary<string, int> intData = event_initdata.Dequeue();
@@ -956,6 +963,13 @@ namespace Ignition
 
         private void bgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A reload asked for while the worker was busy runs now that it has ended.
+            if (_reLoadPending)
+            {
+                _reLoadPending = false;
+                bgWorker.RunWorkerAsync();
+                return;
+            }
             CommPort commPort = CommPort.Instance;
             if (MainForm.IsManualReload)
             {
@@ -979,7 +993,9 @@ namespace Ignition
 
         private void mLogbgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-
+            // A record queued while the worker was ending is listed by a new pass.
+            if (mLogQ.Count > 0)
+                mLogbgWorker.RunWorkerAsync();
         }
 
         private void bgWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -1078,6 +1094,10 @@ namespace Ignition
 
                         tixingQuery += string.Format(" {0}.event_attribute_id  = {1}", _tableName, 3);
                     }
+                    // With no category enabled no id test follows " where", and no record is
+                    // selected.
+                    if (tixingQuery.IndexOf("event_attribute_id") == -1)
+                        tixingQuery += " 0";
                 }
 
                 sqlQuery = "";

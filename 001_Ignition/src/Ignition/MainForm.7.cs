@@ -370,12 +370,11 @@ namespace Ignition
                             area.AxisX.Maximum = chartXMax;
 
                         // Keeps about 1 unit of headroom above the peak current. With Max 10 and
-                        // peak 5 (dis 5), Max becomes 6. With peak 10.05 (dis −0.05), Maxi is
-                        // 10.95, later rounded up to 11. Only the last area's values survive the
-                        // loop.
+                        // peak 5 (dis 5), Max becomes 6. With peak 14 (dis −4), Maxi is 15. Only
+                        // the last area's values survive the loop.
                         double dis = area.AxisY.Maximum - yMax;
                         if (dis >= 2) Maxi = area.AxisY.Maximum - (dis - 1);
-                        else if (dis <= 0.1) Maxi = area.AxisY.Maximum + (dis + 1);
+                        else if (dis <= 0.1) Maxi = area.AxisY.Maximum - (dis - 1);
                         else Maxi = area.AxisY.Maximum;
 
                         interval = area.AxisY.Interval;
@@ -449,11 +448,13 @@ namespace Ignition
             if (viewedRecords > 0)
             {
                 string SQL;
+                // Firmware 9000..9099 joins event_type; every other version joins event_type_1.
+                string eventTypeTable = (CommPort.nfirmwareVer >= 9000 && CommPort.nfirmwareVer <= 9099) ? "event_type" : "event_type_1";
 
                 // Next page continues strictly below the current tail id, newest first.
                 SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, interpo_analog_input, " +
                     "alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
-                    "FROM " + _tabelName + " LEFT OUTER JOIN event_type ON event_type.type_id=" + _tabelName + ".event_type_id " +
+                    "FROM " + _tabelName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tabelName + ".event_type_id " +
                     " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
                     " WHERE log_id < " + _dgvLogIdPageTail.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
 
@@ -473,6 +474,8 @@ namespace Ignition
             {
                 return;
             }
+            // Firmware 9000..9099 joins event_type; every other version joins event_type_1.
+            string eventTypeTable = (CommPort.nfirmwareVer >= 9000 && CommPort.nfirmwareVer <= 9099) ? "event_type" : "event_type_1";
 
             // returned vlaue could be a string. Cannot use lastLogID, otherwise it will be the log id is lager than the integer value.
             string lastLogID;
@@ -493,7 +496,7 @@ namespace Ignition
                 {
                     SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, " +
                         "interpo_analog_input, alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
-                        "FROM " + _tabelName + " LEFT OUTER JOIN event_type ON event_type.type_id=" + _tabelName + ".event_type_id " +
+                        "FROM " + _tabelName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tabelName + ".event_type_id " +
                         " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
                         " WHERE log_id < " + tmpLastID.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
                 }
@@ -501,7 +504,7 @@ namespace Ignition
                 {
                     SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, " +
                         "interpo_analog_input, alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
-                        "FROM " + _tabelName + " LEFT OUTER JOIN event_type ON event_type.type_id=" + _tabelName + ".event_type_id " +
+                        "FROM " + _tabelName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tabelName + ".event_type_id " +
                         " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
                         " WHERE log_id <= " + _dgvLogIdHead.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
                 }
@@ -634,9 +637,9 @@ namespace Ignition
             // never touched half-built.
             lock (UpdatedItems.LockerWritten)
             {
-                // Payload: a leading byte, then hour, minute, second, day and month, each followed
-                // by a zero byte, then the year split high byte first. For example, a year of
-                // 0x07E8 is sent as 0x07, 0xE8.
+                // Payload: the byte count (12, the value of FiringAngleDrawLineXStart), then hour,
+                // minute, second, day and month, each after a zero byte, then the year split high
+                // byte first. For example, a year of 0x07E8 is sent as 0x07, 0xE8.
                 byte[] dataArray = { FiringAngleDrawLineXStart, 0, (byte)hostTimestamp.Hour, 0, (byte)hostTimestamp.Minute, 0, (byte)hostTimestamp.Second, 0, (byte)hostTimestamp.Day, 0, (byte)hostTimestamp.Month, (byte)((hostTimestamp.Year & 0xff00) >> 8), (byte)(hostTimestamp.Year & 0xff) };
                 WrittenItem writtenItem = new WrittenItem(16, 46000, (ushort)6, 69);
                 writtenItem.DataArray = dataArray;

@@ -111,6 +111,7 @@ namespace Ignition
             // paint.
             crossPen.Dispose();
             relationPen.Dispose();
+            labelFont.Dispose();
         }
 
         private void dvgMisFiringCounters_CellClick(object sender, DataGridViewCellEventArgs e)
@@ -249,6 +250,8 @@ namespace Ignition
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(new ByteArrayAndIndexDelegate(OnMaintenanceLogRecordChanged), new object[] { dataArray, sequenceId });
+                return;
+            }
 
                 string behaviour;
                 if (dataArray[0] == 1)
@@ -283,7 +286,6 @@ namespace Ignition
                 {
                     mLogbgWorker.RunWorkerAsync();
                 }
-            }
         }
 
         private void dgvMaintenceLogUpdate()
@@ -410,6 +412,7 @@ namespace Ignition
             formDwellTime = new FormIndividualDwellTime();
             formDwellTime.InitSettings(this, _selectedCylinders);
             formDwellTime.ShowDialog();
+            formDwellTime.Dispose();
         }
 
         private void comboBoxAngleMode_Leave(object sender, EventArgs e)
@@ -839,7 +842,7 @@ namespace Ignition
             }
 
             bool isInvalid = TextValidationDouble(sender, e, IndicatorWidgetAngle, 1, 3, true);
-            toolTipFromCode.Hide(textBoxDwellTime);
+            toolTipFromCode.Hide(textBox);
             if (isInvalid)
             {
                 toolTipFromCode.Show(getToolTipStringDouble(2, 1), textBox, new Point(textBox.Location.X - 300, textBox.Location.Y - 150), 2000);
@@ -919,7 +922,7 @@ namespace Ignition
             }
 
             bool isInvalid = TextValidationDouble(sender, e, IndicatorWidgetAngle, 1, 3, true);
-            toolTipFromCode.Hide(textBoxDwellTime);
+            toolTipFromCode.Hide(textBox);
             if (isInvalid)
             {
                 toolTipFromCode.Show(getToolTipStringDouble(2, 1), textBox, new Point(textBox.Location.X - 300, textBox.Location.Y - 150), 2000);

@@ -54,7 +54,7 @@ namespace Ignition
             
             bool validKey = TextValidationDouble(sender, e, IndicatorWidgetAngle, 1, 4, false);
 
-            toolTipFromCode.Hide(textBoxDwellTime);
+            toolTipFromCode.Hide(Temp);
             if (validKey)
             {
                 toolTipFromCode.Show(getToolTipStringDouble(3, 1), Temp, new Point(Temp.Location.X - 300, Temp.Location.Y - 150), 2000);
@@ -159,7 +159,7 @@ namespace Ignition
             
             bool validKey = TextValidationDouble(sender, e, IndicatorWidgetAngle, 1, 4, false);
     
-            toolTipFromCode.Hide(textBoxDwellTime);
+            toolTipFromCode.Hide(Temp);
             if (validKey)
             {
                 toolTipFromCode.Show(getToolTipStringDouble(3, 1), Temp, new Point(Temp.Location.X - 300, Temp.Location.Y - 150), 2000);
@@ -899,8 +899,8 @@ namespace Ignition
             {
                 return;
             }
-            // Enter (return code 2) queues the value right away. Leave can then queue it again if
-            // the text still differs from the text saved on entry.
+            // Enter (return code 2) queues the value right away and saves the text, so Leave does
+            // not queue it again.
             int retVal = numericUpDownValidationDouble(sender, e, 
                             IndicatorWidgetSpeed, 1, 4, ref _numericUpDownCamResetAngleMousedUp);
 
@@ -922,6 +922,7 @@ namespace Ignition
                         UpdatedItems.WrittenItems.Enqueue(
                             new WrittenItem(6, 43100, input_val, (byte)103));
                     }
+                    _inputTextStore = myTextBox.Text;
                 }
             }
         }
@@ -1131,15 +1132,14 @@ namespace Ignition
             {
                 return;
             }
-            // At most 3 digits are accepted for the teeth count. The tooltip shown on overflow
-            // uses the same decimal-format string as the angle fields.
+            // At most 3 digits are accepted for the teeth count, as the tooltip on overflow says.
             int retVal = NumericTextValidationInteger(sender, e, 
                                     IndicatorWidgetSpeed, 3, ref _numericUpDownFlyWheelTeethMousedUp);
 
             toolTipFromCode.Hide(myTextBox);
             if (retVal == 1)
             {
-                toolTipFromCode.Show(getToolTipStringDouble(3, 1), myTextBox,
+                toolTipFromCode.Show(getToolTipStringInteger(3), myTextBox,
                     new Point(myTextBox.Location.X + myTextBox.Size.Width / 2, 
                               myTextBox.Location.Y + myTextBox.Size.Height / 2), 2000);
 
@@ -1154,6 +1154,7 @@ namespace Ignition
                         UpdatedItems.WrittenItems.Enqueue(
                         new WrittenItem(6, 43101, input_val, (byte)104));
                     }
+                    _inputTextStore = myTextBox.Text;
                 }
                 
             }

@@ -271,8 +271,9 @@ namespace Ignition
                     {
                         // Types 0 and any code outside the known bands queue the same write to
                         // register 41018 with value 1.
-                        UpdatedItems.WrittenItems.Enqueue(
-                            new WrittenItem(6, 41018, 1, 321));
+                        lock (UpdatedItems.LockerWritten)
+                            UpdatedItems.WrittenItems.Enqueue(
+                                new WrittenItem(6, 41018, 1, 321));
                     }
                     else if (selectedManufacturerType == 1)
                     {
@@ -329,8 +330,9 @@ namespace Ignition
                     }
                     else
                     {
-                        UpdatedItems.WrittenItems.Enqueue(
-                            new WrittenItem(6, 41018, 1, 321));
+                        lock (UpdatedItems.LockerWritten)
+                            UpdatedItems.WrittenItems.Enqueue(
+                                new WrittenItem(6, 41018, 1, 321));
                     }
                 }
                 // Type 1 or an advanced user unlocks the engine layout controls; all other types
@@ -800,10 +802,12 @@ namespace Ignition
             }
 
             // A status that does not parse leaves both the stored period and the box unchanged.
-            if (!double.TryParse(status, out _coilVoltageMeasurePeriod))
+            double period;
+            if (!double.TryParse(status, out period))
             {
                 return;
             }
+            _coilVoltageMeasurePeriod = period;
 
             if (!_textBoxCoilVoltPeriodEditEnabled)
             {
@@ -895,9 +899,9 @@ namespace Ignition
             CommPort.nfirmwareVer = nWripperFWVer;
             comboBoxPickups.Items.Clear();
             // Short versions are scaled up by 100 so later range checks compare one form; 9050
-            // stays 9050, 110 becomes 11000. Values above 9000 are left unscaled, so 9113 and the
+            // stays 9050, 110 becomes 11000. Values from 9000 up are left unscaled, so 9113 and the
             // 9000 to 9099 band are tested as reported.
-            if (CommPort.nfirmwareVer >= 100 && CommPort.nfirmwareVer <= 9000)
+            if (CommPort.nfirmwareVer >= 100 && CommPort.nfirmwareVer < 9000)
             {
                 CommPort.nfirmwareVer = CommPort.nfirmwareVer * 100;
             }

@@ -398,6 +398,7 @@ namespace Ignition
                         foreach (ChartArea ca in _activeChart.ChartAreas)
                         {
                             ca.AxisY.Maximum = 80d;
+                            ca.AxisY.Minimum = 0d;
                         }
                         break;
                     case 2:
@@ -734,7 +735,7 @@ namespace Ignition
                 case 1:
                     if (DataGridViewValidationDouble(sender, e, 2, 3))
                     {
-                        toolTipFromCode.Show(getToolTipStringInteger(4), textboxNumeric,
+                        toolTipFromCode.Show(getToolTipStringDouble(1, 2), textboxNumeric,
                             new Point(dgvMisFiringCriteria.CurrentCellAddress.X, dgvMisFiringCriteria.CurrentCellAddress.Y - 45), 1500);
                     }
                     break;

@@ -149,7 +149,7 @@ namespace Ignition
 
         /// <summary>
         /// Maps chk0..chk3 to bits 1..4 (values 2, 4, 8, 16), so bit 0 is never written here. The
-        /// new mask is built from the last value read into CommPort.nOutflagsNo.
+        /// new mask is built from CommPort.nOutflagsNo, the last value read or written.
         /// </summary>
         private void chk_Clicked(object sender, EventArgs e)
         {
@@ -178,17 +178,17 @@ namespace Ignition
             }
 
             UInt16 val;
-            // Plain add or subtract, not a bitwise OR or AND-NOT, so the result is right only if
-            // nOutflagsNo agrees with the box's previous state. Example: 6 with chk2 newly checked
-            // gives 6 + 8 = 14.
+            // The box's bit is set or cleared, and the mask is kept as the base for the next
+            // click before the device reads back. Example: 6 with chk2 newly checked gives 14.
             if (chk.Checked)
             {
-                val = (UInt16)(CommPort.nOutflagsNo + flag);
+                val = (UInt16)(CommPort.nOutflagsNo | flag);
             }
             else 
             {
-                val = (UInt16)(CommPort.nOutflagsNo - flag);
+                val = (UInt16)(CommPort.nOutflagsNo & ~flag);
             }
+            CommPort.nOutflagsNo = val;
 
             // Writes are queued under LockerWritten because the queue is read elsewhere; the same
             // lock guards every enqueue in this form.
