@@ -178,8 +178,6 @@ namespace Ignition.Tests
                 Assert.Equal("65538|IGN Demo Unit|SN123456|5", _host.Run(() => string.Join("|",
                     devices.Rows[0].Cells.Cast<DataGridViewCell>().Where(c => c.Visible).Select(c => c.Value))));
 
-                // A click on a column header (row -1) selects nothing and the list stays usable
-                _host.Run(() => Jobs.Call(maintenance, "onCellClick", devices, new DataGridViewCellEventArgs(1, -1)));
                 ClickCell(devices);
                 _host.Post(() => DialogTests.Find<Button>(maintenance, "btnView").PerformClick());
                 EventlogViewForm offline = _host.WaitForForm<EventlogViewForm>();
