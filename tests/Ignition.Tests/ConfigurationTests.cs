@@ -60,13 +60,23 @@ namespace Ignition.Tests
                 _device.ClearWrites();
                 _host.Post(() => _host.Handler("readInitialSettingsToolStripMenuItem_Click"));
                 AnswerFileDialog("Open", _file + ".lef");
+                // A tab change once the load is writing
+                Assert.True(_host.WaitUntil(() => _device.Writes(41000).Any(), Timeout), "the load did not start");
+                _host.Run(() => _host.Field<TabControl>("tabControlText").SelectedIndex = 1);
                 Assert.True(_device.WaitForWrite(41002, cylinders, Timeout), "the saved cylinders were not written back");
                 CloseMessage("Load Settings", "Settings Written to Device Successfully.");
                 Assert.True(_host.Run(() => _host.Field<ToolStripMenuItem>("loadConfigurationSettingsToolStripMenuItem").Enabled));
+                // does not write the configuration twice
+                Thread.Sleep(2000);
+                Assert.Single(_device.Writes(41002));
             }
             finally
             {
-                _host.Run(() => _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick());
+                _host.Run(() =>
+                {
+                    _host.Field<TabControl>("tabControlText").SelectedIndex = 0;
+                    _host.Field<ToolStripMenuItem>("disconnectToolStripMenuItem").PerformClick();
+                });
                 _device.SetRegister(41002, cylinders);
             }
         }
@@ -308,7 +318,8 @@ namespace Ignition.Tests
                 _host.Run(() => question.Controls.OfType<Button>().Single(b => b.Text == "Yes").PerformClick());
                 AnswerFileDialog("Open", _file + ".par");
                 CloseMessage("Load Parameter Table", "Failed loading parameters table from file");
-                Assert.True(_host.Run(() => _host.Field<Button>("btnLoadParaTable").Enabled && _host.Field<Button>("btnSaveParaTable").Enabled));
+                Assert.True(_host.WaitUntil(() => _host.Field<Button>("btnLoadParaTable").Enabled && _host.Field<Button>("btnSaveParaTable").Enabled, Timeout),
+                    "the buttons stayed disabled");
             }
             finally
             {

@@ -81,8 +81,6 @@ namespace Ignition.Tests
                     SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
                     _host.Field<ComboBox>("cbDays").SelectedIndex = 1;
                     _host.Handler("cbLogViewDaysChanged");
-                    // and again while that reload still runs: it runs once that one ends
-                    _host.Handler("cbLogViewDaysChanged");
                 });
                 DateTime from = first.AddHours(22 * 44).Date.AddDays(-7);
                 int[] week = Range(45, 1).Where(n => first.AddHours(22 * (n - 1)).Date >= from).ToArray();

@@ -120,6 +120,32 @@ namespace Ignition.Tests
             }
         }
 
+        /// <summary>Posts to the thread of the window it was made for.</summary>
+        private sealed class WindowContext : SynchronizationContext
+        {
+            private readonly Control _window;
+
+            public WindowContext(Control window)
+            {
+                _window = window;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                _window.BeginInvoke(d, state);
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                _window.Invoke(d, state);
+            }
+
+            public override SynchronizationContext CreateCopy()
+            {
+                return this;
+            }
+        }
+
         public sealed class MainFormHost : IDisposable
         {
             private readonly Thread _thread;
@@ -151,8 +177,8 @@ namespace Ignition.Tests
                         {
                             // Mono's WindowsFormsSynchronizationContext posts to the process's first
                             // UI thread, gone with an earlier test class's window: this window's
-                            // BackgroundWorkers report to the pool instead.
-                            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                            // BackgroundWorkers report to this window's thread, as in the program.
+                            SynchronizationContext.SetSynchronizationContext(new WindowContext(Main));
                             shown.Set();
                         };
                         Application.Run(Main);

@@ -396,6 +396,7 @@ namespace Ignition
                 {
                     ModbusComState = CommPort.CommunicationState.Initial;
                 }
+                _configWritesQueued = false;
                 _keepReading = true;
                 _readThread = new Thread(new ThreadStart(ReadPort));
                 _readThread.IsBackground = true;
@@ -436,6 +437,8 @@ namespace Ignition
         private int _expectedDataByteLength;
         private int _requestedItemIndex;
         private static int _configRegistersWritten = 0;
+        // Set once the writes of the configuration being loaded are queued
+        private static bool _configWritesQueued = false;
         private const int ErrorResponseLength = 5;
         private WrittenItem _itemToWrite;
         private bool _writeItemAvailable;
@@ -3438,6 +3441,10 @@ namespace Ignition
             // chosen, in this order of priority, and nothing is sent on this pass.
             if (state == CommunicationState.Initial)
             {
+                if (!UpdatedItems.WritingConfiguration)
+                {
+                    _configWritesQueued = false;
+                }
                 if (UpdatedItems.ReadingConfiguration)
                 {
                     UpdatedItems.InitConfigurationRequests();
@@ -3445,8 +3452,14 @@ namespace Ignition
                 }
                 else if (UpdatedItems.WritingConfiguration)
                 {
-                    UpdatedItems.InitConfigurationWrites();
-                    _configRegistersWritten = 0;
+                    // A tab change while the load runs forces Initial again: the writes are queued
+                    // and counted once per load.
+                    if (!_configWritesQueued)
+                    {
+                        UpdatedItems.InitConfigurationWrites();
+                        _configRegistersWritten = 0;
+                        _configWritesQueued = true;
+                    }
                     _requestedItemIndex = 0;
                 }
                 else if (UpdatedItems.ReadingEventLogAttribute)
