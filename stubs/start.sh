@@ -8,7 +8,7 @@
 set -u
 
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
-OUT="$ROOT/001_Ignition/bin/Debug"
+OUT="$ROOT/Ignition/bin/Debug"
 DEVICE_OUT="$ROOT/stubs/Device/bin/Debug"
 PORT=/dev/ttyUSB9
 DEVICE_PORT=/tmp/ignition-device
@@ -25,7 +25,7 @@ needs_build() {
     for f in "$OUT/Ignition.exe" "$OUT/libptyshim.so" "$OUT/libuser32stub.so" "$DEVICE_OUT/IgnitionDevice.exe"; do
         [ -e "$f" ] || return 0
     done
-    [ -n "$(find "$ROOT/001_Ignition" "$ROOT/002_MelbeRen" "$ROOT/stubs" \
+    [ -n "$(find "$ROOT/Ignition" "$ROOT/MelbeRen" "$ROOT/stubs" \
         \( -path '*/bin' -o -path '*/obj' \) -prune -o -type f -newer "$OUT/Ignition.exe" -print -quit)" ]
 }
 if needs_build; then

@@ -9,7 +9,7 @@ namespace Ignition.Device
 {
     public class RegisterBank
     {
-        // Addresses are the registers that the program reads and writes (001_Ignition/src/Ignition/CommPort.cs and UpdatedItems.cs).
+        // Addresses are the registers that the program reads and writes (Ignition/src/Ignition/CommPort.cs and UpdatedItems.cs).
         public const int FiringAngle = 31002;
         public const int Speed = 32000;
         public const int Speed2 = 32001;

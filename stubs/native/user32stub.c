@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Windows user32.dll and gdi32.dll functions that Program.cs and the WinAPI
- * class (MainForm.13.cs) import. Mono maps both DLL names to this library through the dllmap
+ * class (called from MainForm.AdvancedSettings.cs) import. Mono maps both DLL names to this library through the dllmap
  * lines in Ignition.exe.config. Under X11 there is no Windows window manager to ask: no window
  * is ever found, calls that act on a window do nothing, the window rectangle is the screen and
  * the screen reports 96 dpi without scaling.

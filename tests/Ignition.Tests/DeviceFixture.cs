@@ -17,7 +17,7 @@ namespace Ignition.Tests
     /// The device stand-in for tests, set up as stubs/start.sh does minus the program: a socat pty pair
     /// (program side <see cref="PortName"/>, device side /tmp/ignition-device), the FTDI by-id link and
     /// stubs/Device (IgnitionDevice.exe under mono) seeded from stubs/Device/registers.txt.
-    /// The test process must run with the pty shim preloaded (LD_PRELOAD=.../001_Ignition/bin/Debug/libptyshim.so)
+    /// The test process must run with the pty shim preloaded (LD_PRELOAD=.../Ignition/bin/Debug/libptyshim.so)
     /// for SerialPort to open the port.
     /// </summary>
     public class DeviceFixture : IDisposable
