@@ -1655,7 +1655,7 @@ namespace Ignition
                                                     {
 
                                                         lock (UpdatedItems.LockerWritten)
-                                                            UpdatedItems.WrittenItems.Enqueue(new WrittenItem(0x06, 46110, 0, 234));
+                                                            UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 46110, 0, 234));
                                                     }
                                                 }
                                             }

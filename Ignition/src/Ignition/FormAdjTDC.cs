@@ -1104,7 +1104,7 @@ namespace Ignition
                         // Channel n goes to register ADC_MASTER_TDC_0 + n with the tag
                         // tADC_MASTER_TDC_0 + n, so the register and tag enums must be laid out
                         // one after another.
-                        UpdatedItems.WrittenItems.Enqueue(new WrittenItem((Byte)RegAddrBase.BlkADC, (UInt16)(RegADC.ADC_MASTER_TDC_0 + n), tempSend, (int)(RegADCTags.tADC_MASTER_TDC_0) + n));
+                        UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (UInt16)(RegADC.ADC_MASTER_TDC_0 + n), tempSend, (int)(RegADCTags.tADC_MASTER_TDC_0) + n));
                     }
                 }
                 else

@@ -153,7 +153,7 @@ namespace Ignition
                     // Writing 65534 to the slot clears it. Event log updates on the parent form
                     // are turned off first, so the next read-back does not change the pick list in
                     // the meantime.
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, indexParameterRange, (ushort)65534, 68));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, indexParameterRange, (ushort)65534, 68));
                 }
                 ushort index_in_list;
                 // previousText is the name that was previously in this slot. It is returned to
@@ -177,7 +177,7 @@ namespace Ignition
                     _parentForm.SetEventLogUpdateEnabled(false);
                     lock (UpdatedItems.LockerWritten)
                     {
-                        UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, indexParameterRange, index_selected, 68));
+                        UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, indexParameterRange, index_selected, 68));
                     }
                     ushort index_in_list;
                     if (!previousText.Equals("")
@@ -372,7 +372,7 @@ namespace Ignition
             }
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, 44003, val, 233));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 44003, val, 233));
             }
             _ParameterCountFlagEditEnabled = false;
         }
@@ -410,7 +410,7 @@ namespace Ignition
             }
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, 44016, value, 231));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 44016, value, 231));
             }
             bChkBoxEditEnabled = false;
             // The value is reset to -1 so that further clicks are ignored and the next
@@ -445,7 +445,7 @@ namespace Ignition
             }
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, 44016, value, 231));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 44016, value, 231));
             }
             bChkBoxEditEnabled = false;
             eventlogFlagVal = -1;
@@ -477,7 +477,7 @@ namespace Ignition
             }
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, 44016, value, 231));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 44016, value, 231));
             }
             bChkBoxEditEnabled = false;
             eventlogFlagVal = -1;

@@ -571,7 +571,7 @@ namespace Ignition
 					// "1.25" on firmware 9050 gives address 48003 and value 125; on any other
 					// firmware the address is 45053.
 					UpdatedItems.WrittenItems.Enqueue(new WrittenItem(
-						06, (ushort)(tempBankedAddress + tempVal), tempNewBankAddress,
+						MSG.WRITE_SINGLE_REG, (ushort)(tempBankedAddress + tempVal), tempNewBankAddress,
 						(ushort)(78 + tempVal)));
 				}
 			}

@@ -66,7 +66,7 @@ namespace Ignition
             lock (UpdatedItems.LockerWritten)
             {
                 // The counter reset is sent as a command write of value 0.
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 49001, 0, (int)EconfigurationIndexes.NoCmdResetCount));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 49001, 0, (int)EconfigurationIndexes.NoCmdResetCount));
 
             }
         }
@@ -261,7 +261,7 @@ namespace Ignition
 
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 42006, resetMarkerNo, (int)EconfigurationIndexes.ncResetMarker));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 42006, resetMarkerNo, (int)EconfigurationIndexes.ncResetMarker));
                 }
                 // Clearing the selection returns the combo to its blank state after the command is
                 // queued.
@@ -523,7 +523,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 40100, (UInt16)temp, (int)EconfigurationIndexes.ncModelIdRegister));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 40100, (UInt16)temp, (int)EconfigurationIndexes.ncModelIdRegister));
                 }
             }
             _nBatchIdChangable = false;
@@ -586,7 +586,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 40101, (UInt16)temp, (int)EconfigurationIndexes.ncDeviceIdRegister));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 40101, (UInt16)temp, (int)EconfigurationIndexes.ncDeviceIdRegister));
                 }
             }
             _nDevIDChangable = false;
@@ -695,7 +695,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 42007, temp, (int)EconfigurationIndexes.ncVoltageCurveLengthThreshold));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 42007, temp, (int)EconfigurationIndexes.ncVoltageCurveLengthThreshold));
                 }
             }
             _nVoltageCurveLengthThresholdChangable = false;
@@ -771,7 +771,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 42008, temp, (int)EconfigurationIndexes.ncCurrentDeviationThreshold));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 42008, temp, (int)EconfigurationIndexes.ncCurrentDeviationThreshold));
                 }
             }
             _nCurrentDeviationThresholdChangable = false;
@@ -1096,7 +1096,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 43101, temp, (int)EconfigurationIndexes.incNoofTriggers));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 43101, temp, (int)EconfigurationIndexes.incNoofTriggers));
                 }
             }
             _txtNoOfTriggersEditEnabled = false;
@@ -1152,7 +1152,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 43102, temp, (int)EconfigurationIndexes.incZeroDegrees));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 43102, temp, (int)EconfigurationIndexes.incZeroDegrees));
                 }
             }
             _txtAngleZeoEditEnabled = false;

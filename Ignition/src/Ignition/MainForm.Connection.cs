@@ -177,7 +177,7 @@ namespace Ignition
             // The register takes the index into the baud rate list, as RS485Setup writes it.
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, (ushort)41011, (ushort)comboBoxRs485BaudRate.SelectedIndex, 67));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)41011, (ushort)comboBoxRs485BaudRate.SelectedIndex, 67));
             }
             this.ActiveControl = null;
         }
@@ -650,7 +650,7 @@ namespace Ignition
             // unchanged to WrittenItem.
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Modbus.AccessCode.ADU_WR_HREG, (ushort)43502, register_value, 58));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)43502, register_value, 58));
             }
         }
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)

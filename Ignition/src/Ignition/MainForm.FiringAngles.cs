@@ -32,9 +32,6 @@ namespace Ignition
         private int FiringAngleDrawLineVx2;
         private int FiringAngleDrawLineYEnd;
 
-        // Function code used for writing a single register
-        private const byte ModbusWriteSingleRegister = 6;
-
         #region Misfiring configuration
 
         private void dvgMisFiringCriteria_CellLeave(object sender, DataGridViewCellEventArgs e)
@@ -134,7 +131,7 @@ namespace Ignition
                 // The register for cylinder n is 48300 + n - 1, so cylinder 1 resets 48300 and
                 // cylinder 4 resets 48303. Writing 0 clears that cylinder's counter. A cylinder
                 // number of 0 gives 48299.
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, (ushort)(48300u + cylinderNo - 1u), (short)0, 73));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(48300u + cylinderNo - 1u), (short)0, 73));
             }
         }
 
@@ -160,7 +157,7 @@ namespace Ignition
             ushort register_value = (ushort)(checkBoxAutoDwellTimeEnabled.Checked ? 1 : 0);
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Modbus.AccessCode.ADU_WR_HREG, (ushort)41001, register_value, 74));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)41001, register_value, 74));
             }
         }
 
@@ -213,7 +210,7 @@ namespace Ignition
                 // Register 49004 takes a command code. 1 logs a gap adjustment, 2 a replacement
                 // and 3 deletes the last record. Codes 1 and 2 match the record type in
                 // dataArray[0].
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, 49004, (ushort)1, 75));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 49004, (ushort)1, 75));
             }
         }
 
@@ -227,7 +224,7 @@ namespace Ignition
 
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, 49004, (ushort)2, 76));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 49004, (ushort)2, 76));
             }
         }
 
@@ -241,7 +238,7 @@ namespace Ignition
 
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, 49004, (ushort)3, 77));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 49004, (ushort)3, 77));
             }
         }
 
@@ -436,7 +433,7 @@ namespace Ignition
                 // The selection is cleared before the write is queued, so the box stays blank
                 // until OnAngleModeChanged reports the mode the device actually holds.
                 comboBoxAngleMode.SelectedIndex = -1;
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, 41004, angleMode, 86));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 41004, angleMode, 86));
             }
             // Moving focus away fires Leave, which clears _comboBoxAngleModeChangable so the next
             // device report is allowed to update the box.
@@ -670,7 +667,7 @@ namespace Ignition
 
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, register, speed, caseNumber));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, register, speed, caseNumber));
                 }
             }
 
@@ -694,7 +691,7 @@ namespace Ignition
 
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, register, angle, caseNumber));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, register, angle, caseNumber));
                 }
             }
 
@@ -822,7 +819,7 @@ namespace Ignition
                 {
                     // Channel 2 writes register 45112 with case number 89. Register and case
                     // number both step by one per channel.
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, (ushort)(45110 + channel), angle, 87 + channel));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(45110 + channel), angle, 87 + channel));
                 }
             }
 
@@ -902,7 +899,7 @@ namespace Ignition
                 lock (UpdatedItems.LockerWritten)
                 {
                     // Slave firing angles use register 45170 + channel and case 245 + channel.
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, (ushort)(45170 + channel), angle, 245 + channel));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(45170 + channel), angle, 245 + channel));
                 }
             }
 
@@ -982,7 +979,7 @@ namespace Ignition
                 {
                     // Slave TDC angles use register 39150 + channel and case 304 + channel. Unlike
                     // the firing angle boxes, a lone "-" is not excluded before parsing.
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(ModbusWriteSingleRegister, (ushort)(39150 + channel), angle, 304 + channel));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(39150 + channel), angle, 304 + channel));
                 }
             }
 

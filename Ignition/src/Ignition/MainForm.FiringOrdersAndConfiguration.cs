@@ -135,7 +135,7 @@ namespace Ignition
                     // Each master TDC channel maps to register 45130 + index, with 312 + index as
                     // its last argument. Example: index 2 gives register 45132 and 314.
                     UpdatedItems.WrittenItems.Enqueue(
-                        new WrittenItem(6, (ushort)(45130 + iDx), (short)val, 312 + iDx));
+                        new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(45130 + iDx), (short)val, 312 + iDx));
                 }
 
             }
@@ -459,7 +459,7 @@ namespace Ignition
                 // Firing order channel i goes to register 45000 + i, with 95 + i as the last
                 // argument.
                 UpdatedItems.WrittenItems.Enqueue(
-                    new WrittenItem(6, (ushort)(45000 + iDx), value, (byte)(95 + iDx)));
+                    new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(45000 + iDx), value, (byte)(95 + iDx)));
                 // The selection is cleared so the box shows nothing until the device reports the
                 // new value back through OnFiringOrdersChanged.
                 temp.SelectedIndex = -1;
@@ -522,7 +522,7 @@ namespace Ignition
                 // Slave firing order channel i goes to register 45150 + i, with 237 + i as the
                 // last argument.
                 UpdatedItems.WrittenItems.Enqueue(
-                    new WrittenItem(6, (ushort)(45150 + iDx), value, (byte)(237 + iDx)));
+                    new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(45150 + iDx), value, (byte)(237 + iDx)));
                 temp.SelectedIndex = -1;
             }
             chartInterpolation.Focus();
@@ -879,7 +879,7 @@ namespace Ignition
                 lock (UpdatedItems.LockerWritten)
                 {
                     UpdatedItems.WrittenItems.Enqueue(
-                        new WrittenItem(6, 43100, input_val, (byte)103));
+                        new WrittenItem(MSG.WRITE_SINGLE_REG, 43100, input_val, (byte)103));
                         
                 }
 
@@ -920,7 +920,7 @@ namespace Ignition
                     lock (UpdatedItems.LockerWritten)
                     {
                         UpdatedItems.WrittenItems.Enqueue(
-                            new WrittenItem(6, 43100, input_val, (byte)103));
+                            new WrittenItem(MSG.WRITE_SINGLE_REG, 43100, input_val, (byte)103));
                     }
                     _inputTextStore = myTextBox.Text;
                 }
@@ -1112,7 +1112,7 @@ namespace Ignition
                 lock (UpdatedItems.LockerWritten)
                 {
                     UpdatedItems.WrittenItems.Enqueue(
-                        new WrittenItem(6, 43101, input_val, (byte)104));
+                        new WrittenItem(MSG.WRITE_SINGLE_REG, 43101, input_val, (byte)104));
                 }
             }
             
@@ -1152,7 +1152,7 @@ namespace Ignition
                     lock (UpdatedItems.LockerWritten)
                     {
                         UpdatedItems.WrittenItems.Enqueue(
-                        new WrittenItem(6, 43101, input_val, (byte)104));
+                        new WrittenItem(MSG.WRITE_SINGLE_REG, 43101, input_val, (byte)104));
                     }
                     _inputTextStore = myTextBox.Text;
                 }

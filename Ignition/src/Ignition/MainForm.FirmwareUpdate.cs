@@ -288,7 +288,7 @@ namespace Ignition
                 {
                     // The write is queued and not sent here. The lock is shared with every other
                     // producer of WrittenItems.
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, 42002, newSpeedlimit, 108));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 42002, newSpeedlimit, 108));
                 }
             }
             _textBoxSpeedLimittEditEnabled = false;
@@ -458,7 +458,7 @@ namespace Ignition
 
                                 lock (UpdatedItems.LockerWritten)
                                 {
-                                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, Reg_ID, startStringUshortValue, i));
+                                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, Reg_ID, startStringUshortValue, i));
                                 }
 
 
@@ -507,7 +507,7 @@ namespace Ignition
 
                             lock (UpdatedItems.LockerWritten)
                             {
-                                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, Reg_ID, startStringUshortValue, i));
+                                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, Reg_ID, startStringUshortValue, i));
                             }
 
                         }
@@ -942,7 +942,7 @@ namespace Ignition
             }
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, target, newPickupSensorType, firmware_id));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, target, newPickupSensorType, firmware_id));
                 this.cbSensorType.SelectedIndex = -1;
             }
 
@@ -1107,7 +1107,7 @@ namespace Ignition
             }
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)0x06, target, newPickupSensorTypeB, firmware_id));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, target, newPickupSensorTypeB, firmware_id));
                 this.cbSensorTypeB.SelectedIndex = -1;
             }
 

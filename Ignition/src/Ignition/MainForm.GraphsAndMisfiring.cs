@@ -470,7 +470,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Reports.CmdWriteSingle, (ushort)Commands.MisFireCount, n,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)Commands.MisFireCount, n,
                                                                       71));
                 }
             }
@@ -536,7 +536,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Reports.CmdWriteSingle, (ushort)Commands.MisFireTime, n,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)Commands.MisFireTime, n,
                                                                       70));
                 }
             }
@@ -599,7 +599,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Reports.CmdWriteSingle, (ushort)Commands.MaxCoilCurrent, n,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)Commands.MaxCoilCurrent, n,
                                                                       52));
                 }
             }
@@ -668,7 +668,7 @@ namespace Ignition
                             // (time, voltage, relation). Example: row number 2, column 2 gives
                             // MisFireTV + 3 + 1 = MisFireTV + 4. The row number comes from column
                             // 0, not from the grid row index.
-                            UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Reports.CmdWriteSingle, (ushort)(Commands.MisFireTV + ((u - 1) * 3) + (dgvMisFiringCriteria.CurrentCell.ColumnIndex - 1)), n,
+                            UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(Commands.MisFireTV + ((u - 1) * 3) + (dgvMisFiringCriteria.CurrentCell.ColumnIndex - 1)), n,
                                                                               72));
                         }
                         // Clearing the cell lets the value read back from the device fill it in
@@ -685,7 +685,7 @@ namespace Ignition
                     {
                         lock (UpdatedItems.LockerWritten)
                         {
-                            UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Reports.CmdWriteSingle, (ushort)(Commands.MisFireTV + ((u - 1) * 3) + (dgvMisFiringCriteria.CurrentCell.ColumnIndex - 1)), n,
+                            UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(Commands.MisFireTV + ((u - 1) * 3) + (dgvMisFiringCriteria.CurrentCell.ColumnIndex - 1)), n,
                                                                               72));
                         }
                         dgvMisFiringCriteria.CurrentCell.Value = "";
@@ -713,7 +713,7 @@ namespace Ignition
                         {
                             lock (UpdatedItems.LockerWritten)
                             {
-                                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)Reports.CmdWriteSingle, (ushort)(Commands.MisFireTV + ((u - 1) * 3) + (dgvMisFiringCriteria.CurrentCell.ColumnIndex - 1)), n,
+                                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(Commands.MisFireTV + ((u - 1) * 3) + (dgvMisFiringCriteria.CurrentCell.ColumnIndex - 1)), n,
                                                                                   72));
                             }
                         }

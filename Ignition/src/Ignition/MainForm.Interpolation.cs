@@ -76,7 +76,7 @@ namespace Ignition
                 lock (UpdatedItems.LockerWritten)
                 {
                     UpdatedItems.WrittenItems.Enqueue(new WrittenItem(
-                        Settings.ModbusCommunication.FunctionCode.PresetSingleRegister,
+                        MSG.WRITE_SINGLE_REG,
                         (ushort)49000, usFiringAngle, 54));
 
                 }
@@ -118,7 +118,7 @@ namespace Ignition
             lock (UpdatedItems.LockerWritten)
             {
                 UpdatedItems.WrittenItems.Enqueue(new WrittenItem(
-                    Settings.ModbusCommunication.FunctionCode.PresetSingleRegister,
+                    MSG.WRITE_SINGLE_REG,
                     (ushort)41006, usComboBoxSelectedItem, 61));
                 // Clearing the selection leaves the box empty until the value read back from the
                 // device fills it in again.
@@ -152,7 +152,7 @@ namespace Ignition
                 lock (UpdatedItems.LockerWritten)
                 {
                     UpdatedItems.WrittenItems.Enqueue(new WrittenItem(
-                        Settings.ModbusCommunication.FunctionCode.PresetSingleRegister,
+                        MSG.WRITE_SINGLE_REG,
                         (ushort)41002, value, 59));
                 }
                 this.comboBoxCylinders.SelectedIndex = -1;
@@ -178,7 +178,7 @@ namespace Ignition
             {
 
                 UpdatedItems.WrittenItems.Enqueue(new WrittenItem(
-                    Settings.ModbusCommunication.FunctionCode.PresetSingleRegister,
+                    MSG.WRITE_SINGLE_REG,
                     (ushort)41005, usComboBoxSelectedItem, 60));
                 this.comboBoxPickups.SelectedIndex = -1;
             }
@@ -201,7 +201,7 @@ namespace Ignition
             lock (UpdatedItems.LockerWritten)
             {
                 UpdatedItems.WrittenItems.Enqueue(new WrittenItem(
-                    Settings.ModbusCommunication.FunctionCode.PresetSingleRegister,
+                    MSG.WRITE_SINGLE_REG,
                     (ushort)44000, value, 62));
                 this.comboBoxResetTooth.SelectedIndex = -1;
             }
@@ -549,7 +549,7 @@ namespace Ignition
             lock (UpdatedItems.LockerWritten)
             {
                 UpdatedItems.WrittenItems.Enqueue(new WrittenItem(
-                    Settings.ModbusCommunication.FunctionCode.PresetSingleRegister,
+                    MSG.WRITE_SINGLE_REG,
                     (ushort)2508, usCheckBoxState, 64));
             }
         }

@@ -356,8 +356,8 @@ namespace Ignition
                 {
                     // Register 44018 is written first and then 41018. The generic preset writes 1
                     // to 41018, while every named maker writes 50.
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(Constants.MBPUG_WriteSingleRegister, 44018, 0, 323));
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(Constants.MBPUG_WriteSingleRegister, 41018, 1, 321));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 44018, 0, 323));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 41018, 1, 321));
                 }
             }
             else
@@ -374,8 +374,8 @@ namespace Ignition
                 // only the value for 41018 differs.
                 lock(UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(Constants.MBPUG_WriteSingleRegister, 44018, 0, 323));
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(Constants.MBPUG_WriteSingleRegister, 41018, 50, 321));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 44018, 0, 323));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 41018, 50, 321));
                 }
             }
 

@@ -273,7 +273,7 @@ namespace Ignition
                         // register 41018 with value 1.
                         lock (UpdatedItems.LockerWritten)
                             UpdatedItems.WrittenItems.Enqueue(
-                                new WrittenItem(6, 41018, 1, 321));
+                                new WrittenItem(MSG.WRITE_SINGLE_REG, 41018, 1, 321));
                     }
                     else if (selectedManufacturerType == 1)
                     {
@@ -332,7 +332,7 @@ namespace Ignition
                     {
                         lock (UpdatedItems.LockerWritten)
                             UpdatedItems.WrittenItems.Enqueue(
-                                new WrittenItem(6, 41018, 1, 321));
+                                new WrittenItem(MSG.WRITE_SINGLE_REG, 41018, 1, 321));
                     }
                 }
                 // Type 1 or an advanced user unlocks the engine layout controls; all other types
@@ -709,7 +709,7 @@ namespace Ignition
                 // lock.
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 41003,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 41003,
                         registerValue, 55));
                 }
             }
@@ -785,7 +785,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 42000,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 42000,
                         registerValue, 63));
                 }
             }
@@ -863,7 +863,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 41008,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 41008,
                         registerValue, 53));
                 }
             }
@@ -1189,7 +1189,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 41007,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 41007,
                         registerValue, 52));
                 }
             }
@@ -1303,7 +1303,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 41000,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 41000,
                         registerValue, 51));
                 }
             }
@@ -1377,7 +1377,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 43500,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 43500,
                         registerValue, 56));
                 }
             }
@@ -1451,7 +1451,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(6, 43501,
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 43501,
                         registerValue, 57));
                 }
             }

@@ -194,7 +194,7 @@ namespace Ignition
             // lock guards every enqueue in this form.
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, (UInt16)44011, val, 229));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (UInt16)44011, val, 229));
             }
 
             // Clearing the guard after the write lets the next device readback refresh the box.
@@ -315,7 +315,7 @@ namespace Ignition
 
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, (UInt16)44020, val, 279));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (UInt16)44020, val, 279));
             }
 
             if (chk.Name.Equals("chk_Latch"))
@@ -543,7 +543,7 @@ namespace Ignition
 
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, (UInt16)41017, val, 277));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (UInt16)41017, val, 277));
             }
 
             // Clears the selection after queuing; the next nBinaryOutputSignalConfigChanged call
@@ -570,7 +570,7 @@ namespace Ignition
 
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, (UInt16)44019, val, 276));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, (UInt16)44019, val, 276));
             }
             if (chk.Name.Equals("checkBoxOutPulsesNeg"))
             {

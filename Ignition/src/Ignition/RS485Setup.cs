@@ -180,7 +180,7 @@ namespace Ignition
             }
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, BaudRateRegister, (ushort)comboBoxBaudRate.SelectedIndex, 67));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, BaudRateRegister, (ushort)comboBoxBaudRate.SelectedIndex, 67));
             }
             this.ActiveControl = null;
         }
@@ -241,7 +241,7 @@ namespace Ignition
             }
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, SlaveIdRegister, slaveId, 226));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, SlaveIdRegister, slaveId, 226));
             }
             _slaveIdChangable = false;
         }
@@ -273,7 +273,7 @@ namespace Ignition
             ushort val = checkBoxPlcFlag.Checked ? (ushort)1 : (ushort)0;
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem((byte)6, PlcFlagRegister, val, 228));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, PlcFlagRegister, val, 228));
             }
             _plcFlagChangable = false;
         }

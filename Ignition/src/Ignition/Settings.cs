@@ -92,14 +92,6 @@ namespace Ignition
             public const char MinusSymbol = '-';
         }
 
-        public static class ModbusCommunication
-        {
-            public static class FunctionCode
-            {
-                public const byte PresetSingleRegister = 6;
-            }
-        }
-
         /// <summary>
         /// Manufacturer and type code of the generic (MSD) setting.
         /// </summary>

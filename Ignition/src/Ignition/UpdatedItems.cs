@@ -337,7 +337,7 @@ namespace Ignition
             {
                 foreach (ConfigurationRegister reg in ConfigurationToWrite)
                 {
-                    WrittenItems.Enqueue(new WrittenItem(6, reg.Id, reg.Value, 105));
+                    WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, reg.Id, reg.Value, 105));
                 }
             }
         }
