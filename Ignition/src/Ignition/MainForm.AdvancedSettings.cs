@@ -79,7 +79,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new MainForm.UShortDelegate(OnVoltageCurvelengthThresholdChanged), new[] { status });
+                this.BeginInvoke(new MainForm.StringDelegate(OnVoltageCurvelengthThresholdChanged), new[] { status });
                 return;
             }
             // This flag is set on Enter and cleared on Leave.
@@ -93,7 +93,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new MainForm.UShortDelegate(OnCurrentDevThresholdChanged), new[] { status });
+                this.BeginInvoke(new MainForm.StringDelegate(OnCurrentDevThresholdChanged), new[] { status });
                 return;
             }
             if (_nCurrentDeviationThresholdChangable == false)
@@ -817,7 +817,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new MainForm.UShortDelegate(OnFiringOnHoldMaskChanged), new[] { val });
+                this.BeginInvoke(new MainForm.StringDelegate(OnFiringOnHoldMaskChanged), new[] { val });
                 return;
             }
             if (string.IsNullOrEmpty(val))
@@ -833,7 +833,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new MainForm.UShortDelegate(OnFiringOnHoldFlagsChanged), new[] { val });
+                this.BeginInvoke(new MainForm.StringDelegate(OnFiringOnHoldFlagsChanged), new[] { val });
                 return;
             }
             // Flags are only applied while the menu is open. The menu is not refreshed when it is
@@ -883,7 +883,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new MainForm.UShortDelegate(OnParametersWrittenChanged), new[] { val });
+                this.BeginInvoke(new MainForm.StringDelegate(OnParametersWrittenChanged), new[] { val });
                 return;
             }
             if (string.IsNullOrEmpty(val))
@@ -911,7 +911,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnEventLogConfigFlagsChanged), new[] { val });
+                this.BeginInvoke(new StringDelegate(OnEventLogConfigFlagsChanged), new[] { val });
                 if (string.IsNullOrEmpty(val))
                 {
                     return;
@@ -935,7 +935,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnEventLogCountFlagChanged), new[] { value });
+                this.BeginInvoke(new StringDelegate(OnEventLogCountFlagChanged), new[] { value });
                 return;
             }
             if (string.IsNullOrEmpty(value))
@@ -961,7 +961,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnNoOfCylindersChanged), new[] { value });
+                this.BeginInvoke(new StringDelegate(OnNoOfCylindersChanged), new[] { value });
                 return;
             }
             if (string.IsNullOrEmpty(value))
@@ -1003,7 +1003,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnNoOfFlywheelTriggersChanged), new[] { value });
+                this.BeginInvoke(new StringDelegate(OnNoOfFlywheelTriggersChanged), new[] { value });
                 return;
             }
             if (string.IsNullOrEmpty(value))
@@ -1026,7 +1026,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnZeroDegressChanged), new[] { value });
+                this.BeginInvoke(new StringDelegate(OnZeroDegressChanged), new[] { value });
                 return;
             }
             if (string.IsNullOrEmpty(value))
@@ -1051,7 +1051,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnProximityOfResetToCrankToothChanged), new[] { value });
+                this.BeginInvoke(new StringDelegate(OnProximityOfResetToCrankToothChanged), new[] { value });
                 return;
             }
             if (string.IsNullOrEmpty(value))

@@ -29,8 +29,7 @@ namespace Ignition
         private double _coilVoltageMeasurePeriod;
         private string applicationPath;
 
-        // Event log paging; the paging queries name the grid's log table _tabelName
-        private string _tabelName { get { return _tableName; } }
+        // Event log paging
         private int _dgvLogIdHead;
         private int _dgvLogIdPageHead;
         private int _dgvLogIdPageTail;
@@ -289,18 +288,18 @@ namespace Ignition
                 return;
             }
                
-            double[] currData = new double[LabelCoilsVerticalDistance];
-            double[] coilVolt = new double[LabelCoilsVerticalDistance];
+            double[] currData = new double[32];
+            double[] coilVolt = new double[32];
 
             if (whichCoil >= _selectedCylinders) 
                 return;
 
             //------------------for update value-------------
-            for (int i = 0; i < LabelCoilsVerticalDistance; i++)
+            for (int i = 0; i < 32; i++)
             {
                 // X runs from dwell/N to dwell in N equal steps, divided by 100. For a dwell of
                 // 300, the last point is 3.0.
-                double thisCurrentCoilVolt = _actualDwellTime[whichCoil] / (double)LabelCoilsVerticalDistance * (i + 1);
+                double thisCurrentCoilVolt = _actualDwellTime[whichCoil] / 32.0 * (i + 1);
                 coilVolt[i] = thisCurrentCoilVolt / 100;
                 // Raw current counts are divided by 100 before plotting.
                 currData[i] = ((double)dataArray[i]) / 100;
@@ -454,8 +453,8 @@ namespace Ignition
                 // Next page continues strictly below the current tail id, newest first.
                 SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, interpo_analog_input, " +
                     "alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
-                    "FROM " + _tabelName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tabelName + ".event_type_id " +
-                    " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
+                    "FROM " + _tableName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tableName + ".event_type_id " +
+                    " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tableName + ".event_attribute_id " +
                     " WHERE log_id < " + _dgvLogIdPageTail.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
 
                 if (!String.IsNullOrEmpty(_tableName))
@@ -487,7 +486,7 @@ namespace Ignition
                 // Finds the id sitting viewedRecords rows above the current head; it becomes an
                 // exclusive upper bound. With head 100 and 20 per page, the 21st newer id (say
                 // 121) yields ids 120..101, newest first.
-                SQL = "SELECT log_id FROM " + _tabelName + " WHERE log_id > " + _dgvLogIdPageHead.ToString() + " ORDER BY log_id ASC LIMIT 1 OFFSET " + viewedRecords.ToString();
+                SQL = "SELECT log_id FROM " + _tableName + " WHERE log_id > " + _dgvLogIdPageHead.ToString() + " ORDER BY log_id ASC LIMIT 1 OFFSET " + viewedRecords.ToString();
                 lastLogID = CommPort.LogDatabase.ExecuteScalar(SQL);
                 int tmpLastID;
                 // ExecuteScalar returns a string. If fewer than viewedRecords+1 newer rows exist,
@@ -496,16 +495,16 @@ namespace Ignition
                 {
                     SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, " +
                         "interpo_analog_input, alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
-                        "FROM " + _tabelName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tabelName + ".event_type_id " +
-                        " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
+                        "FROM " + _tableName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tableName + ".event_type_id " +
+                        " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tableName + ".event_attribute_id " +
                         " WHERE log_id < " + tmpLastID.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
                 }
                 else
                 {
                     SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, " +
                         "interpo_analog_input, alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
-                        "FROM " + _tabelName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tabelName + ".event_type_id " +
-                        " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
+                        "FROM " + _tableName + " LEFT OUTER JOIN " + eventTypeTable + " ON " + eventTypeTable + ".type_id=" + _tableName + ".event_type_id " +
+                        " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tableName + ".event_attribute_id " +
                         " WHERE log_id <= " + _dgvLogIdHead.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
                 }
             }
@@ -553,16 +552,16 @@ namespace Ignition
                 {
                     SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, " +
                         "interpo_analog_input, alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
-                        "FROM " + _tabelName + " LEFT OUTER JOIN event_type_1 ON event_type_1.type_id=" + _tabelName + ".event_type_id " +
-                        " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
+                        "FROM " + _tableName + " LEFT OUTER JOIN event_type_1 ON event_type_1.type_id=" + _tableName + ".event_type_id " +
+                        " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tableName + ".event_attribute_id " +
                         " WHERE log_id <= " + _dgvLogIdHead.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
                 }
                 else if (CommPort.nfirmwareVer >= 9000 && CommPort.nfirmwareVer <= 9099)
                 {
                     SQL = "SELECT log_id, event_time, event_type_text, event_attribute_text, running, firing_angle, raw_speed, filtered_speed, dwell_time, max_dwell_time, " +
                         "interpo_analog_input, alternative_anaolog_input, suply_voltage, peak_charging_current, peak_voltage, misfiring_count,written_time " +
-                        "FROM " + _tabelName + " LEFT OUTER JOIN event_type ON event_type.type_id=" + _tabelName + ".event_type_id " +
-                        " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tabelName + ".event_attribute_id " +
+                        "FROM " + _tableName + " LEFT OUTER JOIN event_type ON event_type.type_id=" + _tableName + ".event_type_id " +
+                        " LEFT OUTER JOIN event_attribute ON event_attribute.attribute_id=" + _tableName + ".event_attribute_id " +
                         " WHERE log_id <= " + _dgvLogIdHead.ToString() + " ORDER BY log_id DESC LIMIT " + viewedRecords.ToString();
                 }
 
@@ -637,10 +636,10 @@ namespace Ignition
             // never touched half-built.
             lock (UpdatedItems.LockerWritten)
             {
-                // Payload: the byte count (12, the value of FiringAngleDrawLineXStart), then hour,
+                // Payload: the byte count (12), then hour,
                 // minute, second, day and month, each after a zero byte, then the year split high
                 // byte first. For example, a year of 0x07E8 is sent as 0x07, 0xE8.
-                byte[] dataArray = { FiringAngleDrawLineXStart, 0, (byte)hostTimestamp.Hour, 0, (byte)hostTimestamp.Minute, 0, (byte)hostTimestamp.Second, 0, (byte)hostTimestamp.Day, 0, (byte)hostTimestamp.Month, (byte)((hostTimestamp.Year & 0xff00) >> 8), (byte)(hostTimestamp.Year & 0xff) };
+                byte[] dataArray = { 12, 0, (byte)hostTimestamp.Hour, 0, (byte)hostTimestamp.Minute, 0, (byte)hostTimestamp.Second, 0, (byte)hostTimestamp.Day, 0, (byte)hostTimestamp.Month, (byte)((hostTimestamp.Year & 0xff00) >> 8), (byte)(hostTimestamp.Year & 0xff) };
                 WrittenItem writtenItem = new WrittenItem(16, 46000, (ushort)6, 69);
                 writtenItem.DataArray = dataArray;
                 UpdatedItems.WrittenItems.Enqueue(writtenItem);

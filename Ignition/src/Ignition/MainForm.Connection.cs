@@ -12,7 +12,7 @@ namespace Ignition
 {
     public partial class MainForm : Form
     {       
-        // Row pitch of the per-cylinder controls; also the number of coil current samples
+        // Row pitch of the per-cylinder controls
         private const int LabelCoilsVerticalDistance = 32;
         private const int FiringAngleControlHight = 26;
 
@@ -186,7 +186,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnRs485BaudRateChanged), new object[] { status });
+                BeginInvoke(new StringDelegate(OnRs485BaudRateChanged), new object[] { status });
                 return;
             }
             // the user is choosing a rate, don't overwrite it
@@ -222,7 +222,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnTimeOutErrorLimitReached), new object[] { status });
+                BeginInvoke(new StringDelegate(OnTimeOutErrorLimitReached), new object[] { status });
             }
             else
             {

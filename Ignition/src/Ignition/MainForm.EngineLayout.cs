@@ -30,7 +30,7 @@ namespace Ignition
                 // BeginInvoke queues this same handler on the UI thread and returns at once, so
                 // the caller never waits for the form. Every status handler below starts with this
                 // guard because controls may only be touched on the thread that created them.
-                this.BeginInvoke(new UShortDelegate(OnPickUpsChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnPickUpsChanged), new object[] { status });
                 return;
             }
             // This lock runs before the edit-focus check, so it applies even while the user is
@@ -375,7 +375,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnWorkingModeChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnWorkingModeChanged), new object[] { status });
                 return;
             }
             if (string.IsNullOrEmpty(status))
@@ -623,7 +623,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnCanNodeChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnCanNodeChanged), new object[] { status });
                 return;
             }
             // Bus partner code: 0 means alone, and 1 to 3 follow the working-mode numbering. Any
@@ -660,7 +660,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnSensorStatusChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnSensorStatusChanged), new object[] { status });
                 return;
             }
             if (CommPort.nfirmwareVer < 9000 || CommPort.nfirmwareVer > 9099)
@@ -692,7 +692,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnSensorBStatusChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnSensorBStatusChanged), new object[] { status });
                 return;
             }
             if (CommPort.nfirmwareVer < 9000 || CommPort.nfirmwareVer > 9099)
@@ -720,7 +720,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnTriggerDiscTypeChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnTriggerDiscTypeChanged), new object[] { status });
                 return;
             }
             // This applies to all firmware outside 9000 to 9099. The disc type has two choices, 1
@@ -739,7 +739,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnTriggerDiscTypeBChanged), new object[] { type });
+                this.BeginInvoke(new StringDelegate(OnTriggerDiscTypeBChanged), new object[] { type });
                 return;
             }
             if ((CommPort.nfirmwareVer < 9000 || CommPort.nfirmwareVer > 9099) && !_comboBoxPickupSensorTypeBChangable)
@@ -776,7 +776,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnEnginRunningFlagChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnEnginRunningFlagChanged), new object[] { status });
                 return;
             }
             if (string.IsNullOrEmpty(status))

@@ -24,8 +24,7 @@ namespace Ignition
         private BackgroundWorker mLogbgWorker;
         private CommonPaprasForm formParasLogConfig;
 
-        // Left end of the separators, also the pair count of the resulting curve and the leading
-        // byte of the clock write
+        // Left end of the separators
         private const int FiringAngleDrawLineXStart = 12;
         // Divider positions, set in groupBoxFiringAngle_Paint
         private int FiringAngleDrawLineVx1;
@@ -165,7 +164,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnAutoDwellTimeChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnAutoDwellTimeChanged), new object[] { status });
                 return;
             }
 
@@ -332,7 +331,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnRemoveDgvMaintenanceLastItem), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnRemoveDgvMaintenanceLastItem), new object[] { status });
                 return;
             }
 
@@ -444,7 +443,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnAngleModeChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnAngleModeChanged), new object[] { status });
                 return;
             }
 

@@ -209,7 +209,7 @@ namespace Ignition
             control.Invalidate();
         }
 
-        public delegate void UShortDelegate(string status);
+        public delegate void StringDelegate(string status);
         public delegate void UShortArrayDelegate(ushort[] dataArray);
         public delegate void ShortArrayDelegate(short[] dataArray);
         public delegate void ByteArrayDelegate(byte[] dataArray);
@@ -224,7 +224,7 @@ namespace Ignition
         {
             if (this.InvokeRequired == true)
             {
-                this.BeginInvoke(new UShortDelegate(OnSpeedLimitChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnSpeedLimitChanged), new object[] { status });
                 return;
             }
 

@@ -92,7 +92,7 @@ namespace Ignition
                 Location = new Point(430, 20),
                 Margin = new Padding(0),
                 Size = new Size(820, 570),
-                TabIndex = FiringAngleControlHight
+                TabIndex = 26
             };
 
             #region "initial Interpolation Chart"
@@ -504,7 +504,7 @@ namespace Ignition
             // thread before any control is touched.
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnMisFiringCountLimitChanged), status);
+                BeginInvoke(new StringDelegate(OnMisFiringCountLimitChanged), status);
                 return;
             }
             // While the box is being edited, incoming device values are ignored so they do not
@@ -558,7 +558,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnMisFiringDetectionTimeChanged), status);
+                BeginInvoke(new StringDelegate(OnMisFiringDetectionTimeChanged), status);
                 return;
             }
             if (!_textBoxMisFiringDetectionTimeEditEnabled)

@@ -593,7 +593,7 @@ namespace Ignition
             // touching controls.
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnFiringAngleInputEnabledChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnFiringAngleInputEnabledChanged), new object[] { status });
 
                 return;
             }
@@ -643,7 +643,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnAnalogInputInterpolationChanged), new object[] { status });
+                this.BeginInvoke(new StringDelegate(OnAnalogInputInterpolationChanged), new object[] { status });
 
                 return;
             }
@@ -883,9 +883,8 @@ namespace Ignition
             ResultingInterpolationXVal.Clear();
             ResultingInterpolationYVal.Clear();
 
-            // FiringAngleDrawLineXStart sets how many pairs are read, so the array must hold twice
-            // that many entries.
-            for (int i = 0; i < FiringAngleDrawLineXStart; i++)
+            // Twelve pairs are read, so the array must hold twice that many entries.
+            for (int i = 0; i < 12; i++)
             {
                 if (dataArray[i * 2] > 0)
                 {

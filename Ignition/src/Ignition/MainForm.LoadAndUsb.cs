@@ -193,7 +193,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnBatchIDChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnBatchIDChanged), new object[] { value });
                 return;
             }
             // While the user may edit the batch ID, device updates do not overwrite the box.
@@ -204,7 +204,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnDevIDInBatchChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnDevIDInBatchChanged), new object[] { value });
                 return;
             }
             // While the user may edit the device ID, device updates do not overwrite the box.
@@ -215,7 +215,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnOverSpeedChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnOverSpeedChanged), new object[] { value });
                 return;
             }
 
@@ -236,7 +236,7 @@ namespace Ignition
                 // This also queues OnOverSpeedChanged with the same value, then does the reset
                 // synchronously on the UI thread. When the call is already on the UI thread,
                 // nothing below runs.
-                this.BeginInvoke(new UShortDelegate(OnOverSpeedChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnOverSpeedChanged), new object[] { value });
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -268,7 +268,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnOutputConfigFlagsChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnOutputConfigFlagsChanged), new object[] { value });
                 return;
             }
 
@@ -290,7 +290,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnOutputLatchFlagsChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnOutputLatchFlagsChanged), new object[] { value });
                 return;
             }
 
@@ -310,7 +310,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnBoutPulsesNegativeFlagChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnBoutPulsesNegativeFlagChanged), new object[] { value });
                 return;
             }
 
@@ -330,7 +330,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnBinaryOutputSignalConfigChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnBinaryOutputSignalConfigChanged), new object[] { value });
                 return;
             }
 
@@ -350,7 +350,7 @@ namespace Ignition
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new UShortDelegate(OnOneSecMinValueChanged), new object[] { value });
+                this.BeginInvoke(new StringDelegate(OnOneSecMinValueChanged), new object[] { value });
                 return;
             }
             lbOnesecondminValue.Text = value;

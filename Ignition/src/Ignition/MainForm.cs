@@ -253,7 +253,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnManufactureTypeChanged), status);
+                BeginInvoke(new StringDelegate(OnManufactureTypeChanged), status);
                 return;
             }
             var selectedManufacturerType = Convert.ToUInt16(status);
@@ -365,7 +365,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnCylindersChanged), status);
+                BeginInvoke(new StringDelegate(OnCylindersChanged), status);
                 return;
             }
 
@@ -527,7 +527,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnResetMarketNoChanged), status);
+                BeginInvoke(new StringDelegate(OnResetMarketNoChanged), status);
                 return;
             }
 
@@ -602,7 +602,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnResetToothChanged), status);
+                BeginInvoke(new StringDelegate(OnResetToothChanged), status);
                 return;
             }
 
@@ -633,7 +633,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnOffsetAngleChanged), status);
+                BeginInvoke(new StringDelegate(OnOffsetAngleChanged), status);
                 return;
             }
 
@@ -723,7 +723,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnVAngleChanged), status);
+                BeginInvoke(new StringDelegate(OnVAngleChanged), status);
                 return;
             }
 
@@ -797,7 +797,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnCoilVoltMeasurePeriodChanged), status);
+                BeginInvoke(new StringDelegate(OnCoilVoltMeasurePeriodChanged), status);
                 return;
             }
 
@@ -875,7 +875,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnFirmwareVersionChanged), status);
+                BeginInvoke(new StringDelegate(OnFirmwareVersionChanged), status);
                 return;
             }
             // A non-positive stored version means no version has been taken yet, so the controls
@@ -1123,7 +1123,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnMaxCoilCurrentChanged), status);
+                BeginInvoke(new StringDelegate(OnMaxCoilCurrentChanged), status);
                 return;
             }
             // While either coil current box is being edited, both are left alone, since one device
@@ -1201,7 +1201,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnSpeedChanged), status);
+                BeginInvoke(new StringDelegate(OnSpeedChanged), status);
                 return;
             }
             if (string.IsNullOrEmpty(status))
@@ -1218,7 +1218,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnAngleChanged), status);
+                BeginInvoke(new StringDelegate(OnAngleChanged), status);
                 return;
             }
             if (string.IsNullOrEmpty(status))
@@ -1234,7 +1234,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnPowerVoltageChanged), status);
+                BeginInvoke(new StringDelegate(OnPowerVoltageChanged), status);
                 return;
             }
             lbMenuItemSupplyVoltageValue.Text = status;
@@ -1244,7 +1244,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnDwellTimeChanged), status);
+                BeginInvoke(new StringDelegate(OnDwellTimeChanged), status);
                 return;
             }
 
@@ -1315,7 +1315,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnFrequencyChanged), status);
+                BeginInvoke(new StringDelegate(OnFrequencyChanged), status);
                 return;
             }
 
@@ -1389,7 +1389,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnDutyCycleChanged), status);
+                BeginInvoke(new StringDelegate(OnDutyCycleChanged), status);
                 return;
             }
 
@@ -1463,7 +1463,7 @@ namespace Ignition
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortDelegate(OnPwmEnabledChanged), status);
+                BeginInvoke(new StringDelegate(OnPwmEnabledChanged), status);
                 return;
             }
 
