@@ -266,9 +266,7 @@ namespace Ignition
             try
             {
                 int aa = (int)a;
-                bool value=(aa.Equals((int)b));
-     
-                return value;
+                return aa.Equals((int)b);
 
             }
             catch
@@ -614,7 +612,7 @@ namespace Ignition
                     }
                     catch (TimeoutException e)
                     {
-                        String msg = (string)("PortError:" + e.Message);
+                        String msg = "PortError:" + e.Message;
                         Log.Error(msg);
                         if (_serialPort == null)
                         {
@@ -639,7 +637,7 @@ namespace Ignition
                     }
                     catch (UnauthorizedAccessException ue)
                     {
-                        String msg = (string)("PortError:" + ue.Message);
+                        String msg = "PortError:" + ue.Message;
                         Log.Error(msg);
                         // This can occur if the device is disconnected while communicating
                         // Once the port has closed the read method should end the while loop and kill the thread 
@@ -666,7 +664,7 @@ namespace Ignition
                     catch (Exception e)
                     {
 
-                        String msg = (string)("PortError:" + e.Message);
+                        String msg = "PortError:" + e.Message;
                         Log.Error(msg);
                         if (_serialPort == null)
                         {
@@ -847,8 +845,8 @@ namespace Ignition
                         byte[] filledData = new byte[_readDataIndex];
                         Array.Copy(_readDataBuf, 0, filledData, 0, _readDataIndex );
                         String strerror = ModbusUtility.ByteArrayToString(filledData);
-                        String str1 = ModbusUtility.ByteArrayToString(receivedCRC);
-                        Log.Error("CRC Error, Request : " + ModbusUtility.ByteArrayToString(requestCommand) + " Reply: " + strerror + " - " + str1);
+                        String crcString = ModbusUtility.ByteArrayToString(receivedCRC);
+                        Log.Error("CRC Error, Request : " + ModbusUtility.ByteArrayToString(requestCommand) + " Reply: " + strerror + " - " + crcString);
                         /*When modbus checksum error, read configuration and write configuration is cancelled*/
                         CheckCancelSaveLoad("There is response time out error during saving the configuration. The configuration saving will be canceled.",
                                                    "Response time out error ", ref UpdatedItems.ReadingConfiguration);
@@ -946,10 +944,10 @@ namespace Ignition
                             {
                                 // Single-register values are big-endian at bytes 3 and 4, read as
                                 // unsigned 0 to 65535.
-                                Int32 tempInt = ((int)_readDataBuf[3] << 8) + _readDataBuf[4];
+                                Int32 registerValue = ((int)_readDataBuf[3] << 8) + _readDataBuf[4];
 
 
-                                String StringResult = tempInt.ToString();
+                                String StringResult = registerValue.ToString();
 
                                 /*Adding code to calculate Application Data Checksum*/
                                 switch (_requestedItemCode)
@@ -985,8 +983,8 @@ namespace Ignition
 
                                 if (UpdatedItems.CurrentTabPage == UpdatedItems.TabPage.FirmWareParas)
                                 {
-                                    int[] arr = new int[2];
-                                    int rangeType = 0;
+                                    int[] paramInfo = new int[2];
+                                    int signedValue = 0;
                                     if (_requestedItemCode == 221)
                                     {
                                         this.ParameterdataChanged(null, 0, true);
@@ -1004,7 +1002,7 @@ namespace Ignition
                                     {
                                         // Bit 3 of the register is the overspeed flag, sent on as
                                         // "0" or "1".
-                                        BitArray updated = new BitArray(BitConverter.GetBytes(tempInt));
+                                        BitArray updated = new BitArray(BitConverter.GetBytes(registerValue));
                                         bool overspeed = Convert.ToBoolean(updated.Get(3));
                                         OverSpeed((Convert.ToInt16(overspeed)).ToString());
                                     }
@@ -1022,7 +1020,7 @@ namespace Ignition
                                     }
                                     else if (_requestedItemCode == 19)
                                     {
-                                        PowerVoltageChanged(convertDigitsToDouble(tempInt, 1));
+                                        PowerVoltageChanged(convertDigitsToDouble(registerValue, 1));
                                     }
                                     else if (_requestedItemCode == 33)
                                     {
@@ -1040,21 +1038,21 @@ namespace Ignition
                                     else if (_requestedItemCode > 500)
                                     {
                                         /*getting parameter value instead of formatted with decimal string*/
-                                        if (paradic.TryGetValue(_requestedItemCode - 500, out arr))
+                                        if (paradic.TryGetValue(_requestedItemCode - 500, out paramInfo))
                                         {
-                                            if (arr.Count() == 2 && (arr[1] == 1))//step format
+                                            if (paramInfo.Count() == 2 && (paramInfo[1] == 1))//step format
                                             {
-                                               // For parameters marked with step format, arr[1] ==
+                                               // For parameters marked with step format, paramInfo[1] ==
                                                // 1, the raw register is shown as a signed 16-bit
                                                // number instead of unsigned.
-                                               rangeType = (short)((_readDataBuf[3] << 8) + _readDataBuf[4]);
-                                                StringResult = rangeType.ToString();
+                                               signedValue = (short)((_readDataBuf[3] << 8) + _readDataBuf[4]);
+                                                StringResult = signedValue.ToString();
                                             }
                                         }
                                         // A function code of 6 means this reply echoes a
                                         // single-register write, so the displayed value is not
                                         // replaced with the echoed value.
-                                        if (_readDataBuf[1] != 6)
+                                        if (_readDataBuf[1] != MSG.WRITE_SINGLE_REG)
                                         { // Don't update text box if a the function code is a write request (6 means write request)
                                             ParameterdataChanged(StringResult, _requestedItemCode - 500, false);
                                         }
@@ -1103,7 +1101,7 @@ namespace Ignition
                                         break;
                                         case 46:
                                             {
-                                                BitArray updated = new BitArray(BitConverter.GetBytes(tempInt));
+                                                BitArray updated = new BitArray(BitConverter.GetBytes(registerValue));
                                                 bool overspeed = Convert.ToBoolean(updated.Get(3));
                                                 OverSpeed((Convert.ToInt16(overspeed)).ToString());
 
@@ -1131,7 +1129,7 @@ namespace Ignition
                                             } break;
                                         case 1:
                                             {
-                                                DwellTimeChanged(convertDigitsToDouble(tempInt, 2));
+                                                DwellTimeChanged(convertDigitsToDouble(registerValue, 2));
                                             } break;
                                         case 2:
                                             {
@@ -1169,11 +1167,11 @@ namespace Ignition
                                             } break;
                                         case 7:
                                             {
-                                                OffsetAngleChanged(convertDigitsToDouble(tempInt, 1));
+                                                OffsetAngleChanged(convertDigitsToDouble(registerValue, 1));
                                             } break;
                                         case 8:
                                             {
-                                                CoilVoltMeasurePeriodChanged(convertDigitsToDouble(tempInt, 2));
+                                                CoilVoltMeasurePeriodChanged(convertDigitsToDouble(registerValue, 2));
                                             } break;
                                         case 9:
                                             {
@@ -1205,7 +1203,7 @@ namespace Ignition
                                             } break;
                                         case 11:
                                             {
-                                                MaxCoilCurrentChanged(convertDigitsToDouble(tempInt, 2));
+                                                MaxCoilCurrentChanged(convertDigitsToDouble(registerValue, 2));
                                             } break;
                                         case 12:
                                             {
@@ -1223,11 +1221,11 @@ namespace Ignition
                                                 // shown rounded to one decimal and negated. For
                                                 // example, 250 gives -2.5. A whole number gets the
                                                 // separator and a 0 appended.
-                                                string OffsetAngleStr = convertDigitsToDouble((short)tempInt, 2);
+                                                string OffsetAngleStr = convertDigitsToDouble((short)registerValue, 2);
                                                 // The offset angle is shown as a negative value
-                                                double dd = (Math.Round(double.Parse(OffsetAngleStr), 1));
-                                                dd *= -1;
-                                                OffsetAngleStr = dd.ToString();
+                                                double offsetAngle = (Math.Round(double.Parse(OffsetAngleStr), 1));
+                                                offsetAngle *= -1;
+                                                OffsetAngleStr = offsetAngle.ToString();
                                                 if (OffsetAngleStr.IndexOf(strNumericSeperator)==-1)
                                                 {
                                                     OffsetAngleStr = OffsetAngleStr + strNumericSeperator + "0";
@@ -1243,11 +1241,11 @@ namespace Ignition
 
                                         case 19:
                                             {
-                                                PowerVoltageChanged(convertDigitsToDouble(tempInt, 1));
+                                                PowerVoltageChanged(convertDigitsToDouble(registerValue, 1));
                                             } break;
                                         case 17:
                                             {
-                                                VAngleChanged(convertDigitsToDouble(tempInt, 1));
+                                                VAngleChanged(convertDigitsToDouble(registerValue, 1));
                                             } break;
                                         case 20:
                                             {
@@ -1401,7 +1399,7 @@ namespace Ignition
                                         
                                         case 22:
                                             {
-                                                AnalogInputInterpolationChanged(convertDigitsToDouble(tempInt, 3));
+                                                AnalogInputInterpolationChanged(convertDigitsToDouble(registerValue, 3));
                                             } break;
                                         case 23:
                                             {
@@ -1510,14 +1508,14 @@ namespace Ignition
                                                 // 107 to 208 with CRC at 209 to 210. The CRC of the
                                                 // whole frame is at 211 to 212.
                                                 ushort regQty = 51;
-                                                byte[] dataBuf11 = new byte[2 * regQty];
-                                                Array.Copy(_readDataBuf, 3, dataBuf11, 0, (2 * regQty));
-                                                byte[] receivedCRC11 = ModbusUtility.CalculateCrc(dataBuf11);
+                                                byte[] firstRecordBuf = new byte[2 * regQty];
+                                                Array.Copy(_readDataBuf, 3, firstRecordBuf, 0, (2 * regQty));
+                                                byte[] firstRecordCRC = ModbusUtility.CalculateCrc(firstRecordBuf);
                                                 ushort[] eventlogdata1 = new ushort[regQty];
                                                 ushort[] evenlogdata = new ushort[regQty];
                                                 ushort LogRecordNo1 = 0;
                                                 ushort LogRecordNo = 0;
-                                                if ((_readDataBuf[105] == receivedCRC11[0]) && (_readDataBuf[106] == receivedCRC11[1]))
+                                                if ((_readDataBuf[105] == firstRecordCRC[0]) && (_readDataBuf[106] == firstRecordCRC[1]))
                                                 {
                                                     for (int i = 0; i < regQty; i++)
                                                     {
@@ -1528,7 +1526,7 @@ namespace Ignition
                                                     }
                                                     // Register 1 of a record is its record number; it
                                                     // stays 0 if that record's own CRC fails.
-                                                    LogRecordNo1 = eventlogdata1[1];
+                                                    LogRecordNo1 = eventlogdata1[RecorNumberOffset];
                                                 }
                                                 byte[] eventDataBuf = new byte[2 * regQty];
                                                 Array.Copy(_readDataBuf, 107, eventDataBuf, 0, (2 * regQty));
@@ -1541,7 +1539,7 @@ namespace Ignition
                                                         // start of the second record's data.
                                                         evenlogdata[i] = (UInt16)(((_readDataBuf[((i + 52) * 2 + 4)]) << 8) + (_readDataBuf[((i + 52) * 2 + 3)]));
                                                     }
-                                                    LogRecordNo = evenlogdata[1];
+                                                    LogRecordNo = evenlogdata[RecorNumberOffset];
                                                 }
                                                 int LogRecordNoChg = UpdatedItems.RequestedItems[8].StartingAddress + 52;
                                                 // If the record numbers of the two halves differ by
@@ -1662,29 +1660,29 @@ namespace Ignition
                                             break;
                                         case 31:
                                             {
-                                                byte[] data1 =
+                                                byte[] maskBytes =
                                                     new byte[2];
-                                                data1[0] = _readDataBuf[4];
-                                                data1[1] = _readDataBuf[3];
-                                                CurrentLimitationMaskChanged(data1);
+                                                maskBytes[0] = _readDataBuf[4];
+                                                maskBytes[1] = _readDataBuf[3];
+                                                CurrentLimitationMaskChanged(maskBytes);
                                             }
                                             break;
                                         case 209:
                                             {
-                                                byte[] data1 =
+                                                byte[] maskBytes =
                                                     new byte[2];
-                                                data1[0] = _readDataBuf[4];
-                                                data1[1] = _readDataBuf[3];
-                                                CurrentDeviationMaskChanged(data1);
+                                                maskBytes[0] = _readDataBuf[4];
+                                                maskBytes[1] = _readDataBuf[3];
+                                                CurrentDeviationMaskChanged(maskBytes);
                                             }
                                             break;
                                         case 210:
                                             {
-                                                byte[] data1 =
+                                                byte[] maskBytes =
                                                     new byte[2];
-                                                data1[0] = _readDataBuf[4];
-                                                data1[1] = _readDataBuf[3];
-                                                MisfiringMaskChanged(data1);
+                                                maskBytes[0] = _readDataBuf[4];
+                                                maskBytes[1] = _readDataBuf[3];
+                                                MisfiringMaskChanged(maskBytes);
                                             }
                                             break;
 
@@ -2155,7 +2153,7 @@ namespace Ignition
                                             } break;
                                         case 43:
                                             {
-                                                CamResetAngleChanged(convertDigitsToDouble(tempInt, 1));
+                                                CamResetAngleChanged(convertDigitsToDouble(registerValue, 1));
                                             } break;
                                         case 44:
                                             {
@@ -2215,7 +2213,7 @@ namespace Ignition
                                                                 writer.WriteStartDocument();
                                                                 writer.WriteStartElement("Configuration");
 
-                                                                String key_1;
+                                                                String elementValue;
                                                                 // Firmware 10000 and above is shown as the hundreds
                                                                 // with a dot after the first digit; for example,
                                                                 // 10512 gives "1.05". Below 10000 the dot goes after
@@ -2223,22 +2221,21 @@ namespace Ignition
                                                                 // A value under 10 would throw here.
                                                                 if (nfirmwareVer >= 10000)
                                                                 {
-                                                                    Int32 num = nfirmwareVer / 100;
-                                                                    key_1 = num.ToString();
-                                                                    key_1 = key_1.Insert(1, ".");
+                                                                    elementValue = (nfirmwareVer / 100).ToString();
+                                                                    elementValue = elementValue.Insert(1, ".");
                                                                 }
                                                                 else
                                                                 {
-                                                                    key_1 = nfirmwareVer.ToString();
-                                                                    key_1 = key_1.Insert(2, ".");
+                                                                    elementValue = nfirmwareVer.ToString();
+                                                                    elementValue = elementValue.Insert(2, ".");
                                                                 }
                                                                 writer.WriteStartElement("Version_Unitdetails");
                         writer.WriteElementString("Firmware",
-                            key_1);
-                                                                key_1 = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                                                                key_1 = key_1.Substring(2);
+                            elementValue);
+                                                                elementValue = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                                                                elementValue = elementValue.Substring(2);
 
-                                                                writer.WriteElementString("PC_Software", key_1);
+                                                                writer.WriteElementString("PC_Software", elementValue);
                                                                 if (!string.IsNullOrEmpty(strSerilaNo))
                                                                 {
                                                                     writer.WriteElementString("Unit_SerialNo", formatCharacters(strSerilaNo));
@@ -2257,24 +2254,24 @@ namespace Ignition
                                                                 }
 
                                                                 
-                                                                key_1 = NonVolatileMemoryParameterAddressChecksum.ToString();
+                                                                elementValue = NonVolatileMemoryParameterAddressChecksum.ToString();
 
-                                                                writer.WriteElementString("Non-Volatile_Memory_Parameter_Address_Checksum", key_1);
-                                                                key_1 = EventSequentialNumber.ToString();
+                                                                writer.WriteElementString("Non-Volatile_Memory_Parameter_Address_Checksum", elementValue);
+                                                                elementValue = EventSequentialNumber.ToString();
 
-                                                                writer.WriteElementString("Event_Sequential_Number", key_1);
-                                                                key_1 = ProductionBatchID.ToString();
+                                                                writer.WriteElementString("Event_Sequential_Number", elementValue);
+                                                                elementValue = ProductionBatchID.ToString();
 
-                                                                writer.WriteElementString("Production_Batch_ID", key_1);
-                                                                key_1 = DeviceIDInBatch.ToString();
+                                                                writer.WriteElementString("Production_Batch_ID", elementValue);
+                                                                elementValue = DeviceIDInBatch.ToString();
 
-                                                                writer.WriteElementString("Device_ID_in_Batch", key_1);
-                                                                key_1 = HardwareID.ToString();
+                                                                writer.WriteElementString("Device_ID_in_Batch", elementValue);
+                                                                elementValue = HardwareID.ToString();
 
-                                                                writer.WriteElementString("Hardware_ID",key_1);
-                                                                key_1 = NumberOfCylindersMax.ToString();
+                                                                writer.WriteElementString("Hardware_ID",elementValue);
+                                                                elementValue = NumberOfCylindersMax.ToString();
 
-                                                                writer.WriteElementString("Number_of_Cylinders_Max", key_1);
+                                                                writer.WriteElementString("Number_of_Cylinders_Max", elementValue);
 
                                                                 writer.WriteEndElement();
  
@@ -2316,8 +2313,8 @@ namespace Ignition
                                                     // index 30 of 60 items gives 50%.
                                                     int progress = (_requestedItemIndex) * 100 
                                                         / UpdatedItems.RequestedItems.Count;
-                                                    string msg1 = progressStr + progress + "%";
-                                                    ModbusInfoChanged(msg1, Color.Navy);
+                                                    string progressMsg = progressStr + progress + "%";
+                                                    ModbusInfoChanged(progressMsg, Color.Navy);
                                                 }
                                                 
                                             }
@@ -2333,8 +2330,8 @@ namespace Ignition
                                                 // current write as done.
                                                 int progress = (_configRegistersWritten) * 100 /
                                                     UpdatedItems.ConfigurationToWrite.Count;
-                                                string msg1 = progressStr + progress + "%";
-                                                ModbusInfoChanged(msg1, Color.Navy);
+                                                string progressMsg = progressStr + progress + "%";
+                                                ModbusInfoChanged(progressMsg, Color.Navy);
                                                 // Registers whose write was confirmed are removed
                                                 // from the dictionary. Anything left when the last
                                                 // write is answered is reported to the form as
@@ -2344,16 +2341,16 @@ namespace Ignition
                                                     _configRegistersWritten)
                                                 {
                                                     UpdatedItems.WritingConfiguration = false;
-                                                    String msg2 = "";
+                                                    String writeStatus = "";
                                                     lock (UpdatedItems.LockerTabPage)
                                                     {
                                                         UpdatedItems.TabPageChanged = true;
                                                     }
                                                     if (UpdatedItems.ConfigurationToWriteDict.Count >0)
                                                     {
-                                                        msg2 = "err";
+                                                        writeStatus = "err";
                                                     }
-                                                    ParametersWrittenChanged(msg2);
+                                                    ParametersWrittenChanged(writeStatus);
                                                     SaveLoadInfoChanged("Done loading configuration.",
                                                                         Color.Navy);
     
@@ -2366,15 +2363,15 @@ namespace Ignition
                                             } break;
                                         case 211:
                                             {
-                                                ushort[] slaveTDCAngles = new UInt16[8];
+                                                ushort[] curveLengths = new UInt16[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    slaveTDCAngles[i] =
+                                                    curveLengths[i] =
                                                             (UInt16)(((_readDataBuf[i * 2 + 3]) << 8) +
                                                                       (_readDataBuf[i * 2 + 4]));
 
                                                 }
-                                                CurveLengthChanged(slaveTDCAngles);
+                                                CurveLengthChanged(curveLengths);
                                             } break;
                                         case 212:
                                             {
@@ -2394,7 +2391,7 @@ namespace Ignition
                                             } break;
                                         case 214:
                                             {
-                                                CurrentDevThresholdChanged(convertDigitsToDouble(tempInt, 2));
+                                                CurrentDevThresholdChanged(convertDigitsToDouble(registerValue, 2));
                                             } break;
                                         case 215:
                                             {
@@ -2446,7 +2443,7 @@ namespace Ignition
 
                                         case 221:
                                             {
-                                                nBatchID = (int)tempInt;
+                                                nBatchID = registerValue;
                                                 break;
                                             }
 
@@ -2458,7 +2455,7 @@ namespace Ignition
                                                 // formatted as "0000000000010002". nBatchID comes
                                                 // from the code 221 reply, which is requested just
                                                 // before 222.
-                                                uint deviceId = (uint)((nBatchID << 16) + tempInt);
+                                                uint deviceId = (uint)((nBatchID << 16) + registerValue);
                                                 string firmwareSuffix = "_" + nfirmwareVer.ToString();
                                                 string strid = string.Format("{0:x16}", deviceId);
                                                 if (!LogDatabase.DeviceRowExists("Device_Details", strid))
@@ -2547,12 +2544,12 @@ namespace Ignition
                     String strerror = ModbusUtility.
                         ByteArrayToString(filledData);
 
-                    String str1 =
+                    String crcString =
                         ModbusUtility.ByteArrayToString(receivedCRC);
                     Log.Error("CRC Error, Request : " +
                         ModbusUtility.ByteArrayToString(requestCommand)
                         + " Reply: " + strerror
-                        + " - " + str1);
+                        + " - " + crcString);
                     /*When modbus checksum error, read configuration and write configuration is cancelled*/
                     CheckCancelSaveLoad("There is response time out error during saving the configuration. The configuration saving will be canceled.",
                                                "Response time out error ", ref UpdatedItems.ReadingConfiguration);
@@ -2683,24 +2680,23 @@ namespace Ignition
                                     {
                                         writer.WriteStartDocument();
                                         writer.WriteStartElement("Configuration");
-                                        String key_1;
+                                        String elementValue;
                                         if (nfirmwareVer >= 10000)
                                         {
-                                            Int32 num = nfirmwareVer / 100;
-                                            key_1 = num.ToString();
-                                            key_1 = key_1.Insert(1, ".");
+                                            elementValue = (nfirmwareVer / 100).ToString();
+                                            elementValue = elementValue.Insert(1, ".");
                                         }
                                         else
                                         {
-                                            key_1 = nfirmwareVer.ToString();
-                                            key_1 = key_1.Insert(2, ".");
+                                            elementValue = nfirmwareVer.ToString();
+                                            elementValue = elementValue.Insert(2, ".");
                                         }
                                         writer.WriteStartElement("Version_Unitdetails");
                                         writer.WriteElementString("Firmware",
-                                            key_1);
-                                        key_1 = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                                        key_1 = key_1.Substring(2);
-                                        writer.WriteElementString("PC_Software", key_1);
+                                            elementValue);
+                                        elementValue = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                                        elementValue = elementValue.Substring(2);
+                                        writer.WriteElementString("PC_Software", elementValue);
                                         if (!string.IsNullOrEmpty(strSerilaNo))
                                         {
                                             writer.WriteElementString("Unit_SerialNo", formatCharacters(strSerilaNo));
@@ -2717,24 +2713,24 @@ namespace Ignition
                                         {
                                             writer.WriteElementString("Unit_Name", "");
                                         }
-                                        key_1 = NonVolatileMemoryParameterAddressChecksum.ToString();
+                                        elementValue = NonVolatileMemoryParameterAddressChecksum.ToString();
 
-                                        writer.WriteElementString("Non-Volatile_Memory_Parameter_Address_Checksum", key_1);
-                                        key_1 = EventSequentialNumber.ToString();
+                                        writer.WriteElementString("Non-Volatile_Memory_Parameter_Address_Checksum", elementValue);
+                                        elementValue = EventSequentialNumber.ToString();
 
-                                        writer.WriteElementString("Event_Sequential_Number", key_1);
-                                        key_1 = ProductionBatchID.ToString();
+                                        writer.WriteElementString("Event_Sequential_Number", elementValue);
+                                        elementValue = ProductionBatchID.ToString();
 
-                                        writer.WriteElementString("Production_Batch_ID", key_1);
-                                        key_1 = DeviceIDInBatch.ToString();
+                                        writer.WriteElementString("Production_Batch_ID", elementValue);
+                                        elementValue = DeviceIDInBatch.ToString();
 
-                                        writer.WriteElementString("Device_ID_in_Batch", key_1);
-                                        key_1 = HardwareID.ToString();
+                                        writer.WriteElementString("Device_ID_in_Batch", elementValue);
+                                        elementValue = HardwareID.ToString();
 
-                                        writer.WriteElementString("Hardware_ID", key_1);
-                                        key_1 = NumberOfCylindersMax.ToString();
+                                        writer.WriteElementString("Hardware_ID", elementValue);
+                                        elementValue = NumberOfCylindersMax.ToString();
 
-                                        writer.WriteElementString("Number_of_Cylinders_Max", key_1);
+                                        writer.WriteElementString("Number_of_Cylinders_Max", elementValue);
 
                                         writer.WriteEndElement();
 
@@ -2774,8 +2770,8 @@ namespace Ignition
 
                             int progress = (_requestedItemIndex) * 100
                                 / UpdatedItems.RequestedItems.Count;
-                            string msg1 = progressStr + progress + "%";
-                            ModbusInfoChanged(msg1, Color.Navy);
+                            string progressMsg = progressStr + progress + "%";
+                            ModbusInfoChanged(progressMsg, Color.Navy);
                         }
 
                     }
@@ -2790,22 +2786,22 @@ namespace Ignition
 
                         int progress = (_configRegistersWritten) * 100 /
                             UpdatedItems.ConfigurationToWrite.Count;
-                        string msg1 = progressStr + progress + "%";
-                        ModbusInfoChanged(msg1, Color.Navy);
+                        string progressMsg = progressStr + progress + "%";
+                        ModbusInfoChanged(progressMsg, Color.Navy);
                         if (UpdatedItems.ConfigurationToWrite.Count <=
                             _configRegistersWritten)
                         {
                             UpdatedItems.WritingConfiguration = false;
-                            String msg2 = "";
+                            String writeStatus = "";
                             lock (UpdatedItems.LockerTabPage)
                             {
                                 UpdatedItems.TabPageChanged = true;
                             }
                             if (UpdatedItems.ConfigurationToWriteDict.Count > 0)
                             {
-                                msg2 = "err";
+                                writeStatus = "err";
                             }
-                            ParametersWrittenChanged(msg2);
+                            ParametersWrittenChanged(writeStatus);
                             SaveLoadInfoChanged("Done loading configuration.",
                                                 Color.Navy);
 
@@ -2839,15 +2835,15 @@ namespace Ignition
             }
         }
         /*Update error mesage and progress during read configuration and write configuration*/
-        private void CheckCancelSaveLoad(String msg, String tilteMessage, ref bool flag)
+        private void CheckCancelSaveLoad(String msg, String tilteMessage, ref bool modeActive)
         {
             // Shows the warning, clears the given mode flag and forces Initial, so polling
             // rebuilds its normal request list. It does nothing if the mode was not active.
-            if (flag)
+            if (modeActive)
             {
                 System.Windows.Forms.MessageBox.Show(msg,
                                         tilteMessage, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                flag = false;
+                modeActive = false;
                 lock (UpdatedItems.LockerTabPage)
                 {
                     UpdatedItems.TabPageChanged = true;
@@ -2888,15 +2884,15 @@ namespace Ignition
             // key alone. A table from another firmware or serial of the same device is renamed to
             // the new name instead of creating a second table. In LIKE, '_' also matches any
             // single character.
-            string[] temp = tableName.Split('_');
-            if (temp.Length >= 3)
+            string[] nameParts = tableName.Split('_');
+            if (nameParts.Length >= 3)
             {
-                fixTablename = temp[0] + "_" + temp[1] + "_%";
+                fixTablename = nameParts[0] + "_" + nameParts[1] + "_%";
             }
             
             DataTable dt = new DataTable();
-            string str1 = string.Format("\"{0}\"", fixTablename);
-            sqlShowTab = string.Format("SELECT name from sqlite_master WHERE type = 'table' AND name LIKE {0}",str1);
+            string quotedPattern = string.Format("\"{0}\"", fixTablename);
+            sqlShowTab = string.Format("SELECT name from sqlite_master WHERE type = 'table' AND name LIKE {0}",quotedPattern);
             dt=LogDatabase.GetDataTable(sqlShowTab, false);
             if (dt.Rows.Count <= 0)
             {                    
@@ -3064,14 +3060,14 @@ namespace Ignition
                  Dictionary<string, DateTime> dateTimeData = new Dictionary<string, DateTime>();
                  string existingValue;
 
-                           UInt16 recoderno = eventlogdata[1];                      
+                           UInt16 recoderno = eventlogdata[RecorNumberOffset];                      
 
                             UInt16 eventItemNo = eventlogdata[5];
                             integerData.Add("log_id", recoderno);
                             integerData.Add("crc_no", crcnum);
-                            UInt16 evevntid = eventlogdata[4];
+                            UInt16 evevntid = eventlogdata[EventIdOffset];
                             textRows.Add("event_type_id", evevntid.ToString());
-                            UInt16 eventlevel = (UInt16)(eventlogdata[6] & 0x000F);
+                            UInt16 eventlevel = (UInt16)(eventlogdata[AttibutrIdOffset] & 0x000F);
                             textRows.Add("event_attribute_id", eventlevel.ToString());
                             // Date layout: register 9 holds the year offset from 2000 in its high
                             // byte and the month in its low byte. Register 8 holds the day in its
@@ -3583,9 +3579,9 @@ namespace Ignition
                     {
                         _configRegistersWritten++;
                     }
-                    byte[] temp = new byte[6];
-                    Array.Copy(requestCommand, 0, temp, 0, 6);
-                    byte[] crc = ModbusUtility.CalculateCrc(temp);
+                    byte[] headCmd = new byte[6];
+                    Array.Copy(requestCommand, 0, headCmd, 0, 6);
+                    byte[] crc = ModbusUtility.CalculateCrc(headCmd);
                     requestCommand[6] = crc[0];
                     requestCommand[7] = crc[1];
                     Write(requestCommand, 0, 8);
@@ -3841,8 +3837,7 @@ namespace Ignition
             
             if (bdebuglog==true)
             {
-                string readString = ByteArrayToHexString(requestCommand);
-                Log.Info("WriteCmd: " + readString);
+                Log.Info("WriteCmd: " + ByteArrayToHexString(requestCommand));
             }
             _modbusTimeoutTimer.Stop();
             _modbusTimeoutTimer.Start();
@@ -4023,7 +4018,7 @@ namespace Ignition
         /// </summary>
         public void Write(byte[] byteArray, int offSet, int size)
         {
-            String CrackResult = "";
+            String errorMessage = "";
             try
             {
                
@@ -4040,10 +4035,10 @@ namespace Ignition
             }
             catch (IOException ioex)
             {
-                CrackResult = (string.Format(
+                errorMessage = (string.Format(
                                                 "{0} does not exist,{1}",
                                             Settings.Port.PortName, ioex.ToString()));
-                Log.Error(CrackResult);
+                Log.Error(errorMessage);
                 
                 if (_serialPort == null)
                 {
@@ -4061,10 +4056,10 @@ namespace Ignition
             }
             catch (UnauthorizedAccessException e)
             {
-                CrackResult = (string.Format(
+                errorMessage = (string.Format(
                                                 "Unable to open port {0},{1}",
                                             Settings.Port.PortName,e.ToString()));
-                Log.Error(CrackResult);
+                Log.Error(errorMessage);
 
                 if (_serialPort == null)
                 {
@@ -4080,9 +4075,9 @@ namespace Ignition
                             }
             catch (Exception e)
             {
-                CrackResult = (string.Format(
+                errorMessage = (string.Format(
                                                 "{0}", e.ToString()));
-                Log.Error(CrackResult);
+                Log.Error(errorMessage);
                 if (_serialPort == null)
                 {
                     USBRetrycounter = 0;
