@@ -523,7 +523,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 40100, (UInt16)temp, (int)EconfigurationIndexes.ncModelIdRegister));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 40100, temp, (int)EconfigurationIndexes.ncModelIdRegister));
                 }
             }
             _nBatchIdChangable = false;
@@ -586,7 +586,7 @@ namespace Ignition
             {
                 lock (UpdatedItems.LockerWritten)
                 {
-                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 40101, (UInt16)temp, (int)EconfigurationIndexes.ncDeviceIdRegister));
+                    UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, 40101, temp, (int)EconfigurationIndexes.ncDeviceIdRegister));
                 }
             }
             _nDevIDChangable = false;

@@ -61,7 +61,7 @@ namespace Ignition
 
             Int32 numberOfCylinders;
 
-            if (Int32.TryParse((string)comboBoxCylinders.Text, out numberOfCylinders))
+            if (Int32.TryParse(comboBoxCylinders.Text, out numberOfCylinders))
             {
                 // turn off them all
                 for (Int32 i = 0; i < 8; i++)
@@ -94,7 +94,7 @@ namespace Ignition
             }
             Int32 numberOfCylinders;
 
-            if (Int32.TryParse((string)comboBoxCylinders.Text, out numberOfCylinders))
+            if (Int32.TryParse(comboBoxCylinders.Text, out numberOfCylinders))
             {
                 // turn off them all
                 for (Int32 i = 0; i < 8; i++)
@@ -353,8 +353,8 @@ namespace Ignition
                     if (rem.LastIndexOf('0') < 2)
                     {
                         dwellTimeMax = dwellTimeMax + 0.1;
-                        var tmp = dwellTimeMax.ToString().Length;
-                        double.TryParse(dwellTimeMax.ToString().Substring(0, tmp - 1), out chartXMax);
+                        var maxTextLength = dwellTimeMax.ToString().Length;
+                        double.TryParse(dwellTimeMax.ToString().Substring(0, maxTextLength - 1), out chartXMax);
                     }
                 }
                 

@@ -67,16 +67,14 @@ namespace Ignition
 
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortArrayDelegate(OnGraphCylinderActualDwellTimeChanged), new object[] { (ushort[])dataArray });
+                BeginInvoke(new UShortArrayDelegate(OnGraphCylinderActualDwellTimeChanged), new object[] { dataArray });
             }
             else
             {
-                string[] data = new string[8];
                 for (int i = 0; i < 8; i++)
                 {
                     _actualDwellTime[i] = dataArray[i];
-                    data[i] = convertDigitsToDouble(dataArray[i],2);
-                    lblDwellTimeValue[i].Text = data[i];
+                    lblDwellTimeValue[i].Text = convertDigitsToDouble(dataArray[i],2);
                 }
             }
         }
@@ -89,7 +87,7 @@ namespace Ignition
             
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortArrayDelegate(OnCylinderActualDwellTimeChanged), new object[] { (ushort[])dataArray });
+                BeginInvoke(new UShortArrayDelegate(OnCylinderActualDwellTimeChanged), new object[] { dataArray });
                 
             }
             else
@@ -116,13 +114,13 @@ namespace Ignition
            
             if (InvokeRequired)
             {
-                BeginInvoke(new UShortArrayDelegate(OnMisfiringCounterChanged), new object[] { (ushort[])dataArray });
+                BeginInvoke(new UShortArrayDelegate(OnMisfiringCounterChanged), new object[] { dataArray });
 
             }
             else
             {
-                int rowIndex = dgvMisFiringCounters.Rows.Count;
-                if (rowIndex == _selectedCylinders)
+                int rowCount = dgvMisFiringCounters.Rows.Count;
+                if (rowCount == _selectedCylinders)
                 {
                     for (int row = 0; row < _selectedCylinders; row++)
                     {
@@ -130,7 +128,7 @@ namespace Ignition
                         dgvMisFiringCounters.Rows[row].Cells[1].Value = dataArray[row].ToString();
                     }
                 }
-                else if (rowIndex > _selectedCylinders)
+                else if (rowCount > _selectedCylinders)
                 {
                     for (int row = 0; row < _selectedCylinders; row++)
                     {
@@ -138,25 +136,25 @@ namespace Ignition
                         dgvMisFiringCounters.Rows[row].Cells[1].Value = dataArray[row].ToString();
                     }
                     // This always removes the row at index _selectedCylinders. The rows after it
-                    // shift down each time, so it runs rowIndex - _selectedCylinders times. For
+                    // shift down each time, so it runs rowCount - _selectedCylinders times. For
                     // example, with 8 rows and 4 cylinders, row 4 is removed four times.
-                    for (int i = _selectedCylinders; i < rowIndex; i++)
+                    for (int i = _selectedCylinders; i < rowCount; i++)
                     {
                         dgvMisFiringCounters.Rows.Remove(dgvMisFiringCounters.Rows[_selectedCylinders]);
                     }
                 }
                 else
                 {
-                    for (int row = 0; row < rowIndex; row++)
+                    for (int row = 0; row < rowCount; row++)
                     {
                         dgvMisFiringCounters.Rows[row].Cells[0].Value = (row + 1).ToString();
                         dgvMisFiringCounters.Rows[row].Cells[1].Value = dataArray[row].ToString();
                     }
                     // Adds the missing rows after the existing ones. For example, with 2 rows and
                     // 6 cylinders, rows 3 to 6 are added using dataArray[2] to dataArray[5].
-                    for (int i = 0; i < (_selectedCylinders - rowIndex); i++)
+                    for (int i = 0; i < (_selectedCylinders - rowCount); i++)
                     {
-                        string[] row = new string[] { (i + rowIndex + 1).ToString(), dataArray[i + rowIndex].ToString() };
+                        string[] row = new string[] { (i + rowCount + 1).ToString(), dataArray[i + rowCount].ToString() };
                         dgvMisFiringCounters.Rows.Add(row);
                     }
                 }

@@ -799,11 +799,11 @@ namespace Ignition
                             // A live record with a log_id that is already in the table updates
                             // that row in place; otherwise a new row is built and added after all
                             // fields are set.
-                            DataRow[] row2 = logDataTable.Select(string.Format("log_id = {0}", log_id));
-                            if (row2.Length == 0)
+                            DataRow[] matchingRows = logDataTable.Select(string.Format("log_id = {0}", log_id));
+                            if (matchingRows.Length == 0)
                                 row = logDataTable.NewRow();
                             else
-                                row = row2[0];
+                                row = matchingRows[0];
                             foreach (KeyValuePair<string, int> kvp in intData)
                             {
                                 // crc_no is left out because the grid table has no such column.
@@ -848,8 +848,7 @@ namespace Ignition
 
                                         lock (CommPort.LockLogdatabase)
                                         {
-                                            string evtype = CommPort.LogDatabase.ExecuteScalar(sql);
-                                            row["event_type_text"] = evtype;
+                                            row["event_type_text"] = CommPort.LogDatabase.ExecuteScalar(sql);
                                         }
                                         break;
                                     case "event_time":
@@ -879,7 +878,7 @@ namespace Ignition
                             // The scroll position is saved so the view can stay where it is while
                             // the user holds the mouse on the grid.
                             int curRow = dataGridViewEventRecord.FirstDisplayedScrollingRowIndex;
-                            if (row2.Length == 0)
+                            if (matchingRows.Length == 0)
                             {
                                 logDataTable.Rows.Add(row);
                                 // A newer record is where the first page and the shown page now start.

@@ -135,7 +135,7 @@ namespace Ignition
                     // Each master TDC channel maps to register 45130 + index, with 312 + index as
                     // its last argument. Example: index 2 gives register 45132 and 314.
                     UpdatedItems.WrittenItems.Enqueue(
-                        new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(45130 + iDx), (short)val, 312 + iDx));
+                        new WrittenItem(MSG.WRITE_SINGLE_REG, (ushort)(45130 + iDx), val, 312 + iDx));
                 }
 
             }

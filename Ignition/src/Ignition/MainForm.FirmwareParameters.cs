@@ -114,7 +114,7 @@ namespace Ignition
         /// </summary>
         void updateAutoincrementValues(DataGridViewCellEventArgs e)
         {
-            ushort stepsize = 0;
+            ushort endValue = 0;
             int step = 0;
             ushort regID = 0;
             ushort startValue = 0;
@@ -151,11 +151,11 @@ namespace Ignition
                 {
                     if (!short.TryParse(strEndVal, out shEndVal))
                         dgFirmware1.Rows[e.RowIndex].Cells[8].Value = "";
-                    stepsize = (ushort)shEndVal;
+                    endValue = (ushort)shEndVal;
                 }
                 else
                 {
-                    if (!ushort.TryParse(strEndVal, out stepsize))
+                    if (!ushort.TryParse(strEndVal, out endValue))
                         dgFirmware1.Rows[e.RowIndex].Cells[8].Value = "";
                 }
             }
@@ -172,7 +172,7 @@ namespace Ignition
                 // Only the first request item with this register ID is updated.
                 if (regID == UpdatedItems._ParamRequestItems[i].RegID && regID == UpdatedItems._ParamRequestItems[i].RegID)
                 {
-                    UpdatedItems._ParamRequestItems[i].EndValue = stepsize;
+                    UpdatedItems._ParamRequestItems[i].EndValue = endValue;
                     UpdatedItems._ParamRequestItems[i].Step = step;
                     UpdatedItems._ParamRequestItems[i].AutoIncrement = autoincrement;
                     UpdatedItems._ParamRequestItems[i].StartValue = startValue;
@@ -187,7 +187,7 @@ namespace Ignition
         /// </summary>
         void updateAutoincrementValues(int rowid)
         {
-            ushort stepsize = 0;
+            ushort endValue = 0;
             int step = 0;
             ushort regID = 0;
             ushort startValue = 0;
@@ -221,11 +221,11 @@ namespace Ignition
                 {
                     if (!short.TryParse(strEndVal, out shEndVal))
                         dgFirmware1.Rows[rowid].Cells[8].Value = "";
-                    stepsize = (ushort)shEndVal;
+                    endValue = (ushort)shEndVal;
                 }
                 else
                 {
-                    if (!ushort.TryParse(strEndVal, out stepsize))
+                    if (!ushort.TryParse(strEndVal, out endValue))
                         dgFirmware1.Rows[rowid].Cells[8].Value = "";
                 }
             }
@@ -241,7 +241,7 @@ namespace Ignition
             {
                 if (regID == UpdatedItems._ParamRequestItems[i].RegID && regID == UpdatedItems._ParamRequestItems[i].RegID)
                 {
-                    UpdatedItems._ParamRequestItems[i].EndValue = stepsize;
+                    UpdatedItems._ParamRequestItems[i].EndValue = endValue;
                     UpdatedItems._ParamRequestItems[i].Step = step;
                     UpdatedItems._ParamRequestItems[i].AutoIncrement = autoincrement;
                     UpdatedItems._ParamRequestItems[i].StartValue = startValue;

@@ -329,7 +329,7 @@ namespace Ignition
 
         private void textBoxSpeedLimit_KeyDown(object sender, KeyEventArgs e)
         {
-            if ((int)e.KeyValue == (int)Keys.Return)
+            if (e.KeyValue == (int)Keys.Return)
             {
                 e.Handled = true;
                 // Return commits through the Leave handler directly. The KeyPress that follows
@@ -565,23 +565,23 @@ namespace Ignition
 
                     // Parse throws on an empty or non-numeric cell. Rows whose register or id is 0
                     // are not requested.
-                    ushort item = ushort.Parse(r.Cells[0].Value.ToString());
+                    ushort regId = ushort.Parse(r.Cells[0].Value.ToString());
 
-                    byte item2 = byte.Parse(r.Cells[1].Value.ToString());
-                    if (item > 0 && item2 > 0)
+                    byte funcCode = byte.Parse(r.Cells[1].Value.ToString());
+                    if (regId > 0 && funcCode > 0)
                     {
                         DataGridViewCheckBoxCell cell = dgFirmware1.Rows[r.Index].Cells[5] as DataGridViewCheckBoxCell;
                         int[] valueArr = new int[2];
-                        int bAutoincrement = Convert.ToInt32(cell.Value);
+                        int signed = Convert.ToInt32(cell.Value);
                         {
                             if (int.TryParse(dgFirmware1.Rows[r.Index].Cells[0].Value.ToString().Trim(), out valueArr[0]))
                             {
-                                valueArr[1] = bAutoincrement;
+                                valueArr[1] = signed;
                                 comPort.paradic.Add(r.Index + 1, valueArr);
                             }
                         }
 
-                        UpdatedItems.RequestedItems.Add(new RequestedItem(item2, item, 0x01, 500 + incr));
+                        UpdatedItems.RequestedItems.Add(new RequestedItem(funcCode, regId, 0x01, 500 + incr));
                     }
                 }
 
@@ -996,22 +996,22 @@ namespace Ignition
             {
                 CommPort.Instance.LogScanInfoChanged("Event Log Loading....", Color.Yellow);
                     val = cbDays.SelectedItem.ToString();
-                    int num = 0;
+                    int days = 0;
                     int loc;
                     // The selection text is mapped to days, e.g. "3 Days" gives 3, a week 7, a
                     // month 31, and "ALL" gives 0. IndexOf > 0 requires the letter after at least
                     // one character.
                     loc = val.IndexOf('D');
                     if (loc > 0)
-                        num = Convert.ToInt32(val.Substring(0, loc).Trim());
+                        days = Convert.ToInt32(val.Substring(0, loc).Trim());
                     else if (val.IndexOf('W') > 0)
-                        num = 7;
+                        days = 7;
                     else if (val.IndexOf('M') > 0)
-                        num = 31;
+                        days = 31;
                     else if (val.Equals("ALL"))
-                        num = 0;
+                        days = 0;
 
-                    Settings.Option.LogViewDays = num;
+                    Settings.Option.LogViewDays = days;
                     IniFile ini = new IniFile("C:/IgnitionData/" + "\\Ignition.ini");
                     ini.WriteValue("Option", "LogViewDays", Settings.Option.LogViewDays);
 

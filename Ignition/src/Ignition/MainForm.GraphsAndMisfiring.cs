@@ -694,22 +694,22 @@ namespace Ignition
                 case 3:
                     if (ushort.TryParse(dgvMisFiringCriteria[0, dgvMisFiringCriteria.CurrentCell.RowIndex].FormattedValue.ToString(), out u))
                     {
-                        bool flag = false;
-                        // Anything other than "Above" or "Below" (such as "-") leaves flag false,
-                        // so nothing is queued for the relation column.
+                        bool relationChosen = false;
+                        // Anything other than "Above" or "Below" (such as "-") leaves
+                        // relationChosen false, so nothing is queued for the relation column.
                         n = 0xFF;
                         if (dgvMisFiringCriteria.CurrentCell.FormattedValue.ToString().Equals(@"Above"))
                         {
                             n = 0x1;
-                            flag = true;
+                            relationChosen = true;
                         }
                         else if (dgvMisFiringCriteria.CurrentCell.FormattedValue.ToString().Equals(@"Below"))
                         {
                             n = 0x0;
-                            flag = true;
+                            relationChosen = true;
                         }
 
-                        if (flag)
+                        if (relationChosen)
                         {
                             lock (UpdatedItems.LockerWritten)
                             {

@@ -326,9 +326,9 @@ namespace Ignition
         private void SetCurrentTabPage()
         {
             CommPort port = CommPort.Instance;
-            // Tab 4 is checked by number here; leaving it cancels the background event log reader,
-            // which is restarted when the event log tab loads.
-            if (tabControlText.SelectedIndex != 4)
+            // Leaving the event log tab cancels the background event log reader, which is
+            // restarted when the event log tab loads.
+            if (tabControlText.SelectedIndex != (int)Settings.TabIndex.EventLog)
             {
                 MinimizeBox = true;
 
@@ -346,8 +346,7 @@ namespace Ignition
             // set under LockerTabPage.
             lock (UpdatedItems.LockerTabPage)
             {
-                int TabPageNo = tabControlText.SelectedIndex;
-                switch (TabPageNo)
+                switch (tabControlText.SelectedIndex)
                 {
                     case (int)Settings.TabIndex.Monitoring:
                         UpdatedItems.CurrentTabPage = UpdatedItems.TabPage.Monitoring;
@@ -934,27 +933,27 @@ namespace Ignition
                 e.Handled = true;
                 return false;
             }
-            var TextBox = sender as TextBox;
+            var textBox = sender as TextBox;
             char DecimalPointChar = Settings.Literal.DecimalPoint;
             // The separator in use is whichever of point or comma is already in the text, with
             // point as the default.
-            if (TextBox.Text.IndexOf(Settings.Literal.DecimalPoint) > Settings.GeneralSettings.NotFound)
+            if (textBox.Text.IndexOf(Settings.Literal.DecimalPoint) > Settings.GeneralSettings.NotFound)
             {
                 DecimalPointChar = Settings.Literal.DecimalPoint;
             }
 
-            if (TextBox.Text.IndexOf(Settings.Literal.DecimalComma) > Settings.GeneralSettings.NotFound)
+            if (textBox.Text.IndexOf(Settings.Literal.DecimalComma) > Settings.GeneralSettings.NotFound)
             {
                 DecimalPointChar = Settings.Literal.DecimalComma;
             }
             // both point and comma wont come in textbox
-            if (TextBox.Text.IndexOf(Settings.Literal.DecimalPoint) > Settings.GeneralSettings.NotFound
-                && TextBox.Text.IndexOf(Settings.Literal.DecimalComma) > Settings.GeneralSettings.NotFound)
+            if (textBox.Text.IndexOf(Settings.Literal.DecimalPoint) > Settings.GeneralSettings.NotFound
+                && textBox.Text.IndexOf(Settings.Literal.DecimalComma) > Settings.GeneralSettings.NotFound)
             {
                 return false;
             }
             // Textbox must begin with a digit or -. or -,
-            if (TextBox.Text.Length == Settings.GeneralSettings.EmptyStringLength)
+            if (textBox.Text.Length == Settings.GeneralSettings.EmptyStringLength)
             {
                 if ((e.KeyChar == Settings.Literal.DecimalPoint) || (e.KeyChar == Settings.Literal.DecimalComma))
                 {
@@ -972,21 +971,21 @@ namespace Ignition
             }
 
             // negative symbol is allowed only as first character
-            if ((TextBox.Text.Length >= 1) && (e.KeyChar == Settings.Literal.MinusSymbol))
+            if ((textBox.Text.Length >= 1) && (e.KeyChar == Settings.Literal.MinusSymbol))
             {
                 e.Handled = true;
                 return false;
             }
 
             // negative symbol is prohibited as multiple digits
-            if (((e.KeyChar == Settings.Literal.MinusSymbol) && (TextBox.Text.IndexOf(Settings.Literal.MinusSymbol) > Settings.GeneralSettings.NotFound)))
+            if (((e.KeyChar == Settings.Literal.MinusSymbol) && (textBox.Text.IndexOf(Settings.Literal.MinusSymbol) > Settings.GeneralSettings.NotFound)))
             {
                 e.Handled = true;
                 return false;
             }
 
             // Textbox must begin with a digit or -. or -,
-            if ((TextBox.Text.Length == 1) && (TextBox.Text.IndexOf(Settings.Literal.MinusSymbol) == 0))
+            if ((textBox.Text.Length == 1) && (textBox.Text.IndexOf(Settings.Literal.MinusSymbol) == 0))
             {
                 if ((e.KeyChar == Settings.Literal.DecimalPoint) || (e.KeyChar == Settings.Literal.DecimalComma))
                 {
@@ -997,7 +996,7 @@ namespace Ignition
             //check whether . or , has already been entered and they are the same
             if ((e.KeyChar == Settings.Literal.DecimalPoint) || (e.KeyChar == Settings.Literal.DecimalComma))
             {
-                if (TextBox.Text.IndexOf(DecimalPointChar) > Settings.GeneralSettings.NotFound)
+                if (textBox.Text.IndexOf(DecimalPointChar) > Settings.GeneralSettings.NotFound)
                 {
                     e.Handled = true;
                     return false;
@@ -1012,20 +1011,20 @@ namespace Ignition
             {
                 // When text is selected the typed digit replaces it, so no length limit is
                 // applied.
-                if (TextBox.SelectionLength > 0)
+                if (textBox.SelectionLength > 0)
                 {
                     return false;
                 }
                 //CASE 1:Textbox is still empty
                 //CASE 2:Textbox already has a Character . or , case only number of digits after the decimal point are restricted
                 //CASE 3:No Character  . or , are present in textbox
-                if ((TextBox.Text.IndexOf(Settings.Literal.DecimalPoint) > Settings.GeneralSettings.NotFound) || (TextBox.Text.IndexOf(Settings.Literal.DecimalComma) > Settings.GeneralSettings.NotFound))
+                if ((textBox.Text.IndexOf(Settings.Literal.DecimalPoint) > Settings.GeneralSettings.NotFound) || (textBox.Text.IndexOf(Settings.Literal.DecimalComma) > Settings.GeneralSettings.NotFound))
                 {
                     // After the separator only digitsAfter digits are allowed; before it at most
                     // totalDigitsAllowed - digitsAfter.
-                    if (TextBox.SelectionStart > TextBox.Text.IndexOf(DecimalPointChar))
+                    if (textBox.SelectionStart > textBox.Text.IndexOf(DecimalPointChar))
                     {
-                        if (TextBox.Text.Length - digitsAfter > TextBox.Text.IndexOf(DecimalPointChar))
+                        if (textBox.Text.Length - digitsAfter > textBox.Text.IndexOf(DecimalPointChar))
                         {
                             e.Handled = true;
 
@@ -1034,7 +1033,7 @@ namespace Ignition
                     }
                     else
                     {
-                        if ((totalDigitsAllowed - digitsAfter) < TextBox.Text.IndexOf(DecimalPointChar) + 1)
+                        if ((totalDigitsAllowed - digitsAfter) < textBox.Text.IndexOf(DecimalPointChar) + 1)
                         {
                             e.Handled = true;
 
@@ -1045,9 +1044,9 @@ namespace Ignition
                 else // only for CASE 1
                 {
 
-                    int length = TextBox.Text.Length;
+                    int length = textBox.Text.Length;
                     // The minus sign does not count toward the digit limit.
-                    if (TextBox.Text.IndexOf(Settings.Literal.MinusSymbol) != Settings.GeneralSettings.NotFound)
+                    if (textBox.Text.IndexOf(Settings.Literal.MinusSymbol) != Settings.GeneralSettings.NotFound)
                     {
                         length -= 1;
 
@@ -1076,15 +1075,15 @@ namespace Ignition
                 e.Handled = true;
                 return false; // Suppress input if any key other than number is pressed (+,-)
             }
-            var TextBox = sender as TextBox;
+            var textBox = sender as TextBox;
 
             if (Char.IsDigit(e.KeyChar))
             {
-                if (TextBox.SelectionLength > 0)
+                if (textBox.SelectionLength > 0)
                 {
                     return false;
                 }
-                if (digitsAllowed <= TextBox.Text.Length)
+                if (digitsAllowed <= textBox.Text.Length)
                 {
                     e.Handled = true;
                     return true;

@@ -945,8 +945,7 @@ namespace Ignition
             }
             IniFile m_gINIFile = new IniFile(CommPort.m_gDataFolderPath + @"\Ignition.ini");
             // Settings.Option.Interval is the default when the ini file has no Interval entry.
-            int Interval = m_gINIFile.ReadValue("Option", "Interval", Settings.Option.Interval);
-            nAutoIncrementInterval.Value = Interval;
+            nAutoIncrementInterval.Value = m_gINIFile.ReadValue("Option", "Interval", Settings.Option.Interval);
         }
 
     }   

@@ -506,13 +506,13 @@ namespace Ignition
             comboBoxResetTooth.Enabled = true;
 
 
-            foreach (ComboBox i in comboBoxFiringOrder)
+            foreach (ComboBox comboBox in comboBoxFiringOrder)
             {
-                i.Enabled = true;
+                comboBox.Enabled = true;
             }
-            foreach (ComboBox i in comboBoxSlaveFiringOrder)
+            foreach (ComboBox comboBox in comboBoxSlaveFiringOrder)
             {
-                i.Enabled = true;
+                comboBox.Enabled = true;
             }
 
         }
@@ -692,9 +692,9 @@ namespace Ignition
         /// </summary>
         private bool TextValidationDouble(object sender, KeyPressEventArgs e, Control focusObject, int digitsAfter, int totalDigitsAllowed, bool IsSigned = false)
         {
-            TextBox obj = sender as TextBox;
+            TextBox textBox = sender as TextBox;
             // Only the offset-angle box lets Tab through without checks.
-            if (obj.Name.Equals("textBoxFiringAngle"))
+            if (textBox.Name.Equals("textBoxFiringAngle"))
             {
                 if (e.KeyChar == '\t')
                 {
@@ -714,22 +714,22 @@ namespace Ignition
 
             char separator = '.';
 
-            if (obj.Text.IndexOf('.') > -1)
+            if (textBox.Text.IndexOf('.') > -1)
                 separator = '.';
 
             // Whichever separator the text already holds becomes the one checked below. ',' wins
             // when both appear, though that case returns just after.
-            if (obj.Text.IndexOf(',') > -1)
+            if (textBox.Text.IndexOf(',') > -1)
                 separator = ',';
 
             // Text holding both '.' and ',' returns false without setting Handled, so the key is
             // passed through unchecked.
-            if ((obj.Text.IndexOf('.') > -1) && (obj.Text.IndexOf(',') > -1))
+            if ((textBox.Text.IndexOf('.') > -1) && (textBox.Text.IndexOf(',') > -1))
             {
                 return false;
             }
 
-            if (obj.Text.Length == 0)
+            if (textBox.Text.Length == 0)
             {
                 if (e.KeyChar == '.' || e.KeyChar == ',')
                 {
@@ -746,18 +746,18 @@ namespace Ignition
                     return false;
                 }
                 // A minus sign is accepted only as the first character of empty text.
-                if (obj.Text.Length >= (1) && e.KeyChar == '-')
+                if (textBox.Text.Length >= (1) && e.KeyChar == '-')
                 {
                     e.Handled = true;
                     return false;
                 }
-                if (e.KeyChar == '-' && obj.Text.IndexOf('-') > -1)
+                if (e.KeyChar == '-' && textBox.Text.IndexOf('-') > -1)
                 {
                     e.Handled = true;
                     return false;
                 }
                 // Directly after a leading minus a separator is refused, so "-." cannot form.
-                if ((obj.Text.Length == 1) && (obj.Text.IndexOf('-') == 0) && ((e.KeyChar == '.' || e.KeyChar == ',')))
+                if ((textBox.Text.Length == 1) && (textBox.Text.IndexOf('-') == 0) && ((e.KeyChar == '.' || e.KeyChar == ',')))
                 {
                     e.Handled = true;
                     return false;
@@ -774,7 +774,7 @@ namespace Ignition
 
             if (e.KeyChar == '.' || e.KeyChar == ',')
             {
-                if (obj.Text.IndexOf(separator) > -1)
+                if (textBox.Text.IndexOf(separator) > -1)
                 {
                     e.Handled = true;
                     return false;
@@ -785,20 +785,20 @@ namespace Ignition
             {
                 // With a selection, the typed digit replaces the selected text, so the length
                 // limits do not apply here.
-                if (obj.SelectionLength > 0)
+                if (textBox.SelectionLength > 0)
                 {
                     return false;
                 }
 
-                if (obj.Text.IndexOf('.') > -1 | obj.Text.IndexOf(',') > -1)
+                if (textBox.Text.IndexOf('.') > -1 | textBox.Text.IndexOf(',') > -1)
                 {
-                    if (obj.SelectionStart > obj.Text.IndexOf(separator))
+                    if (textBox.SelectionStart > textBox.Text.IndexOf(separator))
                     {
                         // Caret is right of the separator: the digit is refused once the text
                         // already holds digitsAfter characters after it. Example with digitsAfter
                         // 1: "12.5" has length 4, 4 - 1 = 3 > separator index 2, so a second
                         // decimal is refused.
-                        if ((obj.Text.Length -  digitsAfter) > obj.Text.IndexOf(separator))
+                        if ((textBox.Text.Length -  digitsAfter) > textBox.Text.IndexOf(separator))
                         {
                             e.Handled = true;
                             return true;
@@ -810,7 +810,7 @@ namespace Ignition
                         // totalDigitsAllowed - digitsAfter characters. Example with 3 and 1:
                         // "12.5" has separator index 2, 2 < 2 + 1, so a third integer digit is
                         // refused.
-                        if ((totalDigitsAllowed - digitsAfter) < (obj.Text.IndexOf(separator) + 1))
+                        if ((totalDigitsAllowed - digitsAfter) < (textBox.Text.IndexOf(separator) + 1))
                         {
                             e.Handled = true;
                             return true;
@@ -819,8 +819,8 @@ namespace Ignition
                 }
                 else
                 {
-                    int nLength = obj.Text.Length;
-                    if (obj.Text.IndexOf('-') != -1)
+                    int nLength = textBox.Text.Length;
+                    if (textBox.Text.IndexOf('-') != -1)
                     {
                         nLength = nLength - 1;
                     }
@@ -856,16 +856,16 @@ namespace Ignition
                 return false;
             }
 
-            TextBox obj = sender as TextBox;
+            TextBox textBox = sender as TextBox;
             if (char.IsDigit(e.KeyChar))
             {
                 //if length is selected ... it means either the full/partial length of text in txtevnto will be replaced with the new value. So no check required... return false..
-                if (obj.SelectionLength > 0)
+                if (textBox.SelectionLength > 0)
                 {
                     return false;
                 }
 
-                if (digitsAllowed <= obj.Text.Length)
+                if (digitsAllowed <= textBox.Text.Length)
                 {
                     e.Handled = true;
                     return true;
@@ -893,35 +893,35 @@ namespace Ignition
             // Signed input with one decimal and three characters in all, which allows e.g. "-12.5"
             // or "12.5".
             bool result = TextValidationDouble(sender, e, IndicatorWidgetAngle, 1, 3, true);
-            TextBox temp = sender as TextBox;
+            TextBox textBox = sender as TextBox;
 
             // These checks run after the validator has set Handled. Each branch keeps the correct
             // button disabled while the text cannot yet form a number: empty, a lone minus, or
             // text about to be erased.
-            if (temp.Text.Length == 0 && !char.IsDigit(e.KeyChar) && e.KeyChar != '-' && e.KeyChar != (char)8)
+            if (textBox.Text.Length == 0 && !char.IsDigit(e.KeyChar) && e.KeyChar != '-' && e.KeyChar != (char)8)
             {
                 e.Handled = true;
                 buttonCorrectOffsetAngle.Enabled = false;
                 return;
             }
-            if (temp.Text.Length == 0 && e.KeyChar == '-')
+            if (textBox.Text.Length == 0 && e.KeyChar == '-')
             {
                 buttonCorrectOffsetAngle.Enabled = false;
                 return;
             }
             // Backspace on text of one character leaves the box empty.
-            if (temp.Text.Length <= (1) && e.KeyChar == (char)8) //8= BackSpace
+            if (textBox.Text.Length <= (1) && e.KeyChar == (char)8) //8= BackSpace
             {
                 buttonCorrectOffsetAngle.Enabled = false;
                 return;
             }
             // Backspace on "-d" leaves only "-".
-            if (temp.Text.Length == (2) && temp.Text.IndexOf('-') == 0 && e.KeyChar == (char)8)
+            if (textBox.Text.Length == (2) && textBox.Text.IndexOf('-') == 0 && e.KeyChar == (char)8)
             {
                 buttonCorrectOffsetAngle.Enabled = false;
                 return;
             }
-            if ((temp.Text.Length == 1) && (temp.Text.IndexOf('-') == 0))
+            if ((textBox.Text.Length == 1) && (textBox.Text.IndexOf('-') == 0))
             {
                 if (e.KeyChar == '.' || e.KeyChar == ',' || e.KeyChar == '-' || !char.IsDigit(e.KeyChar))
                 {
