@@ -106,14 +106,14 @@ namespace Ignition
                                     // the order returned by sqlite_master.
                                     row++;
                                     deviceId = deviceId.Replace("x", string.Empty);
-                                    long sOut = 0;
+                                    long numericId = 0;
                                     // The id is shown as decimal: "00000000000000ff" becomes 255.
                                     // An id that fails to parse shows as 0.
-                                    long.TryParse(deviceId, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out sOut);
+                                    long.TryParse(deviceId, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out numericId);
                                     // Firmware goes to the hidden Ver column (index 2) and the
                                     // serial to the column headed "Serial Number" (index 3). The
                                     // handlers read them at these indexes.
-                                    this.dgEventLog.Rows.Insert(row, sOut.ToString(), deviceName, firmware, serial, sensorLogRecCount);
+                                    this.dgEventLog.Rows.Insert(row, numericId.ToString(), deviceName, firmware, serial, sensorLogRecCount);
                                 }
                             }
                         }

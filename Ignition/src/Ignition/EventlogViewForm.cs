@@ -165,14 +165,14 @@ namespace Ignition
             // throws.
             var connection = CommPort.LogDatabase.GetConnection();
 
-            DataTable data1 = new DataTable();
+            DataTable loadedTable = new DataTable();
 
             using (SQLiteConnection cn = new SQLiteConnection(connection))
             {
                 cn.Open();
                 using (SQLiteDataAdapter da = new SQLiteDataAdapter(select_string, cn))
                 {
-                    da.Fill(data1);
+                    da.Fill(loadedTable);
                 }
                 cn.Close();
             }
@@ -182,12 +182,12 @@ namespace Ignition
 
             // Clone copies only the columns, so rows are re-added one by one below with event_time
             // reformatted.
-            logDataTable = data1.Clone();//複製欄位資料結構
-            foreach (DataRow dr in data1.Rows)
+            logDataTable = loadedTable.Clone();//複製欄位資料結構
+            foreach (DataRow dr in loadedTable.Rows)
             {
                 // written_time is read but never rewritten, so it keeps its stored text.
-                string a = dr["event_time"].ToString();
-                string b = dr["written_time"].ToString();
+                string eventTime = dr["event_time"].ToString();
+                string writtenTime = dr["written_time"].ToString();
 
 
                 dr.BeginEdit();
@@ -196,9 +196,9 @@ namespace Ignition
                 DateTime dt1;
                 // Only times that parse are reformatted, as short date, two spaces and long time
                 // in the current culture; anything else is kept as stored.
-                if (!string.IsNullOrEmpty(a))
+                if (!string.IsNullOrEmpty(eventTime))
                 {
-                    if (DateTime.TryParse(a, out dt1))
+                    if (DateTime.TryParse(eventTime, out dt1))
                     {
                         dr["event_time"] = dt1.ToShortDateString() + "  " + dt1.ToLongTimeString();
                     }
@@ -609,7 +609,7 @@ namespace Ignition
         private void SaveDgvColumnWidth()
         {
             CommPort.LogDatabase.ClearTable("Offline_Log_gdv");
-            string works = "";
+            string insertSql = "";
             foreach (DataGridViewColumn c in dgLogView.Columns)
             {
                 if (!string.IsNullOrEmpty(c.Name))
@@ -619,8 +619,8 @@ namespace Ignition
                     {
                         // Quotes in a column name are doubled so they cannot end the SQL string
                         // literal.
-                        works = "INSERT into Offline_Log_gdv (Col_name,width)  VALUES ('" + c.Name.Replace("'", "''") + "', '" + width_value + "');";
-                        CommPort.LogDatabase.ExecuteNonQuery(works);
+                        insertSql = "INSERT into Offline_Log_gdv (Col_name,width)  VALUES ('" + c.Name.Replace("'", "''") + "', '" + width_value + "');";
+                        CommPort.LogDatabase.ExecuteNonQuery(insertSql);
                     }
                 }
             }

@@ -378,7 +378,7 @@ namespace Ignition
             string strDecimalSeparator = System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             if (len >= digitsAfter)
             {
-                inputNumberStr = inputNumberStr.Insert((int)(len - digitsAfter), strDecimalSeparator);
+                inputNumberStr = inputNumberStr.Insert(len - digitsAfter, strDecimalSeparator);
             }
 
             return inputNumberStr;

@@ -58,7 +58,7 @@ namespace Ignition
 
             lock (UpdatedItems.LockerWritten)
             {
-                WrittenItem writtenItem = new WrittenItem((byte)16, (ushort)40200, (ushort)UpdatedItems.DeviceNameSize, 106);
+                WrittenItem writtenItem = new WrittenItem((byte)16, (ushort)40200, UpdatedItems.DeviceNameSize, 106);
                 writtenItem.DataArray = dataArray;
                 UpdatedItems.WrittenItems.Enqueue(writtenItem);
             }

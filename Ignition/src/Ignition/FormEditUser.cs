@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Ignition
 {
     /// <summary>
-    /// Placeholder for editing a sign-in user. No menu item opens it (MainForm.10.cs
+    /// Placeholder for editing a sign-in user. No menu item opens it (MainForm.LayoutAndLanguage.cs
     /// EditUsertoolStripMenuItem_Click has no control), and users are not stored by the program.
     /// </summary>
     public class FormEditUser : Form

@@ -135,7 +135,7 @@ namespace Ignition
                 comboBoxParameterLogInRecord[i].Location = new System.Drawing.Point(95, 31 + LABEL_PARAS_VERTICAL_DISTANCE * i);
                 comboBoxParameterLogInRecord[i].Size = new System.Drawing.Size(188, 21);
                 comboBoxParameterLogInRecord[i].Tag = i;
-                groupBoxEventlogView.Controls.Add((ComboBox)comboBoxParameterLogInRecord[i]);
+                groupBoxEventlogView.Controls.Add(comboBoxParameterLogInRecord[i]);
                 comboBoxParameterLogInRecord[i].Items.Add("None");
 
                 for (int j = 0; j < CommPort.logparalist.Count; j++)
@@ -167,7 +167,7 @@ namespace Ignition
                 comboBoxParameterLogInRecord[i].Size = new System.Drawing.Size(188, 21);
                 comboBoxParameterLogInRecord[i].Tag = i;
                 comboBoxParameterLogInRecord[i].DropDownStyle = ComboBoxStyle.DropDownList;
-                groupBoxEventlogView.Controls.Add((ComboBox)comboBoxParameterLogInRecord[i]);
+                groupBoxEventlogView.Controls.Add(comboBoxParameterLogInRecord[i]);
                 comboBoxParameterLogInRecord[i].Items.Add("None");
 
                 for (int j = 0; j < CommPort.logparalist.Count; j++)
@@ -180,7 +180,7 @@ namespace Ignition
             DataTable datatable = new DataTable();
             string sql = "SELECT * from LogView_Parameter";
             String par = "";
-            int i1 = -1;
+            int slot = -1;
             datatable = CommPort.LogDatabase.GetDataTable(sql, false);
             // Each row puts a saved parameter back into the combo box whose slot equals SeqNo.
             // SeqNo must therefore be between 0 and 19.
@@ -188,7 +188,7 @@ namespace Ignition
             {
                 for (int j = 0; j < datatable.Rows.Count; j++)
                 {
-                    // par and i1 are declared outside the loop. A row with a missing value keeps
+                    // par and slot are declared outside the loop. A row with a missing value keeps
                     // the previous row's value.
                     if (datatable.Rows[j]["Paramater"] != null)
                     {
@@ -196,12 +196,12 @@ namespace Ignition
                     }
                     if (datatable.Rows[j]["SeqNo"] != null)
                     {
-                        i1 = Convert.ToInt32(datatable.Rows[j]["SeqNo"]);
+                        slot = Convert.ToInt32(datatable.Rows[j]["SeqNo"]);
                     }
                     string item = ToUpperFirstLetter(par).Replace("_", " ");
                     // Setting Text rather than SelectedItem shows the name even when it is not in
                     // the item list.
-                    comboBoxParameterLogInRecord[i1].Text = item;
+                    comboBoxParameterLogInRecord[slot].Text = item;
                 }
             }
 
@@ -284,14 +284,14 @@ namespace Ignition
         private bool DgRefresh()
         {
 
-            int[] arrInt = lbParameterAttributeType.CheckedIndices.Cast<int>().ToArray();
+            int[] checkedTypes = lbParameterAttributeType.CheckedIndices.Cast<int>().ToArray();
 
-            if (arrInt.Count() == 0)
+            if (checkedTypes.Count() == 0)
                 return false;
             String appDataPath = "C:/IgnitionData/";
             String IniFilePath = appDataPath + @"\" + "Ignition.ini";
             IniFile myIni = new IniFile(IniFilePath);
-            if (arrInt.Contains(0))
+            if (checkedTypes.Contains(0))
             {
                 myIni.WriteValue("Option", "EventTypeInformation", "1");
             }
@@ -299,7 +299,7 @@ namespace Ignition
             {
                 myIni.WriteValue("Option", "EventTypeInformation", "0");
             }
-            if (arrInt.Contains(1))
+            if (checkedTypes.Contains(1))
             {
                 myIni.WriteValue("Option", "EventTypeWarning", "1");
             }
@@ -307,7 +307,7 @@ namespace Ignition
             {
                 myIni.WriteValue("Option", "EventTypeWarning", "0");
             }
-            if (arrInt.Contains(2))
+            if (checkedTypes.Contains(2))
             {
                 myIni.WriteValue("Option", "EventTypeError", "1");
             }

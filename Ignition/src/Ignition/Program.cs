@@ -59,8 +59,7 @@ namespace Ignition
                     // Window not found
                     return false;
                 }
-                // 10 is SW_SHOWDEFAULT, the same value as ShowWindowOptions.SHOWDEFAULT.
-                ShowWindow((int)windowHandle, 10);// SW_SHOWDEFAULT
+                ShowWindow((int)windowHandle, (int)ShowWindowOptions.SHOWDEFAULT);// SW_SHOWDEFAULT
                 SetForegroundWindow(windowHandle);
                 return true;
             }
@@ -147,9 +146,9 @@ UnhandledExceptionEventArgs e)
             // is in ex.StackTrace.
             var frame = new StackFrame(1, true);
             var line = frame.GetFileLineNumber();
-            string str = Path.GetFileName(frame.GetFileName()) + ", Line: " + line.ToString() + ">>";
+            string location = Path.GetFileName(frame.GetFileName()) + ", Line: " + line.ToString() + ">>";
 
-            string strLog = ex.Message + "\n" + ex.StackTrace + "\n" + str;
+            string strLog = ex.Message + "\n" + ex.StackTrace + "\n" + location;
             LogManager.GetLogger(typeof(Program)).Error(strLog);
             // Throwing from the AppDomain handler raises a new exception while the process is
             // already terminating.
@@ -163,9 +162,9 @@ UnhandledExceptionEventArgs e)
         {
             var frame = new StackFrame(1, true);
             var line = frame.GetFileLineNumber();
-            string str = Path.GetFileName(frame.GetFileName()) + ", Line: " + line.ToString() + ">>";
+            string location = Path.GetFileName(frame.GetFileName()) + ", Line: " + line.ToString() + ">>";
 
-            string strLog = e.Message + "\n" + e.StackTrace + "\n" + str;
+            string strLog = e.Message + "\n" + e.StackTrace + "\n" + location;
             LogManager.GetLogger(typeof(Program)).Error(strLog);
         }
 
@@ -182,9 +181,9 @@ System.Threading.ThreadExceptionEventArgs e)
 
             var frame = new StackFrame(1, true);
             var line = frame.GetFileLineNumber();
-            string str = Path.GetFileName(frame.GetFileName()) + ", Line: " + line.ToString() + ">>";
+            string location = Path.GetFileName(frame.GetFileName()) + ", Line: " + line.ToString() + ">>";
 
-            string strLog = ex.Message + "\n" + ex.StackTrace + "\n" + str;
+            string strLog = ex.Message + "\n" + ex.StackTrace + "\n" + location;
             LogManager.GetLogger(typeof(Program)).Error(strLog);
         }
     }

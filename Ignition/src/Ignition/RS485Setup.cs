@@ -270,10 +270,10 @@ namespace Ignition
         /// </summary>
         private void checkBoxPlcFlag_Click(object sender, EventArgs e)
         {
-            ushort val = checkBoxPlcFlag.Checked ? (ushort)1 : (ushort)0;
+            ushort plcFlag = checkBoxPlcFlag.Checked ? (ushort)1 : (ushort)0;
             lock (UpdatedItems.LockerWritten)
             {
-                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, PlcFlagRegister, val, 228));
+                UpdatedItems.WrittenItems.Enqueue(new WrittenItem(MSG.WRITE_SINGLE_REG, PlcFlagRegister, plcFlag, 228));
             }
             _plcFlagChangable = false;
         }
