@@ -1,7 +1,6 @@
 namespace MelbeRen
 {
     using System;
-    using System.Threading;
     using System.Windows.Forms;
 
     /// <summary>
@@ -10,42 +9,7 @@ namespace MelbeRen
     /// </summary>
     public class DataGridViewEx : DataGridView
     {
-        private AlertEventHandler m_callAlertEvent;
-
-        public event AlertEventHandler CallAlert
-        {
-            add
-            {
-                // Lock-free add: retry until no other thread replaced the handler list between the
-                // read and the swap.
-                AlertEventHandler BaseObj = m_callAlertEvent;
-                AlertEventHandler Compare;
-                do
-                {
-                    Compare = BaseObj;
-                    AlertEventHandler Delegate = (AlertEventHandler)System.Delegate.Combine(Compare, value);
-                    BaseObj = Interlocked.CompareExchange(ref m_callAlertEvent, Delegate, Compare);
-                }
-                while (BaseObj != Compare);
-            }
-            remove
-            {
-                // Same compare-and-swap loop as add, so a concurrent add or remove is never lost.
-                AlertEventHandler BaseObj = m_callAlertEvent;
-                AlertEventHandler Compare;
-                do
-                {
-                    Compare = BaseObj;
-                    AlertEventHandler Delegate = (AlertEventHandler)System.Delegate.Remove(Compare, value);
-                    BaseObj = Interlocked.CompareExchange(ref m_callAlertEvent, Delegate, Compare);
-                }
-                while (BaseObj != Compare);
-            }
-        }
-
-        public DataGridViewEx()
-        {
-        }
+        public event AlertEventHandler CallAlert;
 
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -93,10 +57,10 @@ namespace MelbeRen
                         return true;
                     }
 
-                    if (m_callAlertEvent != null)
+                    if (CallAlert != null)
                     {
                         // The sender is a fresh object, not this grid, and ID is always 0.
-                        m_callAlertEvent(new object(), new AlertEventArgs(CurrentCell.RowIndex, 0, NumVal));
+                        CallAlert(new object(), new AlertEventArgs(CurrentCell.RowIndex, 0, NumVal));
                     }
                 }
                 return true;
